@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class tLoadMapButton : MonoBehaviour {
+
+	void OnClick()
+	{
+		tGame.Instance.fLoadScene("LevelMap");
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class tFriendlyAttackCollision : MonoBehaviour
+{
+	//----------------------MONOBEHAVIOR ATTRIBUTES--------------------------
+	private void OnTriggerEnter(Collider other)
+	{
+		tSlimeCharacterLogic slimeCharacterLogic = other.gameObject.GetComponent<tSlimeCharacterLogic>();
+		if(slimeCharacterLogic != null)
+		{
+            // Gather context data
+            tAttackContext context = new tAttackContext(this.gameObject, -1, Vector3.zero);
+
+            // Alert the players logic, which will check its validity and update various members.
+            other.gameObject.SendMessage(tHealthLogic.cOnAttackedMessage, context, SendMessageOptions.DontRequireReceiver);
+
+		}
+	}
+	//-----------------------------------------------------------------------
+}

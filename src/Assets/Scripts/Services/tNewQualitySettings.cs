@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class tQualitySettings : MonoBehaviour
+{
+    private void Awake()
+    {
+    }
+}

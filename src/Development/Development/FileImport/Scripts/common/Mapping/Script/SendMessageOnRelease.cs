@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+using UnityEngine;
+
+public class tSendMessageOnClick : tComponent
+{
+	public GameObject eventReceiver		= null;
+	public string functionName			= null;
+
+	void OnClick()
+	{
+		eventReceiver.SendMessage(functionName);
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class tUVScroll : MonoBehaviour {
+	
+	public int materialIndex = 0;
+	public Vector2 uvAnimationRate = new Vector2( 1.0f, 0.0f );
+	private Vector2 uvOffset = Vector2.zero;
+	
+	void
+	LateUpdate()
+	{
+		uvOffset += (uvAnimationRate * Time.deltaTime);
+		if (renderer.enabled )
+		{
+			renderer.materials[ materialIndex ].SetTextureOffset( "_MainTex", uvOffset );
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[AddComponentMenu("SceneScripts/Act 4/tScene4_7")]
+public class tScene4_7 : tSceneScript
+{
+	// Empty for now - see tLevelData.cs for behavior.
+	// We need to still have those levels in the build though...
+	
+	public tScene4_7()
+	{
+	}
+
+
+	protected override void Start()
+	{
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+[AddComponentMenu("SceneScripts/Act 5/tScene5_3")]
+public class tScene5_3 : tSceneScript
+{
+	// Empty for now - see tLevelData.cs for behavior.
+	// We need to still have those levels in the build though...
+	
+	public tScene5_3()
+	{
+	}
+
+
+	protected override void Start()
+	{
+
+	}
+}

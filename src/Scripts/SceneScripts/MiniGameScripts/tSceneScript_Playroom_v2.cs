@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+[AddComponentMenu("SceneScripts/Mini Games/tScenemg_cat_1_2")]
+public class tScenemg_cat_1_2 : tSceneScript
+{
+	public tLevelTrigger triggerStart;
+	public AudioSource musicPrinceIngame;
+	
+	
+	public tScenemg_cat_1_2()
+	{
+	}
+
+
+	protected override void Start()
+	{
+		base.Start();
+		
+		triggerStart.OnTriggerEntered += fOnTriggerEntered;
+	}
+
+
+	void fOnTriggerEntered(object sender, System.EventArgs e)
+	{
+		var lTrigger = sender as tLevelTrigger;
+		if(lTrigger == triggerStart)
+		{
+			StartCoroutine(fTriggerStart());
+		}
+	}
+
+
+	IEnumerator fTriggerStart()
+	{
+		musicPrinceIngame.Play();
+		yield return new WaitForSeconds(1.0f);
+	}
+}

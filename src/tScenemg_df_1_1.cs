@@ -1,0 +1,35 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+[AddComponentMenu("SceneScripts/Mini Games/tScenemg_df_1_1")]
+public class tScenemg_df_1_1 : tSceneScript
+{
+	public tLevelTrigger	triggerStart;
+	
+	public AudioSource MusicPrinceChallenge;
+	protected override void Start ()
+	{
+		base.Start ();
+		
+		triggerStart.OnTriggerEntered += fOnTriggerEntered;
+	}
+	
+	private void fOnTriggerEntered( object sender, EventArgs e )
+	{
+		
+		tLevelTrigger _trigger = sender as tLevelTrigger;
+		if( _trigger == triggerStart )
+		{
+			StartCoroutine( fTriggerStart() );
+		}
+	}
+	
+	private IEnumerator fTriggerStart()
+	{
+		MusicPrinceChallenge.Play();
+		yield return new WaitForSeconds( 1.0f );
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Xml.Serialization;
+
+[AddComponentMenu("SceneScripts/Mini Games/tScenemg_tt_1_1")]
+public class tScenemg_tt_1_1 : tSceneScript
+{
+	protected override void Start ()
+	{
+	}
+}
