@@ -57,7 +57,7 @@ public class FacebookData : MonoBehaviour
     /// </summary>
     public bool FacebookeLikeShown
     {
-        get { return !PlayerPrefs.HasKey(cFacebookLikeShownKey); }
+        get { return PlayerPrefs.HasKey(cFacebookLikeShownKey); }
     }
 
     /// <summary>

@@ -483,7 +483,6 @@ public class tRoyalAbilityController : MonoBehaviour {
         queenBubbleComponent.OnCollision += fOnBubbleCollision;
         mQueenGrabPoint = queenBubbleComponent.transformGrabPoint;
 
-        mQueenAbilityInstance.GetComponentInChildren<tQueenBubbleTemp>().OnCollision += fOnBubbleCollision;
         Transform princeTransform = princeGameObject.transform;
         while (!mQueenAbilityPopped && mQueenAbilityActive)
         {

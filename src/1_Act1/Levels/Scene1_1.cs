@@ -172,7 +172,7 @@ public class tScene1_1 : tSceneScript
 		fAlphaOutHUD();
 		
 		tGame.Instance.fSetScenePaused(true);
-		gameInstance.MenuFramework.TutorialController.fShowTutorial("OpeningCutScene");
+		gameInstance.MenuFramework.TutorialController.fShowTutorial("OpeningCutScene", true);
 		while(!gameInstance.MenuFramework.TutorialController.fCurrentTutorialFinished()){
 			yield return null;	
 		}
@@ -208,7 +208,7 @@ public class tScene1_1 : tSceneScript
 		yield return new WaitForSeconds(0.1f);
 		
 		glovedHandsSwipe.SetActive(true);
-		gameInstance.MenuFramework.TutorialController.fShowTutorial("TutorialGems");
+		gameInstance.MenuFramework.TutorialController.fShowTutorial("TutorialGems", true);
 		
 		StartCoroutine(fCycleGlovesTween());
 		
@@ -257,7 +257,7 @@ public class tScene1_1 : tSceneScript
 				uint collectedStarCount = 0;
 				if(!mOneCoinFound && collectedStarCount == 1){
 					mOneCoinFound = true;
-					tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialStars");
+					tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialStars", true);
 				}
 				
 				if(!mThreeCoinsFound && collectedStarCount == 3){

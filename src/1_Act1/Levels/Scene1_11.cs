@@ -158,7 +158,7 @@ public class tScene1_11 : tSceneScript
 		triggerLab.fEnable(false);
 		gateLower.fOpen();
 		
-		tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialWorkshop01");
+		tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialWorkshop01", true);
 		
 		yield return new WaitForSeconds(2);
 		
@@ -181,7 +181,7 @@ public class tScene1_11 : tSceneScript
 		
 		triggerCannonOpen.gameObject.SetActive(true);
 
-		tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialWorkshop02");	
+		tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialWorkshop02", true);	
 		
 		gateUpper.fOpen();	
 		plushkinPump.fEnable(true);
@@ -209,7 +209,7 @@ public class tScene1_11 : tSceneScript
 	
 	private IEnumerator fBurnerReady ()
 	{	
-		tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialCannon");
+		tGame.Instance.MenuFramework.TutorialController.fShowTutorial("MiniTutorialCannon", true);
 		
 		plushkinCannon.fMoveToForeground(3.0f);
 		StartCoroutine(fChainsDown());

@@ -58,7 +58,7 @@ public class tOnMagicDepletedScreen : MonoBehaviour
 
     private void fConfirmResponse(iOffer confirmedOffer, ePurchaseStatus purchaseStatus)
     {
-        if (purchaseStatus != ePurchaseStatus.cSucceeded)
+        if (purchaseStatus != ePurchaseStatus.Purchase)
         {
             return;
         }

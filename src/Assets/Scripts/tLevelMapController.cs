@@ -134,7 +134,7 @@ public class tLevelMapController : MonoBehaviour
 		}
 		
 		tMenuFramework framework = tGame.Instance.MenuFramework;
-		if (framework.fGetCurrentMenu() != eInterfaceMenu.cNone)
+		if (framework.fGetCurrentMenu() != eMenuID.None)
 		{
 			// If a menu is up as well then wait until it's closed
 			// otherwise the gate may be cleared without being visible
@@ -423,9 +423,9 @@ public class tLevelMapController : MonoBehaviour
 	{
 		fSetPlayerProgression(tGame.Instance.ProfileManager.Player);
 
-		for (tLevelStats.tActId actId = tLevelStats.tActId.Act1; actId < tLevelStats.tActId.Num; ++actId)
+		for (tLevelStats.tActId actId = tLevelStats.tActId.Act1; actId < tLevelStats.tActId.Count; ++actId)
 		{
-			for (tLevelStats.tLevelId levelId = tLevelStats.tLevelId.Level_1; levelId < tLevelStats.tLevelId.Bonus_1; ++levelId)
+			for (tLevelStats.tLevelId levelId = tLevelStats.tLevelId.Level_1; levelId < tLevelStats.tLevelId.Count; ++levelId)
 			{
 				fSetUserProfilesProgression(fGetLevelNode(actId, levelId), tGame.Instance.ProfileManager.fFriendsProgression(actId, levelId));
 			}

@@ -10,7 +10,7 @@ public class tLevelNode : MonoBehaviour
 	#region Members
 	[SerializeField]protected tLevelStats.tActId mActId = tLevelStats.tActId.Act1;
 	[SerializeField]protected tLevelStats.tLevelId mLevelId = tLevelStats.tLevelId.Level_1;
-	[SerializeField]protected tLevelStats.tGroupId mGroupId = tLevelStats.tGroupId.G1;
+	[SerializeField]protected tLevelStats.tGroupId mGroupId = tLevelStats.tGroupId.Group_1;
 	protected bool mLevelLocked = true;
 	
 	[SerializeField]protected MeshRenderer mBronzeMedal;
@@ -331,7 +331,7 @@ public class tLevelNode : MonoBehaviour
 		{
 			mGoldMedal.enabled = true;
 		}
-		else if (medal == tLevelStats.tMedal.cNone)
+		else if (medal == tLevelStats.tMedal.cPlatinum)
 		{
 			mPlatinumMedal.enabled = true;
 		}

@@ -69,7 +69,7 @@ public class tClotheslineController : tGrabController
 		
 		mMaxReleaseVelocity = 0.0f;
 		
-		tCameraManager cameraController = tGame.Instance.CameraLogic;
+		tCameraController cameraController = tGame.Instance.CameraLogic;
 		Vector3 initialTouchPosition = cameraController.fWorldPosition( nInput.tInput.pTouch.screenPosition );
 		InitialTouchOffset = transform.position - initialTouchPosition;
 		
@@ -132,7 +132,7 @@ public class tClotheslineController : tGrabController
 		}
 		else if( mControlling )
 		{
-			tCameraManager cameraController = tGame.Instance.CameraLogic;			
+			tCameraController cameraController = tGame.Instance.CameraLogic;			
 			Vector3 touchPosition = cameraController.fWorldPosition( nInput.tInput.pTouch.screenPosition );
 			
 			mRopeJoint.velocity = mTouchSpring.pVelocity;

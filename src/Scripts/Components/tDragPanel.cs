@@ -149,7 +149,7 @@ public class tDragPanel : tComponent
 		
 		mSpring.pIdeal = mSpring.pCurrent = transform.position;
 		
-		Vector3 mPreviousPosition = transform.position;
+		mPreviousPosition = transform.position;
 		
 		while( tInput.fTouchDetected( ) )
 		{

@@ -134,7 +134,7 @@ public class tPlushkinPump : tComponent {
 
             animGaugePin1.transform.eulerAngles = new Vector3(animGaugePin1.transform.eulerAngles.x, animGaugePin1.transform.eulerAngles.y, rot1);
             animGaugePin2.transform.eulerAngles = new Vector3(animGaugePin2.transform.eulerAngles.x, animGaugePin2.transform.eulerAngles.y, rot2);
-            animGaugePin3.transform.eulerAngles = new Vector3(animGaugePin3.transform.eulerAngles.x, animGaugePin2.transform.eulerAngles.y, rot1);
+            animGaugePin3.transform.eulerAngles = new Vector3(animGaugePin3.transform.eulerAngles.x, animGaugePin3.transform.eulerAngles.y, rot1);
 
             if (lerp == 0) {
                 lerpingForward = true;

@@ -1,4 +1,3 @@
-using nUberAudio;
 using UnityEngine;
 
 /// <summary>

@@ -353,7 +353,7 @@ public class tSceneScript : UnityEngine.MonoBehaviour
 		{
 			if(globalGUIObject != null)
 			{
-				this.globalGUI = UnityEngine.Object.Instantiate(globalGUIObject) as tDemoGlobalGUI;
+				this.globalGUI = (UnityEngine.Object.Instantiate(globalGUIObject) as GameObject).GetComponent<tDemoGlobalGUI>();
 			}
 		}
 		else

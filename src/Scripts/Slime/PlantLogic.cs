@@ -161,7 +161,6 @@ public class tSlimePlantLogic : tSlimeCharacterLogic
 		foreach( tInputTrigger lTrigger in mInputTriggers )
 		{
 			lTrigger.OnTouchHandlers += fOnTouchEventHandler;
-			lTrigger.OnTouchHandlers += fOnTouchEventHandler;
 		}
 	}
 	

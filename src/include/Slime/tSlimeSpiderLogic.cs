@@ -297,7 +297,7 @@ public class tSlimeSpiderLogic : tSlimeCharacterLogic
 	}
 	void fOnUpdatePatrolTurn(System.Object sender, EventArgs args)
 	{
-		if (fGetAnimationClipComplete(fGetAnimationComponent(), mTurnAnimationClip))
+		if (fGetAnimationClipComplete(fGetAnimationComponent(), mTurnAnimationClip, 0f))
 		{
 			// Turn around
 			Transform transformComponent = fGetTransformComponent();
@@ -367,7 +367,7 @@ public class tSlimeSpiderLogic : tSlimeCharacterLogic
 	
 	void fOnUpdatePursueTurn(System.Object sender, EventArgs args)
 	{
-		if (fGetAnimationClipComplete(fGetAnimationComponent(), mTurnAnimationClip))
+		if (fGetAnimationClipComplete(fGetAnimationComponent(), mTurnAnimationClip, 0f))
 		{
 			// Turn around
 			Transform transformComponent = fGetTransformComponent();

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using nMessenger;
 using UnityEngine;
-using tStateMachine;
-using XmlMessaging;
 public class tDemoInGameGUI : tDemoGUI {
 	private enum tMode { cInGame, cCinema, cPaused, cFail, cWin }
 

@@ -75,7 +75,7 @@ public class tSlimeBatLogic : tSlimeCharacterLogic {
 		mSlimeBatAnimation.Play(mFly.name);
         iInitialY = transform.position.y;
         
-        if(fClampAngle(transform.eulerAngles.y) < 0.0f) {
+        if(tComponent.fClampAngle(transform.eulerAngles.y) < 0.0f) {
             transform.forward = Vector3.right;
         } else {
             transform.forward = Vector3.left;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Trace;
-using JalraRix.Easing;
+using static JalraRix.Easing;
 using UnityEngine;
 
 public class tInterfaceMenu : MonoBehaviour

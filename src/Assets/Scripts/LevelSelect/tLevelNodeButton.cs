@@ -24,7 +24,7 @@ public class tLevelNodeButton : MonoBehaviour
 		if (mLevelLocked){
 			mYourSourceForAudio.PlayOneShot(mLockedSound);
 			// hack: (act > 3) will indicate evil redemption is not available yet
-			if(actId >= tLevelStats.tActId.cVillagersRevenge){
+			if(actId >= tLevelStats.tActId.Act4){
 				fShowMenu(eMenuID.UnderConstruction_Level);
 			} else {
 				fShowMenu(eMenuID.LevelLocked);

@@ -58,7 +58,7 @@ public class tDemoTitleGUI : tDemoGUI
         var foundGUI = FindObjectOfType(typeof(tDemoGlobalGUI)) as tDemoGlobalGUI;
         if (foundGUI == null)
         {
-            globalGUI = Instantiate(globalGUIObject) as tDemoGlobalGUI;
+            globalGUI = (Instantiate(globalGUIObject) as GameObject).GetComponent<tDemoGlobalGUI>();
         }
         else
         {

@@ -370,13 +370,13 @@ public class tBoostMenuController : MonoBehaviour
 
     private void fConfirmResponse(iOffer confirmedOffer, ePurchaseStatus purchaseStatus)
     {
-        if (purchaseStatus != ePurchaseStatus.BoostPurchased) //not a congrats screen, do nothing
+        if (purchaseStatus != ePurchaseStatus.Purchase) //not a congrats screen, do nothing
         {
             return;
         }
         
         //bring up boost congrats menu
-        tGame.Instance.MenuFramework.fShowPurchaseCongratsMenu(confirmedOffer, "Store_PurchaseCongrats_Desc");
+        tGame.Instance.MenuFramework.fShowPurchaseCongratsMenu(confirmedOffer, "Store_PurchaseCongrats_Desc", null);
         
         //update the selected boost
         fUpdateBoost(confirmedOffer);

@@ -20,7 +20,7 @@ public class tBoostUnlockMenu : MonoBehaviour
         string boostItemId;
         string tutorialKey;
         tGame.Instance.MiscTable.fNeedToShowThisBoostTutorial(out boostItemId, out tutorialKey);
-        tGame.Instance.Player.PlayerState.Inventory.fAwardItem(boostItemId, 1, "boost_gift");
+        tGame.Instance.Player.PlayerState.Inventory.fAwardItem(boostItemId, 1, "boost_gift", 0);
 
         //Save off the fact that this boost has been unlocked and we do not need to warn about it again.
         tGame.Instance.Player.fSetFlag(mTutorialKey, true);

@@ -29,7 +29,7 @@ public class tButtonMenuChange : MonoBehaviour
     public void OnClick()
     {
         if (nextMenuID == eMenuID.Pause && tGame.Instance.Scene != null &&
-            tGame.Instance.Scene.SceneScriptState != tScene.eSceneScriptState.Main)
+            tGame.Instance.Scene.SceneScriptState != eSceneScriptState.Playing)
         {
             return;
         }

@@ -197,7 +197,7 @@ public class tDragPlatformController : tComponent
     {
         mBeingDragged = true;
         mSpring.pIdeal = mSpring.pCurrent = transform.position;
-        Vector3 mPreviousPosition = transform.position;
+        mPreviousPosition = transform.position;
         while ( nInput.tInput.fTouchDetected( ) )
         {
             // calculate the touch position in world space

@@ -91,7 +91,7 @@ public class tBuffInstance
 
 	private tTick fSetTickDelegate( tBuff buff )
 	{
-		if( buff.ChangeType == tBuff.tChangeType.cChangeType_Additive || buff.ChangeType == tBuff.tChangeType.cChangeType_Scalar || buff.TickRate <= 0.0f )
+		if( buff.ChangeType == tBuff.tChangeType.cChangeType_Add || buff.ChangeType == tBuff.tChangeType.cChangeType_Scalar || buff.TickRate <= 0.0f )
 		{
 			return fInternalUpdateWithoutTickRate;
 		}

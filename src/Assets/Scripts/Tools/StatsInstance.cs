@@ -64,7 +64,7 @@ public class tStatsInstance : MonoBehaviour
 		{
 			scalingStat.mScalar += deltaValue;
 		}
-		else if( changeType == tBuff.tChangeType.cChangeType_Additive )
+		else if( changeType == tBuff.tChangeType.cChangeType_Add )
 		{
 			scalingStat.mAdd += deltaValue;
 		}

@@ -34,7 +34,7 @@ public class tElvoTia
     {
         get
         {
-            return "192.168.1.144/ElvoTia";
+            return PlayerPrefs.GetString("tElvoTia.Host", "192.168.1.144/ElvoTia");
         }
     }
 
@@ -139,7 +139,7 @@ public class tElvoTia
        headers.Add("Content-Length", jsonString.Length.ToString());
        m_state = tElvoTiaState.GameDataSaveActive;
        WWW www = new WWW(url, postdata, headers);
-       requester.StartCoroutine(WaitForGameDataSaveRequest(www, requester));
+       requester.StartCoroutine(WaitForGameDataSaveRequest(www, requester, true));
    }
 
    public void fLevelDataLoad(MonoBehaviour requester)
@@ -147,7 +147,7 @@ public class tElvoTia
        string url = m_protocol + m_host + "/testdb/leveldata?guid=" + m_userInfo.GUID;
        m_state = tElvoTiaState.GameDataLoadActive;
        WWW www = new WWW(url);
-       requester.StartCoroutine(WaitForGameDataLoadRequest(www, requester));
+       requester.StartCoroutine(WaitForGameDataLoadRequest(www, requester, true));
    }
 
     public void fGameDataSave(string savedata, MonoBehaviour requester)
@@ -249,7 +249,7 @@ public class tElvoTia
         }
     }
 
-    private IEnumerator WaitForGameDataSaveRequest(WWW request, MonoBehaviour requester)
+    private IEnumerator WaitForGameDataSaveRequest(WWW request, MonoBehaviour requester, bool levelData = false)
     {
         yield return request;
         m_state = tElvoTiaState.GameDataSaveComplete;
@@ -263,7 +263,7 @@ public class tElvoTia
                 string guid = (string)dict["guid"];
                 if (m_userInfo.GUID == guid)
                 {
-                    tElvoTiaEvents.fOnGameDataSaveSuccess();
+                    if (levelData) tElvoTiaEvents.fOnLevelDataSaveSuccess(); else tElvoTiaEvents.fOnGameDataSaveSuccess();
                 }
             }
         }
@@ -273,11 +273,11 @@ public class tElvoTia
             string msg;
             fParseError(request.error, out status, out msg);
             Debug.Log("NetworkManager: error " + request.error);
-            tElvoTiaEvents.fOnGameDataSaveFailure(status, msg);
+            if (levelData) tElvoTiaEvents.fOnLevelDataSaveFailure(status, msg); else tElvoTiaEvents.fOnGameDataSaveFailure(status, msg);
         }
     }
 
-    private IEnumerator WaitForGameDataLoadRequest(WWW request, MonoBehaviour requester)
+    private IEnumerator WaitForGameDataLoadRequest(WWW request, MonoBehaviour requester, bool levelData = false)
     {
         yield return request;
         m_state = tElvoTiaState.GameDataLoadComplete;
@@ -293,7 +293,7 @@ public class tElvoTia
                 {
                     string data = (string)dict["data"];
                     long datasize = (long)dict["datasize"];
-                    tElvoTiaEvents.fOnGameDataLoadSuccess(data, datasize);
+                    if (levelData) tElvoTiaEvents.fOnLevelDataLoadSuccess(data, datasize); else tElvoTiaEvents.fOnGameDataLoadSuccess(data, datasize);
                 }
             }
         }
@@ -303,7 +303,7 @@ public class tElvoTia
             string msg;
             fParseError(request.error, out status, out msg);
             Debug.Log("NetworkManager: error " + request.error);
-            tElvoTiaEvents.fOnGameDataLoadFailure(status, msg);
+            if (levelData) tElvoTiaEvents.fOnLevelDataLoadFailure(status, msg); else tElvoTiaEvents.fOnGameDataLoadFailure(status, msg);
         }
     }
 

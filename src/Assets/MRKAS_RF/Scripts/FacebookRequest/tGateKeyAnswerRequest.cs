@@ -52,8 +52,8 @@ public class tGateKeyAnswerRequest : iRequest
             var actId = jsonObject.Int(cActIdName);
             var groupId = jsonObject.Int(cGroupIdName);
 
-            var castActId = (tLevelStats.tActId)(actId >= 6 ? 6 : actId);
-            var castGroupId = (tLevelStats.tGroupId)(groupId >= 3 ? 3 : groupId);
+            var castActId = (tLevelStats.tActId)(actId >= 6 ? 5 : actId);
+            var castGroupId = (tLevelStats.tGroupId)(groupId >= 3 ? 2 : groupId);
 
             return new tGateKeyAnswerRequest(facebookRequest, castActId, castGroupId);
         });

@@ -39,7 +39,7 @@ public class tLevelStats
     {
       return this.mLevelTitle;
     }
-    private set
+    set
     {
       this.mLevelTitle = value;
     }
@@ -52,7 +52,7 @@ public class tLevelStats
     {
       return this.mActId;
     }
-    private set
+    set
     {
       this.mActId = value;
     }
@@ -65,7 +65,7 @@ public class tLevelStats
     {
       return this.mLevelId;
     }
-    private set
+    set
     {
       this.mLevelId = value;
     }
@@ -78,7 +78,7 @@ public class tLevelStats
     {
       return this.mGroupId;
     }
-    private set
+    set
     {
       this.mGroupId = value;
     }
@@ -91,7 +91,7 @@ public class tLevelStats
     {
       return this.mGoalTime;
     }
-    private set
+    set
     {
       this.mGoalTime = value;
     }
@@ -104,7 +104,7 @@ public class tLevelStats
     {
       return this.mGoalGems;
     }
-    private set
+    set
     {
       this.mGoalGems = value;
     }
@@ -117,7 +117,7 @@ public class tLevelStats
     {
       return this.mBronzeScore;
     }
-    private set
+    set
     {
       this.mBronzeScore = value;
     }
@@ -130,7 +130,7 @@ public class tLevelStats
     {
       return this.mSilverScore;
     }
-    private set
+    set
     {
       this.mSilverScore = value;
     }
@@ -143,7 +143,7 @@ public class tLevelStats
     {
       return this.mGoldScore;
     }
-    private set
+    set
     {
       this.mGoldScore = value;
     }
@@ -156,7 +156,7 @@ public class tLevelStats
     {
       return this.mPlatinumScore;
     }
-    private set
+    set
     {
       this.mPlatinumScore = value;
     }
@@ -169,7 +169,7 @@ public class tLevelStats
     {
       return this.mNextLevelActId;
     }
-    private set
+    set
     {
       this.mNextLevelActId = value;
     }
@@ -182,7 +182,7 @@ public class tLevelStats
     {
       return this.mNextLevelId;
     }
-    private set
+    set
     {
       this.mNextLevelId = value;
     }
@@ -323,5 +323,6 @@ public class tLevelStats
     cSilver,
     cBronze,
     cNone,
+    cInvalid,
   }
 }

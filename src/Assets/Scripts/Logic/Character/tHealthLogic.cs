@@ -104,10 +104,10 @@ public class tHealthLogic : MonoBehaviour
 
         if(mHealth > prevHealth)
         {
-            gameObject.SendMessage(cOnHealthGainMessage, context, SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage(cOnHealthGainMessage, new tAttackContext(context.mHealer, (int)context.mHealthIncrement, Vector3.zero), SendMessageOptions.DontRequireReceiver);
 
             if ((int)mHealth == mHealthCapacity)
-                gameObject.SendMessage(cOnHealthFullMessage, context, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(cOnHealthFullMessage, new tAttackContext(context.mHealer, (int)context.mHealthIncrement, Vector3.zero), SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -119,10 +119,10 @@ public class tHealthLogic : MonoBehaviour
 
         if (mHealth < prevHealth)
         {
-            gameObject.SendMessage(cOnHealthLossMessage, context, SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage(cOnHealthLossMessage, new tAttackContext(context.mHurter, -(int)context.mHealthDecrement, Vector3.zero), SendMessageOptions.DontRequireReceiver);
 
             if (mHealth == 0)
-                gameObject.SendMessage(cOnHealthZeroMessage, context, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(cOnHealthZeroMessage, new tAttackContext(context.mHurter, -(int)context.mHealthDecrement, Vector3.zero), SendMessageOptions.DontRequireReceiver);
         }
     }
 	//----------------------------------------------------------------------------------------------------------

@@ -157,6 +157,7 @@ public class tLevelProgressData
         int reqMedal = (int)medal;
         foreach (var levelId in levelIds)
         {
+            if (levelId == tLevelStats.tLevelId.Count) continue;
             tLevelStats.tMedal levelMedal = fLevelMedal(actId, levelId);
             int levelMedalValue = (int)levelMedal;
 

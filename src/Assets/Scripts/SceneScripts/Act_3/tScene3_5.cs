@@ -57,7 +57,7 @@ public class tScene3_5 : tSceneScript
 		Transform ambientSporesTransform = ambientSpores.transform;
 		Transform playerTransform = mPlayerController.transform;
 		
-		while (!mExited || !mFailed)
+		while (!mExited && !mFailed)
 		{
 			ambientSporesTransform.position = new Vector3 ( playerTransform.position.x, playerTransform.position.y + 4.0f, -1.5f);
 			yield return null;

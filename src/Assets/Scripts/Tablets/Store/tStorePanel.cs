@@ -109,7 +109,7 @@ public class tStorePanel : MonoBehaviour
 	private void fPurchaseConfirmDeny(iOffer confirmedOffer,
 		ePurchaseStatus purchaseStatus)
 	{
-		if(purchaseStatus == ePurchaseStatus.Cancelled)
+		if(purchaseStatus == ePurchaseStatus.Cancel)
 		{
 			return;
 		}
@@ -213,7 +213,7 @@ public class tStorePanel : MonoBehaviour
 		tChartboost.fShowInterstitial("shop");
 		
 		// Enable the buttons if the menu is closing
-		if(tGame.Instance.MenuFramework.fGetCurrentMenu() == eMenuFramework.eMenuName.NONE)
+		if(tGame.Instance.MenuFramework.fGetCurrentMenu() == eMenuID.None)
 		{
 			tGame.Instance.MenuFramework.fEnableButtons(true);
 		}

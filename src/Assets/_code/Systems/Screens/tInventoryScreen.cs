@@ -5,7 +5,7 @@ public class tInventoryScreen : tScreen
 
     public const string cExitButtonId = "exit_button";
 
-	public const string cSlotItemSelectedEvent = "slotItemSelected;";
+	public const string cSlotItemSelectedEvent = "slotItemSelected";
 
 	[SerializeField]
 	private GameObject mGrid;

@@ -55,7 +55,7 @@ public class tBuff
     public tBuffType BuffType
     {
         get { return mBuffType; }
-        private set { mBuffType = value; }
+        set { mBuffType = value; }
     }
 
     //--------------------------------------------------------------------------
@@ -63,7 +63,7 @@ public class tBuff
     public tScalingStat.tStatType StatType
     {
         get { return mStatType; }
-        private set { mStatType = value; }
+        set { mStatType = value; }
     }
 
     //--------------------------------------------------------------------------
@@ -71,7 +71,7 @@ public class tBuff
     public tChangeType ChangeType
     {
         get { return mChangeType; }
-        private set { mChangeType = value; }
+        set { mChangeType = value; }
     }
 
     //--------------------------------------------------------------------------
@@ -79,7 +79,7 @@ public class tBuff
     public float Value
     {
         get { return mValue; }
-        private set { mValue = value; }
+        set { mValue = value; }
     }
 
     //--------------------------------------------------------------------------
@@ -87,7 +87,7 @@ public class tBuff
     public float Duration
     {
         get { return mDuration; }
-        private set { mDuration = value; }
+        set { mDuration = value; }
     }
 
     //--------------------------------------------------------------------------
@@ -95,7 +95,7 @@ public class tBuff
     public float TickRate
     {
         get { return mTickRate; }
-        private set { mTickRate = value; }
+        set { mTickRate = value; }
     }
 
     //--------------------------------------------------------------------------
@@ -103,6 +103,6 @@ public class tBuff
     public string FXPath
     {
         get { return mFXPath; }
-        private set { mFXPath = value; }
+        set { mFXPath = value; }
     }
 }

@@ -191,7 +191,7 @@ public class tLevelTrigger : tComponent
 								if ((TriggerOnce && !Triggered) || !TriggerOnce)
 								{
 									Triggered = true;
-									if (OnTriggerEntered != null)
+									if (OnTriggerExited != null)
 									{
 										if (ActivationDelay == 0)
 										{
@@ -200,7 +200,7 @@ public class tLevelTrigger : tComponent
 										}
 										else
 										{
-											StartCoroutine (fTriggerDelay(ActivationDelay));
+											StartCoroutine (fTriggerDelay(ActivationDelay, true));
 										}
 									}
 								}
@@ -260,11 +260,11 @@ public class tLevelTrigger : tComponent
 		}
 	}
 
-	protected IEnumerator fTriggerDelay(float duration)
+	protected IEnumerator fTriggerDelay(float duration, bool exit = false)
 	{
 		yield return new WaitForSeconds(duration);
 
-		OnTriggerEntered(this, new System.EventArgs());
+		if (exit) OnTriggerExited(this, new System.EventArgs()); else OnTriggerEntered(this, new System.EventArgs());
 	}
 
 	protected IEnumerator fWaitingForDelay()

@@ -240,14 +240,14 @@ public class tInventoryData
         }
 
         tInventoryItemDef itemDef = fGetItemDef(itemType);
-        if (itemDef.AbilityType != PlayerAbility.None)
+        if (itemDef.AbilityType != tAbility.eType.None)
         {
             tAbility.fCreateAbility(itemDef.AbilityType, tGame.Instance.Prince.gameObject);
         }
 
         fConsumeItemNoNotify(itemType, quantity);
 
-        if(itemDef.BuffType != PlayerBuff.None)
+        if(itemDef.BuffType != tBuff.tBuffType.cBuff_None)
         {
             nMessenger.tMessenger<tInventoryItemDef, GameObject>.fInvoke(cItemConsumedEvent, itemDef, null);
         }
@@ -818,14 +818,14 @@ public class tInventoryData
                 return false;
             }
 
-            if (mItemDef.AbilityType != PlayerAbility.None)
+            if (mItemDef.AbilityType != tAbility.eType.None)
             {
                 tAbility.fCreateAbility(mItemDef.AbilityType, tGame.Instance.Prince.gameObject);
             }
 
             fSubtract(amt);
 
-            if (mItemDef.BuffType != PlayerBuff.None)
+            if (mItemDef.BuffType != tBuff.tBuffType.cBuff_None)
             {
                 nMessenger.tMessenger<tInventoryItemDef, GameObject>.fInvoke(cItemConsumedEvent, mItemDef, null);
             }

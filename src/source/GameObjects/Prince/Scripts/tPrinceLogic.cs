@@ -855,7 +855,7 @@ public class tPrinceLogic : tRagdollCharacterLogic
 		animateState.OnLeaveHandlers += fOnLeaveAnimate;
 		sm.fAddState( animateState );
 
-		tTransition2 goToRestFromFall = new tTransition2( restState, tState2.cOnRestStateEvent );
+		tTransition2 goToRestFromFall = new tTransition2( restState, cOnRestStateEvent );
 		fallState.fAddTransition( goToRestFromFall );
 		
 		tTransition2 goToGrabFromFall = new tTransition2( grabState, cOnGrabStateEvent );
@@ -1144,7 +1144,7 @@ public class tPrinceLogic : tRagdollCharacterLogic
 			return;
 		}
 		
-		if( e.Tripper.gameObject == mMagnetTrigger )
+		if( e.Tripper.gameObject == mMagnetTrigger.gameObject )
 		{
 			return;
 		}
@@ -1192,7 +1192,7 @@ public class tPrinceLogic : tRagdollCharacterLogic
 		if( !IsAttacking ) return;
 		if( IsPicking ) return;
 		
-		if( e.Collision.gameObject == mMagnetTrigger )
+		if( e.Collision.gameObject == mMagnetTrigger.gameObject )
 		{
 			return;
 		}

@@ -21,7 +21,7 @@ public static class tLevelStatsExtension
     return id.ToString();
   }
 
-  public static int fGetLevelIndex(tLevelStats.tActId actId, tLevelStats.tLevelId levelId)
+  public static int fGetLevelIndex(this tLevelStats.tActId actId, tLevelStats.tLevelId levelId)
   {
     return (int) actId * 15 + (int) levelId;
   }

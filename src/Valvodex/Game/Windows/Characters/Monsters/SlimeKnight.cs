@@ -289,7 +289,7 @@ public class tSlimeKnightLogic : tSlimeCharacterLogic
         }
         else
         {
-            IEnumerable<GameObject> attackVolumes = fGetAttackVolumes();
+            List<GameObject> attackVolumes = fGetAttackVolumes();
             IEnumerable<GameObject> containing = fGetVolumesContaining(attackVolumes, target);
             foreach (GameObject item in containing)
             {

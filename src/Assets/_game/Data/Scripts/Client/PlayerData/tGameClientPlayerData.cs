@@ -250,7 +250,6 @@ public class tGameClientPlayerData
         //if the item isn't there, add it
         if (_item != null)
         {
-            if (count - _item.count >= 0)
             {
                 difference = count - _item.count;
 

@@ -123,7 +123,7 @@ public class tGateManager : MonoBehaviour
 			// Do stuffs..
 			if( offer != null )
 			{
-				fKeyRingTryPurchase( offer, ePurchaseStatus.Success );
+				fKeyRingTryPurchase( offer, ePurchaseStatus.Purchase );
 				
 				// Track the purchase.
 				if( !String.IsNullOrEmpty( offer.CashCost ) )
@@ -142,7 +142,7 @@ public class tGateManager : MonoBehaviour
 	{
 		switch( purchaseStatus )
 		{
-		case ePurchaseStatus.Success:
+		case ePurchaseStatus.Purchase:
 			{
 				iOffer newOffer = tInventoryData.fSTORE_GetOffer( "Key Ring - Gems" );
 				

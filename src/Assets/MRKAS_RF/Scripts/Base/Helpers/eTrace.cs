@@ -1,0 +1,13 @@
+// The trace channels of tTrace.
+namespace Trace
+{
+	public enum eTrace
+	{
+		Facebook,
+		GemRewards,
+		InGame,
+		LevelMap,
+		Player,
+		Store
+	}
+}

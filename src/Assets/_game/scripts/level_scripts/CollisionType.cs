@@ -1,0 +1,5 @@
+public enum CollisionType {
+    Enter,
+    Stay,
+    Exit
+}

@@ -1,0 +1,5 @@
+public enum eGateOperationStatus
+{
+	Pending,
+	Complete
+}

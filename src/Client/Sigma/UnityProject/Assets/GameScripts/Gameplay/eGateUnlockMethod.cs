@@ -1,0 +1,7 @@
+public enum eGateUnlockMethod
+{
+	None,
+	Medals,
+	Keys,
+	KeyRing
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface IInputController
+{
+	tTouch pTouch { get; }
+
+	bool fTouchDetected();
+	Vector3 fTouchScreenPosition();
+}

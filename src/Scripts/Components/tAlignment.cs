@@ -1,0 +1,5 @@
+public enum tAlignment
+{
+	Horizontal,
+	Vertical
+}

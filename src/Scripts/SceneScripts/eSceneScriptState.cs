@@ -1,0 +1,6 @@
+public enum eSceneScriptState
+{
+	Playing,
+	Win,
+	Lose
+}

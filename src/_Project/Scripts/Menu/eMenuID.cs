@@ -1,0 +1,29 @@
+// The menus and popups of tMenuFramework; each names its panel "PanelLoader (<name>)".
+public enum eMenuID
+{
+	None,
+	ActGate,
+	BoostUnlock,
+	BoostsDesc,
+	GateLocked,
+	HelpAndSupport,
+	Level,
+	LevelDetails,
+	LevelLocked,
+	NotEnoughGems,
+	Pause,
+	PowerUpUnlock,
+	Profile,
+	SceneFail,
+	SceneMagicDepleted,
+	SceneWin,
+	SectionGate,
+	Shop,
+	SlotMachine,
+	SpinToken,
+	TempFacebook,
+	TempGameCenter,
+	UnderConstruction_Gate,
+	UnderConstruction_Level,
+	ZCoinDescription
+}

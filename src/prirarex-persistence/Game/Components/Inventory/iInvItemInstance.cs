@@ -1,0 +1,4 @@
+// An item held in the player's inventory (tInventoryData's item instances).
+public interface iInvItemInstance
+{
+}

@@ -1,0 +1,59 @@
+// Stand-in for the game's content server (where tPackageDownloader fetches the manifest's packages by RelativeUrl): an HttpListener on 127.0.0.1 serving files from a folder or from memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+public static class ContentServer
+{
+	// Serves the files of a folder; returns the base URL (the content location).
+	public static string Start(string folder)
+	{
+		return Start(path =>
+		{
+			string file = Path.Combine(folder, path);
+			return File.Exists(file) ? File.ReadAllBytes(file) : null;
+		});
+	}
+
+	// Serves the dictionary's entries (relative path -> bytes), which may be added to later under lock(files).
+	public static string Start(Dictionary<string, byte[]> files)
+	{
+		return Start(path =>
+		{
+			byte[] found;
+			lock (files) return files.TryGetValue(path, out found) ? found : null;
+		});
+	}
+
+	static string Start(Func<string, byte[]> lookup)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		HttpListener listener = new HttpListener();
+		listener.Prefixes.Add("http://127.0.0.1:" + port + "/content/");
+		listener.Start();
+		Task.Run(() => Serve(listener, lookup));
+		return "http://127.0.0.1:" + port + "/content";
+	}
+
+	static async Task Serve(HttpListener listener, Func<string, byte[]> lookup)
+	{
+		while (listener.IsListening)
+		{
+			HttpListenerContext ctx = await listener.GetContextAsync();
+			string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath.Substring("/content/".Length));
+			byte[] body = path.Contains("..") ? null : lookup(path);
+			ctx.Response.StatusCode = body == null ? 404 : 200;
+			ctx.Response.ContentType = "application/octet-stream";
+			body = body ?? new byte[0];
+			ctx.Response.ContentLength64 = body.Length;
+			ctx.Response.OutputStream.Write(body, 0, body.Length);
+			ctx.Response.Close();
+		}
+	}
+}

@@ -1,0 +1,27 @@
+// Stand-in for NGUI 2.x's TweenScale: tweens the local scale from `from` to `to`.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	public Vector3 scale
+	{
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		scale = from * (1f - factor) + to * factor;
+	}
+
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = Begin<TweenScale>(go, duration);
+		comp.from = comp.scale;
+		comp.to = scale;
+		return Finish(comp, duration);
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for NGUI 2.x's UICheckbox: keeps isChecked, toggles on OnClick and sends functionName(bool) to its receiver.
+using UnityEngine;
+
+public class UICheckbox : MonoBehaviour
+{
+	public UISprite checkSprite;
+	public GameObject eventReceiver;
+	public string functionName = "OnActivate";
+	[SerializeField] private bool mChecked = true;
+
+	public bool isChecked
+	{
+		get { return mChecked; }
+		set
+		{
+			bool was = mChecked;
+			mChecked = value;
+			if (checkSprite != null) checkSprite.alpha = value ? 1f : 0f;
+			if (was == value || string.IsNullOrEmpty(functionName)) return;
+			GameObject target = eventReceiver != null ? eventReceiver : gameObject;
+			target.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	void OnClick()
+	{
+		if (enabled) isChecked = !isChecked;
+	}
+}
