@@ -97,9 +97,10 @@ public class tGame : tGameBase
 		tElvoTia.Instance.fInitialize();
 
 		AudioManager = new tAudioManager();
-		PackageDownloader = new tLocalPackageDownloader();
+		PackageDownloader = new tPackageDownloader();
 		GameServer = new tGameServer();
 		GameServer.fInitialize();
+		PackageDownloader.fSetManifest(GameServer.PlayerData.fGetDownloaderManifest());
 		RequestManager = new tRequestManager();
 
 		Player = new tPlayer();
@@ -140,7 +141,7 @@ public class tGame : tGameBase
 		if (MenuFramework == null)
 		{
 			GameObject menuRoot = new GameObject("MenuFramework");
-			DontDestroyOnLoad(menuRoot);
+			menuRoot.transform.parent = transform;
 			MenuFramework = menuRoot.AddComponent<tMenuFramework>();
 		}
 	}
