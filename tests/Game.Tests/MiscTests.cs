@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class MiscTests
+{
+	static void Boot(string dataPath = null)
+	{
+		EngineLoop.Reset();
+		Application.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory().FullName;
+		new GameObject("Game").AddComponent<tGame>();
+		EngineLoop.Step(5);
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	static tTutorialController TutorialController()
+	{
+		tMenuFramework menu = tGame.Instance.MenuFramework;
+		if (menu.TutorialController == null)
+		{
+			GameObject go = new GameObject("TutorialController");
+			menu.TutorialController = go.AddComponent<tTutorialController>();
+			GameObject spawnPoint = new GameObject("SpawnPoint");
+			spawnPoint.transform.parent = go.transform;
+			Set(menu.TutorialController, "mTutorialSpawnPoint", spawnPoint);
+			go.AddComponent<tTutorialData>().mMiniTutorialData = new List<tTutorialData.tMiniTutorialData>();
+		}
+		return menu.TutorialController;
+	}
+
+	static tTutorialPanel PanelPrefab(string name)
+	{
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Tutorials/Panel (" + name + ")");
+		if (prefab.GetComponent<tTutorialPanel>() == null)
+		{
+			prefab.AddComponent<UIPanel>();
+			prefab.AddComponent<tTutorialPanel>().DialogLines = new List<string> { name };
+		}
+		return prefab.GetComponent<tTutorialPanel>();
+	}
+
+	[Fact]
+	public void MenuMiniTutorialShowsOnceAndItsFlagIsKept()
+	{
+		string dataPath = Directory.CreateTempSubdirectory().FullName;
+		Boot(dataPath);
+		PanelPrefab("MiniTutorialSlotMachine01");
+		tTutorialController controller = TutorialController();
+		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
+		EngineLoop.Step(1);
+		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
+		Assert.False(controller.fCurrentTutorialFinished());
+		tGame.Instance.Player.fSave(true);
+
+		Boot(dataPath);
+		PanelPrefab("MiniTutorialSlotMachine01");
+		controller = TutorialController();
+		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
+		EngineLoop.Step(1);
+		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
+		Assert.True(tGame.Instance.Player.fGetFlag("MiniTutorialSlotMachine01"));
+	}
+
+	static tTutorialEvent TutorialEvent(GameObject sequence, string name, tTutorialEvent.eventType type, string text)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = sequence.transform;
+		tTutorialEvent tutorialEvent = go.AddComponent<tTutorialEvent>();
+		tutorialEvent._selectedEventType = type;
+		tutorialEvent._textTutorialName = text;
+		tutorialEvent._promptButtonName = type == tTutorialEvent.eventType.Tap ? "JumpButton" : "";
+		tutorialEvent._promptIndicatorName = tutorialEvent._promptTriggerName = tutorialEvent._customObjectName = "";
+		tutorialEvent._waitTime = 1f;
+		return tutorialEvent;
+	}
+
+	[Fact]
+	public void LevelTutorialSequenceShowsItsPanelAndAdvancesOnItsTriggers()
+	{
+		Boot();
+		PanelPrefab("TutorialJump");
+		tTutorialController controller = TutorialController();
+		GameObject button = new GameObject("JumpButton");
+		button.AddComponent<tTutorialObject>();
+		BoxCollider buttonCollider = button.AddComponent<BoxCollider>();
+		GameObject sequenceObject = new GameObject("TutorialSequence");
+		sequenceObject.SetActive(false);
+		tTutorialSequence sequence = sequenceObject.AddComponent<tTutorialSequence>();
+		sequence._uiRootsNames = new tTutorialSequence.UIRootsNames[0];
+		TutorialEvent(sequenceObject, "Event01", tTutorialEvent.eventType.Tap, "TutorialJump");
+		TutorialEvent(sequenceObject, "Event02", tTutorialEvent.eventType.Wait, "");
+
+		sequenceObject.SetActive(true);
+		EngineLoop.Step(1);
+		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
+		EngineLoop.Step(150);
+		Assert.True(buttonCollider.enabled);
+		Assert.False(sequence.IsComplete);
+
+		UICamera.Click(button);
+		Assert.False(buttonCollider.enabled);
+		EngineLoop.Step(70);
+		Assert.True(sequence.IsComplete);
+		EngineLoop.Step(70);
+		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
+	}
+}
