@@ -110,4 +110,44 @@ public class MiscTests
 		EngineLoop.Step(70);
 		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
 	}
+
+	static UISlider VolumeSliders(out AudioSource music, out UISlider musicSlider)
+	{
+		GameObject musicObject = new GameObject("ThemeMusic");
+		musicObject.tag = "ThemeMusic";
+		music = musicObject.AddComponent<tBackgroundMusic>().audio;
+		GameObject panel = new GameObject("SettingsPanel");
+		panel.SetActive(false);
+		GameObject sfx = new GameObject("SoundFxSlider");
+		sfx.transform.parent = panel.transform;
+		sfx.AddComponent<tSoundFxSlider>().slider = sfx.AddComponent<UISlider>();
+		GameObject bg = new GameObject("MusicSlider");
+		bg.transform.parent = panel.transform;
+		musicSlider = bg.AddComponent<UISlider>();
+		bg.AddComponent<tBackgroundMusicSlider>().slider = musicSlider;
+		panel.SetActive(true);
+		return sfx.GetComponent<UISlider>();
+	}
+
+	[Fact]
+	public void VolumeSlidersSetTheVolumesAndKeepThemAcrossARestart()
+	{
+		string dataPath = Directory.CreateTempSubdirectory().FullName;
+		Boot(dataPath);
+		AudioSource music;
+		UISlider musicSlider;
+		UISlider sfxSlider = VolumeSliders(out music, out musicSlider);
+		sfxSlider.sliderValue = 0.25f;
+		musicSlider.sliderValue = 0.5f;
+		Assert.Equal(0.25f, AudioListener.volume);
+		Assert.Equal(0.5f, music.volume);
+
+		AudioListener.volume = 1f;
+		Boot(dataPath);
+		Assert.Equal(0.25f, AudioListener.volume);
+		sfxSlider = VolumeSliders(out music, out musicSlider);
+		Assert.Equal(0.25f, sfxSlider.sliderValue);
+		Assert.Equal(0.5f, musicSlider.sliderValue);
+		Assert.Equal(0.5f, music.volume);
+	}
 }
