@@ -150,4 +150,64 @@ public class MiscTests
 		Assert.Equal(0.5f, musicSlider.sliderValue);
 		Assert.Equal(0.5f, music.volume);
 	}
+
+	static void GameData()
+	{
+		if (tGameData.Instance == null) new GameObject("GameData").AddComponent<tGameData>().mFontReference_Key = new List<string>();
+	}
+
+	static T Widget<T>(string name, GameObject parent) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	[Fact]
+	public void RewardsOverlayAndTickerShowAnAward()
+	{
+		Boot();
+		GameData();
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		tGenericReward reward = Widget<tGenericReward>("GenericReward", prefabs);
+		reward._textLabel = Widget<UILabel>("Text", reward.gameObject);
+		reward._sprite = Widget<UISprite>("Sprite", reward.gameObject);
+		tRewardsOverlay overlay = Widget<tRewardsOverlay>("RewardsOverlay", prefabs);
+		overlay._rewardPrefab = reward.gameObject;
+		overlay._titleContainer = overlay._unlockedContainer = overlay._container1 = Widget<Transform>("Title", overlay.gameObject).gameObject;
+		overlay._titleLabel = overlay._titleDropLabel = Widget<UILabel>("TitleLabel", overlay._titleContainer);
+		overlay._anchor1 = Widget<Transform>("Anchor1", overlay.gameObject).gameObject;
+		bool completed = false;
+		uint gems = tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("gem");
+		var spawnParams = new tRewardsOverlay.SpawnParams { text = "Gold", rewardData = new RewardData { Gems = 5 }, onComplete = () => completed = true };
+
+		GameObject shown = tRewardsOverlay.SpawnPrefab(overlay.gameObject, new GameObject("Attach"), spawnParams);
+		RewardData.RewardPlayer(tGame.Instance.Player, spawnParams.rewardData);
+		EngineLoop.Step(30);
+		tGenericReward award = shown.GetComponentInChildren<tGenericReward>();
+		Assert.Equal("+5", award._textLabel.text);
+		Assert.Equal(tInventoryData.fGetItemDef("gem").SpriteName, award.Sprite.spriteName);
+		Assert.Equal(gems + 5, tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("gem"));
+		Assert.True(tRewardsOverlay.Exists);
+		EngineLoop.Step(200);
+		Assert.True(completed);
+		Assert.False(tRewardsOverlay.Exists);
+
+		GameObject tickerObject = new GameObject("Ticker");
+		tickerObject.SetActive(false);
+		tTickerController ticker = tickerObject.AddComponent<tTickerController>();
+		UILabel tickerLabel = Widget<UILabel>("Label", tickerObject);
+		TweenAlpha fade = tickerLabel.gameObject.AddComponent<TweenAlpha>();
+		fade.eventReceiver = tickerObject;
+		fade.callWhenFinished = "fOnTweenComplete";
+		Set(ticker, "mUILabel", tickerLabel);
+		Set(ticker, "mTextTweenAlpha", fade);
+		Set(ticker, "mLocMessages", new List<string> { "Ticker_Gift", "Ticker_Spin" });
+		tickerObject.SetActive(true);
+		EngineLoop.Step(1);
+		Assert.Equal("Ticker_Gift", tickerLabel.text);
+		EngineLoop.Step(360);
+		Assert.Equal("Ticker_Spin", tickerLabel.text);
+	}
 }
