@@ -210,4 +210,34 @@ public class MiscTests
 		EngineLoop.Step(360);
 		Assert.Equal("Ticker_Spin", tickerLabel.text);
 	}
+
+	[Fact]
+	public void DemoTitleScreenButtonsLoadTheChosenLevel()
+	{
+		Boot();
+		GameObject title = new GameObject("DemoTitle");
+		title.SetActive(false);
+		tDemoTitleGUI gui = title.AddComponent<tDemoTitleGUI>();
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		gui.globalGUIObject = Widget<tDemoGlobalGUI>("GlobalGUI", prefabs).gameObject;
+		gui.tspCamera = Widget<Camera>("Camera", title).gameObject;
+		gui.tspMusic = gui.snoring1 = gui.snoring2 = gui.snoring3 = title.AddComponent<AudioSource>();
+		gui.ambientAudioTrigger = Widget<tAmbientAudioTrigger>("Ambient", title);
+		gui.backgroundObject = Widget<Transform>("Background", title).gameObject;
+		Widget<Animation>("Sleeping", gui.backgroundObject);
+		gui.spawnerBat = Widget<tSlimeBatSpawner>("Bats", title);
+		gui.fx_z = Widget<ParticleSystem>("Z", title);
+		title.SetActive(true);
+		EngineLoop.Step(200);
+
+		foreach (string button in new[] { "titlePlay", "Act 1", "Prince's Chamber" })
+		{
+			GUI.Click(button);
+			EngineLoop.Step(2);
+		}
+		Assert.NotEqual("1_1", Application.loadedLevelName);
+		EngineLoop.Step(150);
+		Assert.Equal("1_1", Application.loadedLevelName);
+	}
 }
