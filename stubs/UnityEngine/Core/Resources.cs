@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources (UnityEngine): TextAssets from the output's Resources/ folder, blank placeholders for art.
+// Stand-in for Unity's Resources (UnityEngine): TextAssets from the output's Resources/ folder, blank placeholders for art (an untyped load of a shipped blank `.mat` gives a Material).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path) { return Load(path, File.Exists(Path.Combine(Folder, path + ".mat")) ? typeof(Material) : typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string key = systemTypeInstance.FullName + "|" + path;

@@ -140,14 +140,13 @@ public class tGame : tGameBase
 		MenuFramework = (tMenuFramework)FindObjectOfType(typeof(tMenuFramework));
 		if (MenuFramework == null)
 		{
-			GameObject menuRoot = new GameObject("MenuFramework");
-			menuRoot.transform.parent = transform;
-			MenuFramework = menuRoot.AddComponent<tMenuFramework>();
+			MenuFramework = tBootViews.fBuild(transform);
 		}
 	}
 
 	private IEnumerator fShowTitle()
 	{
+		fLog("Start: company logo roll");
 		MenuFramework.fSetCompanyLogoRollEnabled(true);
 		while (!MenuFramework.fCompanyLogoRollFinished())
 		{
@@ -155,6 +154,7 @@ public class tGame : tGameBase
 		}
 		MenuFramework.fSetCompanyLogoRollEnabled(false);
 		MenuFramework.fSetTitleEnabled(true);
+		fLog("Start: title menu");
 	}
 
 	public bool fSignedIn()

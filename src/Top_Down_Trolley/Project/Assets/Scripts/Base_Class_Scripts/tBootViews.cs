@@ -1,0 +1,153 @@
+// The boot scene's views as the inspector wired them, no art: the menu framework, its panels and dialogs, each serialized view field a child object with its component.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class tBootViews
+{
+	private const int cMaxDepth = 4;
+	private const float cLogoRollTime = 2.0f;
+	private const float cTransitionTime = 0.5f;
+
+	private static readonly Dictionary<string, Type> cViews = new Dictionary<string, Type>
+	{
+		{ "interfaceMenu", typeof(tInterfaceMenu) }, { "transitionMenu", typeof(tTransitionPanel) }, { "mTitleMenu", typeof(tTitleMenu) },
+		{ "mPurchaseGemsPanel", typeof(tMiniGemPurchase) }, { "mPurchaseConfirm", typeof(tMiniBoostPurchaseMenu) },
+		{ "mPurchaseConfirmGems", typeof(tMiniBoostPurchaseMenu) }, { "mPurchaseCongratsMenu", typeof(tPurchaseCongratsMenu) },
+		{ "mPurchaseLivesMenu", typeof(tMiniLivesPurchaseMenu) }, { "mMiniKeyRingPanel", typeof(tMiniKeyRingPurchase) },
+		{ "mMiniFriendSelector", typeof(tFriendSelector) }, { "mMiniFacebookRequest", typeof(tMiniFacebookRequest) },
+		{ "mErrorDialog", typeof(tErrorDialog) }, { "mRestorePurchases", typeof(tRestorePurchasesPanel) },
+		{ "mYesNoDialog", typeof(tYesNoDialog) }, { "mInfoDialog", typeof(tYesNoDialog) }, { "mDownloadDialog", typeof(tDownloadDialog) },
+		{ "mCompanyLogoRoll", typeof(tCompanyLogoRoll) }, { "mForceUpdateDialog", typeof(tForceUpdateDialog) },
+		{ "mRateAppDialog", typeof(tYesNoDialog) }, { "mFacebookFirstTimeDialog", typeof(tYesNoDialog) },
+		{ "mFacebookLikeDialog", typeof(tYesNoDialog) }, { "mMagicOptionsDialog", typeof(tMiniLivesPurchaseMenu) }
+	};
+
+	private static readonly Dictionary<eMenuID, Type> cPanels = new Dictionary<eMenuID, Type>
+	{
+		{ eMenuID.ActGate, typeof(tProgressGateLabel) }, { eMenuID.SectionGate, typeof(tProgressGateLabel) },
+		{ eMenuID.BoostUnlock, typeof(tBoostUnlockMenu) }, { eMenuID.BoostsDesc, typeof(tBoostLockedMenu) },
+		{ eMenuID.Level, typeof(tBoostMenuController) }, { eMenuID.LevelDetails, typeof(tLevelPopupScreen) },
+		{ eMenuID.NotEnoughGems, typeof(tMiniGemPurchase) }, { eMenuID.Pause, typeof(tOnPauseScreen) },
+		{ eMenuID.PowerUpUnlock, typeof(tPowerUpUnlockMenu) }, { eMenuID.SceneFail, typeof(tOnFailScreen) },
+		{ eMenuID.SceneMagicDepleted, typeof(tOnMagicDepletedScreen) }, { eMenuID.SceneWin, typeof(menuLevelComplete) },
+		{ eMenuID.Shop, typeof(tStorePanel) }, { eMenuID.SlotMachine, typeof(tSlotMachineController) },
+		{ eMenuID.SpinToken, typeof(tSpinToken) }, { eMenuID.UnderConstruction_Gate, typeof(UnderConstruction) },
+		{ eMenuID.UnderConstruction_Level, typeof(UnderConstruction) }
+	};
+
+	public static tMenuFramework fBuild(Transform parent)
+	{
+		GameObject root = new GameObject("MenuFramework");
+		root.SetActive(false);
+		root.tag = "MenuFramework";
+		root.transform.parent = parent;
+		tMenuFramework framework = root.AddComponent<tMenuFramework>();
+
+		List<GameObject> panels = new List<GameObject>();
+		foreach (eMenuID id in Enum.GetValues(typeof(eMenuID)))
+		{
+			GameObject loader = fChild(root.transform, id.GetPanelLoaderName(), false);
+			Type controller;
+			if (cPanels.TryGetValue(id, out controller))
+			{
+				fWire(fChild(loader.transform, id.ToString(), true).AddComponent(controller), 1);
+			}
+			panels.Add(loader);
+		}
+		fSet(framework, "MenuPanels", panels.ToArray());
+
+		foreach (KeyValuePair<string, Type> view in cViews)
+		{
+			GameObject go = fChild(root.transform, view.Key, view.Key == "transitionMenu");
+			fSet(framework, view.Key, go);
+			fWire(go.AddComponent(view.Value), 1);
+		}
+		fWire(framework, 0);
+
+		TweenAlpha logoRoll = fGet<GameObject>(framework, "mCompanyLogoRoll").AddComponent<TweenAlpha>();
+		logoRoll.duration = cLogoRollTime;
+		logoRoll.eventReceiver = logoRoll.gameObject;
+		logoRoll.callWhenFinished = "fRollFinished";
+
+		GameObject transition = fGet<GameObject>(framework, "transitionMenu");
+		UIButtonTween curtain = transition.AddComponent<UIButtonTween>();
+		curtain.tweenTarget = fChild(transition.transform, "Curtain", true);
+		curtain.tweenTarget.AddComponent<TweenPosition>().duration = cTransitionTime;
+
+		root.SetActive(true);
+		return framework;
+	}
+
+	private static GameObject fChild(Transform parent, string name, bool active)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.SetActive(active);
+		return go;
+	}
+
+	private static void fWire(Component component, int depth)
+	{
+		for (Type type = component.GetType(); type != null && type.Assembly == typeof(tBootViews).Assembly; type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || field.IsNotSerialized || field.IsInitOnly || field.GetValue(component) != null)
+				{
+					continue;
+				}
+				field.SetValue(component, fMake(component.transform, field, depth));
+			}
+		}
+	}
+
+	private static object fMake(Transform parent, FieldInfo field, int depth)
+	{
+		Type type = field.FieldType;
+		if (type == typeof(string))
+		{
+			return string.Empty;
+		}
+		if (type.IsArray)
+		{
+			return Array.CreateInstance(type.GetElementType(), 0);
+		}
+		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+		{
+			return Activator.CreateInstance(type);
+		}
+		bool isView = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(MonoBehaviour) && type != typeof(Component) && type != typeof(Behaviour));
+		if (!isView || depth > cMaxDepth || typeof(tGameBase).IsAssignableFrom(type) || type == typeof(tMenuFramework))
+		{
+			return null;
+		}
+		GameObject go = fChild(parent, field.Name, true);
+		if (type == typeof(GameObject))
+		{
+			return go;
+		}
+		if (type == typeof(Transform))
+		{
+			return go.transform;
+		}
+		Component component = go.AddComponent(type);
+		if (type.Assembly == typeof(tBootViews).Assembly)
+		{
+			fWire(component, depth + 1);
+		}
+		return component;
+	}
+
+	private static T fGet<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
+	private static void fSet(object target, string name, object value)
+	{
+		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+}

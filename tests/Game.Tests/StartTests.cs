@@ -1,0 +1,23 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void BootRollsTheLogoThenShowsTheTitleMenuWithTheManagersJoined()
+	{
+		tGame game = GameBoot.Start(1);
+		Assert.False(game.MenuFramework.fGetTitleEnabled());
+		Assert.False(game.MenuFramework.fCompanyLogoRollFinished());
+
+		EngineLoop.Step(300);
+		Assert.True(game.MenuFramework.fGetTitleEnabled());
+		Assert.Same(game, tGame.Instance);
+		Assert.NotNull(game.Player.PlayerState);
+		Assert.NotNull(game.GameServer);
+		Assert.NotNull(game.LevelMap);
+		Assert.NotNull(game.ProfileManager);
+		Assert.False(game.fSignedIn());
+		Assert.Empty(Debug.Errors);
+	}
+}
