@@ -1,4 +1,4 @@
-// Asks Upsight for a placement's content; no Upsight service runs here, so no content is shown (returns false).
+// Asks Upsight for a placement's content; the answer (shown, dismissed or failed) comes through UpsightManager's events.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,7 +6,7 @@ public static class UpsightHelper
 {
 	public static bool sendContentRequest(string placement, bool showsOverlayImmediately, bool shouldAnimate, Dictionary<string, object> dims = null)
 	{
-		Debug.Log("UpsightHelper: no content for placement " + placement);
-		return false;
+		Upsight.sendContentRequest(placement, showsOverlayImmediately, shouldAnimate, dims);
+		return true;
 	}
 }

@@ -35,7 +35,7 @@ public static class tBootViews
 		{ eMenuID.SceneMagicDepleted, typeof(tOnMagicDepletedScreen) }, { eMenuID.SceneWin, typeof(menuLevelComplete) },
 		{ eMenuID.Shop, typeof(tStorePanel) }, { eMenuID.SlotMachine, typeof(tSlotMachineController) },
 		{ eMenuID.SpinToken, typeof(tSpinToken) }, { eMenuID.UnderConstruction_Gate, typeof(UnderConstruction) },
-		{ eMenuID.UnderConstruction_Level, typeof(UnderConstruction) }
+		{ eMenuID.UnderConstruction_Level, typeof(UnderConstruction) }, { eMenuID.HelpAndSupport, typeof(tSettingsPanel) }
 	};
 
 	public static tMenuFramework fBuild(Transform parent)
@@ -77,8 +77,34 @@ public static class tBootViews
 		curtain.tweenTarget = fChild(transition.transform, "Curtain", true);
 		curtain.tweenTarget.AddComponent<TweenPosition>().duration = cTransitionTime;
 
+		GameObject title = fGet<GameObject>(framework, "mTitleMenu");
+		fButton(title, "Play", title, "fPlayGame");
+		fButton(title, "Facebook", root, "fLoginToFacebook");
+		fMenuButton(title, "Store", framework, eMenuID.Shop);
+		fMenuButton(fGet<GameObject>(framework, "interfaceMenu"), "Settings", framework, eMenuID.HelpAndSupport);
+		foreach (tYesNoDialog dialog in root.GetComponentsInChildren<tYesNoDialog>(true))
+		{
+			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "Yes", dialog.gameObject, "fOnYes");
+			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "No", dialog.gameObject, "fOnNo");
+		}
+
 		root.SetActive(true);
 		return framework;
+	}
+
+	private static void fButton(GameObject parent, string name, GameObject target, string function)
+	{
+		UIButtonMessage message = fChild(parent.transform, name, true).AddComponent<UIButtonMessage>();
+		message.target = target;
+		message.functionName = function;
+	}
+
+	private static void fMenuButton(GameObject parent, string name, tMenuFramework framework, eMenuID id)
+	{
+		tButtonMenuChange button = fChild(parent.transform, name, true).AddComponent<tButtonMenuChange>();
+		button.menuFramework = framework;
+		button.nextMenuID = id;
+		button.enablePopupMenu = true;
 	}
 
 	private static GameObject fChild(Transform parent, string name, bool active)
