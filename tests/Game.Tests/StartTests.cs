@@ -20,4 +20,19 @@ public class StartTests
 		Assert.False(game.fSignedIn());
 		Assert.Empty(Debug.Errors);
 	}
+
+	[Fact]
+	public void PlayDecliningFacebookSignsInPastUpsightAndLoadsTheFirstLevel()
+	{
+		tGame game = GameBoot.Start(300);
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(60);
+		Assert.True(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
+
+		UICamera.Click(GameObject.Find("No"));
+		EngineLoop.Step(120);
+		Assert.True(game.fSignedIn());
+		Assert.Equal("1_0", Application.loadedLevelName);
+		Assert.Empty(Debug.Errors);
+	}
 }

@@ -40,6 +40,10 @@ public static class tBootViews
 
 	public static tMenuFramework fBuild(Transform parent)
 	{
+		GameObject gameData = fChild(parent, "GameData", false);
+		fWire(gameData.AddComponent<tGameData>(), 0);
+		gameData.SetActive(true);
+
 		GameObject root = new GameObject("MenuFramework");
 		root.SetActive(false);
 		root.tag = "MenuFramework";
@@ -81,7 +85,9 @@ public static class tBootViews
 		fButton(title, "Play", title, "fPlayGame");
 		fButton(title, "Facebook", root, "fLoginToFacebook");
 		fMenuButton(title, "Store", framework, eMenuID.Shop);
-		fMenuButton(fGet<GameObject>(framework, "interfaceMenu"), "Settings", framework, eMenuID.HelpAndSupport);
+		GameObject interfaceMenu = fGet<GameObject>(framework, "interfaceMenu");
+		fMenuButton(interfaceMenu, "Settings", framework, eMenuID.HelpAndSupport);
+		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
 		foreach (tYesNoDialog dialog in root.GetComponentsInChildren<tYesNoDialog>(true))
 		{
 			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "Yes", dialog.gameObject, "fOnYes");
