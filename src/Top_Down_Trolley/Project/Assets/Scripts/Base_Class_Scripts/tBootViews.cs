@@ -42,6 +42,7 @@ public static class tBootViews
 	{
 		GameObject gameData = fChild(parent, "GameData", false);
 		fWire(gameData.AddComponent<tGameData>(), 0);
+		fWire(gameData.AddComponent<tTutorialData>(), 0);
 		gameData.SetActive(true);
 
 		GameObject root = new GameObject("MenuFramework");
@@ -88,6 +89,7 @@ public static class tBootViews
 		GameObject interfaceMenu = fGet<GameObject>(framework, "interfaceMenu");
 		fMenuButton(interfaceMenu, "Settings", framework, eMenuID.HelpAndSupport);
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
+		fGet<UISlider>(root.GetComponentsInChildren<tSlotMachineController>(true)[0], "mLeverSlider").sliderValue = 0f;
 		foreach (tYesNoDialog dialog in root.GetComponentsInChildren<tYesNoDialog>(true))
 		{
 			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "Yes", dialog.gameObject, "fOnYes");
