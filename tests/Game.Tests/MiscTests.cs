@@ -1,15 +1,15 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class MiscTests
 {
-	static void Boot(string dataPath = null)
+	static void Restart()
 	{
+		string dataPath = Application.persistentDataPath;
 		EngineLoop.Reset();
-		Application.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory().FullName;
+		Application.persistentDataPath = dataPath;
 		new GameObject("Game").AddComponent<tGame>();
 		EngineLoop.Step(5);
 	}
@@ -17,21 +17,6 @@ public class MiscTests
 	static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	static tTutorialController TutorialController()
-	{
-		tMenuFramework menu = tGame.Instance.MenuFramework;
-		if (menu.TutorialController == null)
-		{
-			GameObject go = new GameObject("TutorialController");
-			menu.TutorialController = go.AddComponent<tTutorialController>();
-			GameObject spawnPoint = new GameObject("SpawnPoint");
-			spawnPoint.transform.parent = go.transform;
-			Set(menu.TutorialController, "mTutorialSpawnPoint", spawnPoint);
-			go.AddComponent<tTutorialData>().mMiniTutorialData = new List<tTutorialData.tMiniTutorialData>();
-		}
-		return menu.TutorialController;
 	}
 
 	static tTutorialPanel PanelPrefab(string name)
@@ -48,23 +33,23 @@ public class MiscTests
 	[Fact]
 	public void MenuMiniTutorialShowsOnceAndItsFlagIsKept()
 	{
-		string dataPath = Directory.CreateTempSubdirectory().FullName;
-		Boot(dataPath);
+		GameBoot.Start(5);
 		PanelPrefab("MiniTutorialSlotMachine01");
-		tTutorialController controller = TutorialController();
+		tTutorialController controller = tGame.Instance.MenuFramework.TutorialController;
 		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
 		EngineLoop.Step(1);
 		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
 		Assert.False(controller.fCurrentTutorialFinished());
 		tGame.Instance.Player.fSave(true);
 
-		Boot(dataPath);
+		Restart();
 		PanelPrefab("MiniTutorialSlotMachine01");
-		controller = TutorialController();
+		controller = tGame.Instance.MenuFramework.TutorialController;
 		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
 		EngineLoop.Step(1);
 		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
 		Assert.True(tGame.Instance.Player.fGetFlag("MiniTutorialSlotMachine01"));
+		Assert.Empty(Debug.Errors);
 	}
 
 	static tTutorialEvent TutorialEvent(GameObject sequence, string name, tTutorialEvent.eventType type, string text)
@@ -83,9 +68,9 @@ public class MiscTests
 	[Fact]
 	public void LevelTutorialSequenceShowsItsPanelAndAdvancesOnItsTriggers()
 	{
-		Boot();
+		GameBoot.Start(5);
 		PanelPrefab("TutorialJump");
-		tTutorialController controller = TutorialController();
+		tTutorialController controller = tGame.Instance.MenuFramework.TutorialController;
 		GameObject button = new GameObject("JumpButton");
 		button.AddComponent<tTutorialObject>();
 		BoxCollider buttonCollider = button.AddComponent<BoxCollider>();
@@ -109,6 +94,7 @@ public class MiscTests
 		Assert.True(sequence.IsComplete);
 		EngineLoop.Step(70);
 		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
+		Assert.Empty(Debug.Errors);
 	}
 
 	static UISlider VolumeSliders(out AudioSource music, out UISlider musicSlider)
@@ -132,8 +118,7 @@ public class MiscTests
 	[Fact]
 	public void VolumeSlidersSetTheVolumesAndKeepThemAcrossARestart()
 	{
-		string dataPath = Directory.CreateTempSubdirectory().FullName;
-		Boot(dataPath);
+		GameBoot.Start(5);
 		AudioSource music;
 		UISlider musicSlider;
 		UISlider sfxSlider = VolumeSliders(out music, out musicSlider);
@@ -141,9 +126,10 @@ public class MiscTests
 		musicSlider.sliderValue = 0.5f;
 		Assert.Equal(0.25f, AudioListener.volume);
 		Assert.Equal(0.5f, music.volume);
+		Assert.Empty(Debug.Errors);
 
 		AudioListener.volume = 1f;
-		Boot(dataPath);
+		Restart();
 		Assert.Equal(0.25f, AudioListener.volume);
 		sfxSlider = VolumeSliders(out music, out musicSlider);
 		Assert.Equal(0.25f, sfxSlider.sliderValue);
@@ -151,23 +137,22 @@ public class MiscTests
 		Assert.Equal(0.5f, music.volume);
 	}
 
-	static void GameData()
+	static GameObject Child(string name, GameObject parent)
 	{
-		if (tGameData.Instance == null) new GameObject("GameData").AddComponent<tGameData>().mFontReference_Key = new List<string>();
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
 	}
 
 	static T Widget<T>(string name, GameObject parent) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
+		return Child(name, parent).AddComponent<T>();
 	}
 
 	[Fact]
 	public void RewardsOverlayAndTickerShowAnAward()
 	{
-		Boot();
-		GameData();
+		GameBoot.Start(5);
 		GameObject prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 		tGenericReward reward = Widget<tGenericReward>("GenericReward", prefabs);
@@ -175,9 +160,9 @@ public class MiscTests
 		reward._sprite = Widget<UISprite>("Sprite", reward.gameObject);
 		tRewardsOverlay overlay = Widget<tRewardsOverlay>("RewardsOverlay", prefabs);
 		overlay._rewardPrefab = reward.gameObject;
-		overlay._titleContainer = overlay._unlockedContainer = overlay._container1 = Widget<Transform>("Title", overlay.gameObject).gameObject;
+		overlay._titleContainer = overlay._unlockedContainer = overlay._container1 = Child("Title", overlay.gameObject);
 		overlay._titleLabel = overlay._titleDropLabel = Widget<UILabel>("TitleLabel", overlay._titleContainer);
-		overlay._anchor1 = Widget<Transform>("Anchor1", overlay.gameObject).gameObject;
+		overlay._anchor1 = Child("Anchor1", overlay.gameObject);
 		bool completed = false;
 		uint gems = tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("gem");
 		var spawnParams = new tRewardsOverlay.SpawnParams { text = "Gold", rewardData = new RewardData { Gems = 5 }, onComplete = () => completed = true };
@@ -209,12 +194,13 @@ public class MiscTests
 		Assert.Equal("Ticker_Gift", tickerLabel.text);
 		EngineLoop.Step(360);
 		Assert.Equal("Ticker_Spin", tickerLabel.text);
+		Assert.Empty(Debug.Errors);
 	}
 
 	[Fact]
 	public void DemoTitleScreenButtonsLoadTheChosenLevel()
 	{
-		Boot();
+		GameBoot.Start(5);
 		GameObject title = new GameObject("DemoTitle");
 		title.SetActive(false);
 		tDemoTitleGUI gui = title.AddComponent<tDemoTitleGUI>();
@@ -224,7 +210,7 @@ public class MiscTests
 		gui.tspCamera = Widget<Camera>("Camera", title).gameObject;
 		gui.tspMusic = gui.snoring1 = gui.snoring2 = gui.snoring3 = title.AddComponent<AudioSource>();
 		gui.ambientAudioTrigger = Widget<tAmbientAudioTrigger>("Ambient", title);
-		gui.backgroundObject = Widget<Transform>("Background", title).gameObject;
+		gui.backgroundObject = Child("Background", title);
 		Widget<Animation>("Sleeping", gui.backgroundObject);
 		gui.spawnerBat = Widget<tSlimeBatSpawner>("Bats", title);
 		gui.fx_z = Widget<ParticleSystem>("Z", title);
@@ -239,5 +225,6 @@ public class MiscTests
 		Assert.NotEqual("1_1", Application.loadedLevelName);
 		EngineLoop.Step(150);
 		Assert.Equal("1_1", Application.loadedLevelName);
+		Assert.Empty(Debug.Errors);
 	}
 }
