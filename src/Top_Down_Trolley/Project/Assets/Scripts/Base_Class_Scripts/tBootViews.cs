@@ -43,6 +43,9 @@ public static class tBootViews
 		GameObject gameData = fChild(parent, "GameData", false);
 		fWire(gameData.AddComponent<tGameData>(), 0);
 		fWire(gameData.AddComponent<tTutorialData>(), 0);
+		DownloadTipsData tips = gameData.GetComponent<tGameData>().mDownloadTipsData;
+		fGet<List<string>>(tips, "mTipLocKeys").Add("Download_Tip");
+		fGet<List<string>>(tips, "mArtSpriteNames").Add("Download_Art");
 		gameData.SetActive(true);
 
 		GameObject root = new GameObject("MenuFramework");
