@@ -44,6 +44,7 @@ namespace UnityEngine
 		{
 			if (!newParent) newParent = null;
 			if (newParent == parentTf) return;
+			for (Transform t = newParent; t != null; t = t.parentTf) if (t == this) return;
 			Vector3 p = position; Quaternion r = rotation; Vector3 s = lossyScale;
 			bool wasActive = go.activeInHierarchy;
 			if (parentTf != null) parentTf.children.Remove(this);
