@@ -1,3 +1,4 @@
+// J5: enemies take the prince's hits and die; props react to him; the health rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,22 +71,16 @@ public class EnemyTests
 		return prince;
 	}
 
-	static tSlimeGruntLogic Slime()
-	{
-		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
-		go.SetActive(false);
-		var slime = go.AddComponent<tSlimeGruntLogic>();
-		foreach (var f in new[] { "mDetectVolumes", "mAttackVolumes", "mWeaponVolumes" }) Set(slime, f, new List<GameObject>());
-		go.SetActive(true);
-		return slime;
-	}
-
 	[Fact]
 	public void SlimeHitThreeTimesByTheSpinningPrinceDies()
 	{
 		Boot();
 		var prince = Prince();
-		var slime = Slime();
+		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
+		go.SetActive(false);
+		var slime = go.AddComponent<tSlimeGruntLogic>();
+		foreach (var f in new[] { "mDetectVolumes", "mAttackVolumes", "mWeaponVolumes" }) Set(slime, f, new List<GameObject>());
+		go.SetActive(true);
 		int errors = Debug.ErrorCount;
 		prince.fEquipSword(true);
 		EngineLoop.Step(5);
@@ -94,5 +89,99 @@ public class EnemyTests
 		EngineLoop.Step(90);
 		Assert.True(slime == null);
 		Assert.Equal(errors, Debug.ErrorCount);
+	}
+
+	[Fact]
+	public void BreakableStruckByTheSpinningPrinceBreaksIntoItsShards()
+	{
+		Boot();
+		var prince = Prince();
+		var prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		var broken = Child(prefabs, "broken");
+		Child(broken, "shard", typeof(Rigidbody), typeof(MeshRenderer)).rigidbody.isKinematic = true;
+		var crate = new GameObject("crate", typeof(BoxCollider));
+		crate.SetActive(false);
+		crate.transform.position = new Vector3(2, 0, 0);
+		var intact = Child(crate, "intact");
+		var breakable = crate.AddComponent<tBreakable>();
+		Set(breakable, "mIntactState", intact);
+		Set(breakable, "mBrokenStatePrefab", broken);
+		crate.SetActive(true);
+		int errors = Debug.ErrorCount;
+		prince.fEquipSword(true);
+		EngineLoop.Step(2);
+		prince.AttackRoot.transform.Find("AttackVolume").SendMessage("OnTriggerEnter", crate.collider);
+		EngineLoop.Step(1);
+		Assert.True(intact == null);
+		Assert.False(crate.collider.enabled);
+		Assert.False(crate.GetComponentInChildren<Rigidbody>().isKinematic);
+		EngineLoop.Step(150);
+		Assert.Equal(0, crate.transform.childCount);
+		Assert.Equal(errors, Debug.ErrorCount);
+	}
+
+	[Fact]
+	public void BounceSurfaceLaunchesThePrinceAlongItsUp()
+	{
+		Boot();
+		var prince = Prince();
+		var pad = new GameObject("pad", typeof(BoxCollider)).AddComponent<tBounceSurface>();
+		pad.transform.rotation = Quaternion.Euler(0, 0, -90);
+		pad.mBounceStrength = 20;
+		EngineLoop.Step(1);
+		pad.SendMessage("OnCollisionEnter", new Collision { collider = prince.GetComponentInChildren<PlayerCollider>().collider });
+		Assert.True(prince.IsFalling);
+		Assert.True(Vector3.Distance(new Vector3(20, 0, 0), prince.fGetPrinceVelocity()) < 0.01f);
+	}
+
+	[Fact]
+	public void SlimeLeverPullsOnlyOnceTheSpinningPrinceHasPoppedItsSlime()
+	{
+		Boot();
+		var prince = Prince();
+		var slime = new GameObject("leverSlime", typeof(SphereCollider)).AddComponent<tSlimeTemp>();
+		slime.mEnabled = true;
+		var lever = new GameObject("lever", typeof(BoxCollider), typeof(AudioSource), typeof(Animation)).AddComponent<tLeverController>();
+		lever.IsSlimeLever = true;
+		lever.slimeTemp = slime;
+		lever.LeverAnims = lever.animation;
+		int pulls = 0;
+		lever.OnLeverPull += (s, e) => pulls++;
+		EngineLoop.Step(1);
+		lever.OnPress(true);
+		slime.SendMessage("OnTriggerEnter", prince.GetComponentInChildren<PlayerCollider>().collider);
+		lever.OnPress(true);
+		Assert.Equal(0, pulls);
+		prince.fEquipSword(true);
+		slime.SendMessage("OnTriggerEnter", prince.GetComponentInChildren<PlayerCollider>().collider);
+		lever.OnPress(true);
+		lever.OnPress(true);
+		EngineLoop.Step(1);
+		Assert.Equal(1, pulls);
+		Assert.False(lever.collider.enabled);
+	}
+
+	class HealthMessages : MonoBehaviour
+	{
+		public List<string> Got = new List<string>();
+		void fOnHealthLoss(tAttackContext c) { Got.Add("loss"); }
+		void fOnHealthZero(tAttackContext c) { Got.Add("zero"); }
+		void fOnHealthGain(tAttackContext c) { Got.Add("gain"); }
+		void fOnHealthFull(tAttackContext c) { Got.Add("full"); }
+	}
+
+	[Fact]
+	public void DemimortalHealthStopsAtOneAndHealingToFullSaysSo()
+	{
+		Boot();
+		var go = new GameObject("knight", typeof(HealthMessages));
+		var health = go.AddComponent<tHealthLogic>();
+		Set(health, "mMortality", tHealthLogic.tMortality.cDemimortal);
+		go.SendMessage(tHealthLogic.cOnHurtMessage, new tHealthLogic.tHurtContext(null, 5));
+		Assert.Equal(1u, health.fGetHealth());
+		go.SendMessage(tHealthLogic.cOnHealMessage, new tHealthLogic.tHealContext(null, 5));
+		Assert.Equal(3u, health.fGetHealth());
+		Assert.Equal(new[] { "loss", "gain", "full" }, go.GetComponent<HealthMessages>().Got);
 	}
 }
