@@ -1,22 +1,12 @@
 // J5: enemies take the prince's hits and die; props react to him; the health rules.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class EnemyTests
 {
-	static void Boot()
-	{
-		EngineLoop.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "en" + Guid.NewGuid());
-		Directory.CreateDirectory(Application.persistentDataPath);
-		new GameObject("Game").AddComponent<tGame>();
-		EngineLoop.Step(2);
-	}
-
 	static void Set(object o, string field, object value)
 	{
 		for (Type t = o.GetType(); t != null; t = t.BaseType)
@@ -74,7 +64,7 @@ public class EnemyTests
 	[Fact]
 	public void SlimeHitThreeTimesByTheSpinningPrinceDies()
 	{
-		Boot();
+		GameBoot.Start(2);
 		var prince = Prince();
 		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
 		go.SetActive(false);
@@ -94,7 +84,7 @@ public class EnemyTests
 	[Fact]
 	public void BreakableStruckByTheSpinningPrinceBreaksIntoItsShards()
 	{
-		Boot();
+		GameBoot.Start(2);
 		var prince = Prince();
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
@@ -124,7 +114,7 @@ public class EnemyTests
 	[Fact]
 	public void BounceSurfaceLaunchesThePrinceAlongItsUp()
 	{
-		Boot();
+		GameBoot.Start(2);
 		var prince = Prince();
 		var pad = new GameObject("pad", typeof(BoxCollider)).AddComponent<tBounceSurface>();
 		pad.transform.rotation = Quaternion.Euler(0, 0, -90);
@@ -138,7 +128,7 @@ public class EnemyTests
 	[Fact]
 	public void SlimeLeverPullsOnlyOnceTheSpinningPrinceHasPoppedItsSlime()
 	{
-		Boot();
+		GameBoot.Start(2);
 		var prince = Prince();
 		var slime = new GameObject("leverSlime", typeof(SphereCollider)).AddComponent<tSlimeTemp>();
 		slime.mEnabled = true;
@@ -174,7 +164,7 @@ public class EnemyTests
 	[Fact]
 	public void DemimortalHealthStopsAtOneAndHealingToFullSaysSo()
 	{
-		Boot();
+		GameBoot.Start(2);
 		var go = new GameObject("knight", typeof(HealthMessages));
 		var health = go.AddComponent<tHealthLogic>();
 		Set(health, "mMortality", tHealthLogic.tMortality.cDemimortal);
