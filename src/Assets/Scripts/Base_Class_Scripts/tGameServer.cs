@@ -1,10 +1,18 @@
-// The game server client: keeps the local player data; with no server reachable it answers "not signed in".
+// The game server client: signs in to the game's server (stubs/GameServer), keeps the player's data saved locally and synced
+// with the server (soft sync of the changes, hard sync taking the server's state), buys offers with gems, refreshes the
+// content manifest and asks for friends' progress.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
 
 public class tGameServer
 {
+	private const string cTitleAccountIdKey = "tGameServer.TitleAccountId";
+	private const string cPasswordKey = "tGameServer.Password";
+	private const string cNotSignedInKey = "Error_Request_NotSignedIn";
+
 	public event Action OnSoftSyncComplete = delegate { };
 	public event Action OnHardSyncComplete = delegate { };
 
@@ -12,30 +20,45 @@ public class tGameServer
 
 	private string mFacebookId;
 	private string mFacebookToken;
+	private string mToken;
+	private bool mAccountChanged;
+	private bool mHardSyncNeeded;
+	private bool mHardSyncTriggered;
+	private bool mHardSyncing;
+	private tSyncObject mHardSyncState;
 
 	public void fInitialize()
 	{
 		if (PlayerData == null)
 		{
-			PlayerData = new tGameClientPlayerData(0);
+			PlayerData = new tGameClientPlayerData(long.Parse(PlayerPrefs.GetString(cTitleAccountIdKey, "0")));
 		}
 	}
 
 	public void fHackReset()
 	{
+		mToken = null;
 	}
 
 	public void fHackRestart()
 	{
+		if (mAccountChanged)
+		{
+			mAccountChanged = false;
+			tGame.Instance.Player.fLoad();
+		}
 	}
 
 	public void fHackRemoveUserData()
 	{
+		mToken = null;
+		PlayerPrefs.DeleteKey(cPasswordKey);
+		PlayerPrefs.Save();
 	}
 
 	public bool fSignedIn()
 	{
-		return false;
+		return mToken != null;
 	}
 
 	public ulong fGetTitleAccountIdUnsigned()
@@ -51,51 +74,108 @@ public class tGameServer
 
 	public bool fCanAuthenticate()
 	{
-		return false;
+		return Application.internetReachability != NetworkReachability.NotReachable;
 	}
 
 	public void fStartAuthentication()
 	{
+		tUserAuth auth = new tUserAuth
+		{
+			titleAccountId = PlayerData.fGetTitleAccountId(),
+			password = PlayerPrefs.GetString(cPasswordKey, string.Empty),
+			facebookId = mFacebookId,
+			facebookToken = mFacebookToken,
+			version = tGame.Instance.fGetClientVersion()
+		};
+		JsonNode reply = fReply(GameServer.Instance.SignIn(JSONSerializer.Serialize(auth)), new tResponseArgs());
+		if (reply == null)
+		{
+			return;
+		}
+		auth = JSONSerializer.Deserialize<tUserAuth>(reply.ToJsonString());
+		PlayerPrefs.SetString(cTitleAccountIdKey, auth.titleAccountId.ToString());
+		PlayerPrefs.SetString(cPasswordKey, auth.password);
+		PlayerPrefs.Save();
+		PlayerData.fSetTitleAccountIdIfCurrently0(auth.titleAccountId);
+		if (PlayerData.fGetTitleAccountId() != auth.titleAccountId)
+		{
+			PlayerData = new tGameClientPlayerData(auth.titleAccountId);
+			mAccountChanged = true;
+		}
+		mToken = auth.token;
+		PlayerData.fSetCatalogs(JSONSerializer.Deserialize<List<tStoreCatalogResponseArgs.tServerCatalog>>(GameServer.Instance.Catalog()));
 	}
 
 	public bool fAuthenticated()
 	{
-		return false;
+		return mToken != null;
 	}
 
 	public void fSoftSyncGameSave()
 	{
-		PlayerData.fSave();
+		if (mToken == null)
+		{
+			PlayerData.fSave();
+		}
+		else
+		{
+			PlayerData.fSaveForSync();
+			tSyncObject syncObject = PlayerData.fGetSoftSyncObject(PlayerData.fGetTitleAccountId());
+			tSyncRequest request = new tSyncRequest { JsonHash = PlayerData.fGetSyncHash(syncObject), SyncObject = syncObject };
+			JsonNode reply = fReply(GameServer.Instance.Sync(mToken, JSONSerializer.Serialize(request)), new tResponseArgs());
+			if (reply != null && (bool)reply["accepted"])
+			{
+				PlayerData.fSoftSyncSuccessful();
+			}
+			mHardSyncNeeded = reply != null && !(bool)reply["accepted"];
+		}
 		OnSoftSyncComplete();
 	}
 
 	public bool fHardSyncNeeded()
 	{
-		return false;
+		return mHardSyncNeeded;
 	}
 
 	public void fHardSyncGo()
 	{
+		mHardSyncNeeded = false;
+		mHardSyncTriggered = true;
+		mHardSyncing = true;
+		JsonNode reply = fReply(GameServer.Instance.Load(mToken), new tResponseArgs());
+		mHardSyncState = (reply == null) ? null : JSONSerializer.Deserialize<tSyncObject>(reply.ToJsonString());
+		mHardSyncing = false;
 		OnHardSyncComplete();
 	}
 
 	public bool fHardSyncTriggered()
 	{
-		return false;
+		return mHardSyncTriggered;
 	}
 
 	public bool fCurrentlyHardSyncing()
 	{
-		return false;
+		return mHardSyncing;
 	}
 
 	public void fFinalizeHardSync()
 	{
+		if (mHardSyncState != null)
+		{
+			PlayerData.fSetServerState(mHardSyncState);
+			PlayerData.fSave();
+		}
+		mHardSyncState = null;
+		mHardSyncTriggered = false;
 	}
 
 	public void fSaveAndSync()
 	{
-		PlayerData.fSave();
+		fSoftSyncGameSave();
+		if (mHardSyncNeeded)
+		{
+			fHardSyncGo();
+		}
 	}
 
 	public void fDeleteLocalData()
@@ -106,6 +186,7 @@ public class tGameServer
 	public void fLevelProgressUnlockModify(int actId, int groupId, int levelId)
 	{
 		PlayerData.fSetLevelProgressUnlock(actId, groupId, levelId);
+		PlayerData.fSave();
 	}
 
 	public void fLevelProgressScoreModify(int levelIndex, int score, int medal)
@@ -120,6 +201,7 @@ public class tGameServer
 		scores[levelIndex] = score;
 		medals[levelIndex] = medal;
 		PlayerData.fSetLevelProgressScores(scores.ToArray(), medals.ToArray());
+		PlayerData.fSave();
 	}
 
 	public void fLevelProgressReset()
@@ -127,16 +209,19 @@ public class tGameServer
 		int count = PlayerData.fLevelProgressScores().Count();
 		PlayerData.fSetLevelProgressUnlock(0, 0, 0);
 		PlayerData.fSetLevelProgressScores(new int[count], Enumerable.Repeat((int)tLevelStats.tMedal.cNone, count).ToArray());
+		PlayerData.fSave();
 	}
 
 	public void fFlagDataReset()
 	{
 		PlayerData.fClearFlags();
+		PlayerData.fSave();
 	}
 
 	public void fFlagDataSet(string flagName, bool value, Action<tResponseArgs> onResponse)
 	{
 		PlayerData.fSetFlag(flagName, value);
+		PlayerData.fSave();
 		if (onResponse != null)
 		{
 			onResponse(new tResponseArgs());
@@ -146,42 +231,80 @@ public class tGameServer
 	public void fPlayerStatsMagicModify(float magic)
 	{
 		PlayerData.fSetCurrentMagic(magic);
+		PlayerData.fSave();
 	}
 
 	public void fInventoryItemsReset()
 	{
 		PlayerData.fClearInventory();
 		PlayerData.fClearTimers();
+		PlayerData.fSave();
 	}
 
 	public void fPurchaseOfferWithGems(iOffer offer, Action<tResponseArgs> onResponse)
 	{
-		Dictionary<string, tItem> items = PlayerData.fInventoryItems();
 		tPurchaseResponseArgs response = new tPurchaseResponseArgs(null, offer);
-
-		tItem gems;
-		if (items.TryGetValue(tInventoryData.cGemId, out gems))
+		long itemId = tInventoryData.fGetItemDef(offer.InventoryItemId).ServerId;
+		JsonNode reply = fReply(GameServer.Instance.Purchase(mToken, offer.OfferId, tInventoryData.fGetItemDef(tInventoryData.cGemId).ServerId, itemId), response);
+		if (reply != null)
 		{
-			response.ExpectedGemTotal = (uint)gems.count;
+			response.ExpectedGemTotal = (uint)reply["gems"];
+			response.Items = new List<tPurchaseResponseArgs.tPurchasedItem>
+			{
+				new tPurchaseResponseArgs.tPurchasedItem { definitionId = itemId, count = (int)reply["count"] }
+			};
 		}
-
-		tItem owned;
-		int count = (items.TryGetValue(offer.InventoryItemId, out owned) ? owned.count : 0) + (int)offer.Count;
-		response.Items = new List<tPurchaseResponseArgs.tPurchasedItem>
-		{
-			new tPurchaseResponseArgs.tPurchasedItem { definitionId = tInventoryData.fGetItemDef(offer.InventoryItemId).ServerId, count = count }
-		};
 		onResponse(response);
+		if (response.Succeeded)
+		{
+			fSaveAndSync();
+		}
 	}
 
 	public void fRefreshContentManifest(Action<tRefreshContentManifestResponseArgs> onResponse)
 	{
-		onResponse(new tRefreshContentManifestResponseArgs());
+		tRefreshContentManifestResponseArgs response = new tRefreshContentManifestResponseArgs();
+		JsonNode reply = fReply(GameServer.Instance.Manifest(), response);
+		if (reply != null)
+		{
+			PlayerData.fSetManifest(JSONSerializer.Deserialize<tContentManifest>(reply.ToJsonString()));
+		}
+		onResponse(response);
 	}
 
 	public void fProfileRequest(Action<tResponseArgs> onResponse)
 	{
-		onResponse(new tProfileResponseArgs());
+		string[] friendIds = tGame.Instance.Player.FacebookProfile.fGetFriends().Select(friend => friend.fGetId()).ToArray();
+		tResponseArgs failed = new tResponseArgs();
+		JsonNode reply = fReply(GameServer.Instance.Profiles(mToken, JSONSerializer.Serialize(friendIds)), failed);
+		if (reply == null)
+		{
+			onResponse(failed);
+			return;
+		}
+		List<tPlayerData> players = reply.AsArray().Select(profile => fPlayerData((string)profile["facebookId"], JSONSerializer.Deserialize<tSyncObject>(profile["save"].ToJsonString()))).ToList();
+		onResponse(new tProfileResponseArgs(players[0], players.Skip(1)));
+	}
+
+	private tPlayerData fPlayerData(string facebookId, tSyncObject save)
+	{
+		int[] scores = save.levelStats.OrderBy(stat => stat.index).Select(stat => stat.score).ToArray();
+		Func<tLevelStats.tMedal, int> medals = medal => save.levelStats.Count(stat => stat.medal == (int)medal);
+		return new tPlayerData(facebookId, new tProgressionData((tLevelStats.tActId)save.progress.unlockedAct, (tLevelStats.tLevelId)save.progress.unlockedLevel, scores.Sum(),
+			new tMedalData(medals(tLevelStats.tMedal.cBronze), medals(tLevelStats.tMedal.cSilver), medals(tLevelStats.tMedal.cGold), medals(tLevelStats.tMedal.cPlatinum)), scores));
+	}
+
+	// The server's answer, or null with the response set failed when it answers an error.
+	private JsonNode fReply(string json, tResponseArgs response)
+	{
+		JsonNode reply = JsonNode.Parse(json);
+		if (reply is JsonObject && reply["error"] != null)
+		{
+			tGame.fWarning("tGameServer - the server refused: " + reply["error"]);
+			response.fSetFailed((string)reply["error"]);
+			return null;
+		}
+		return reply;
 	}
 
 	public class tResponseArgs
@@ -288,9 +411,10 @@ public class tGameServer
 
 	public class tProfileResponseArgs : tResponseArgs
 	{
-		public tProfileResponseArgs()
+		public tProfileResponseArgs(tPlayerData player, IEnumerable<tPlayerData> friends)
 		{
-			Friends = new List<tPlayerData>();
+			Player = player;
+			Friends = friends.ToList();
 		}
 
 		public IEnumerable<tPlayerData> Friends { get; private set; }

@@ -789,10 +789,7 @@ public class tGameClientPlayerData
         mGameState.currentSaveCount = mGameState.currentSaveCount + 1;
         int saveCount = mGameState.currentSaveCount;
 
-        if (mGameState.deltaState == null)
-        {
-            mGameState.deltaState = mGameState.playerState.fClone();
-        }
+        mGameState.deltaState = mGameState.playerState.fClone();
 
         fSaveDataToFile(fileId, saveCount);
     }
