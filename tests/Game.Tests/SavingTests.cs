@@ -1,0 +1,122 @@
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class SavingTests
+{
+	static void Boot(string folder)
+	{
+		EngineLoop.Reset();
+		Application.persistentDataPath = folder;
+		new GameObject("Game").AddComponent<tGame>();
+		EngineLoop.Step(5);
+	}
+
+	static string NewFolder()
+	{
+		return Path.Combine(Path.GetTempPath(), "SavingTests", Path.GetRandomFileName());
+	}
+
+	static void SignIn()
+	{
+		tGame.Instance.fSignIn();
+		EngineLoop.Step(5);
+		Assert.True(tGame.Instance.GameServer.fSignedIn());
+	}
+
+	static void WinLevel(int score, tLevelStats.tMedal medal)
+	{
+		Application.LoadLevel("1_1");
+		EngineLoop.Step(1);
+		tGame.Instance.Player.fLevelWin(score, medal, eScoreGoals.None);
+	}
+
+	[Fact]
+	public void ProgressInventoryAndFlagsSurviveARestart()
+	{
+		string folder = NewFolder();
+		Boot(folder);
+		SignIn();
+		uint spins = tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("spin");
+		WinLevel(1234, tLevelStats.tMedal.cGold);
+		tGame.Instance.Player.fSetFlag("seenIntro", true);
+		tGame.Instance.Player.PlayerState.Inventory.fAddItem("spin", 2);
+
+		Boot(folder);
+		tPlayer player = tGame.Instance.Player;
+		Assert.Equal(1234, player.fLevelScore(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_1));
+		Assert.Equal(tLevelStats.tMedal.cGold, player.fLevelMedal(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_1));
+		Assert.True(player.fGetFlag("seenIntro"));
+		Assert.Equal(spins + 2, player.PlayerState.Inventory.fGetItemCount("spin"));
+	}
+
+	[Fact]
+	public void GemPurchaseTakesTheGemsAndGivesTheItemAndIsRefusedWhenTooFew()
+	{
+		Boot(NewFolder());
+		tInventoryData inventory = tGame.Instance.Player.PlayerState.Inventory;
+		inventory.fAddItem("gem", 60 - inventory.fSTORE_GemCount());
+		SignIn();
+
+		tGameServer.tPurchaseResponseArgs bought = null;
+		inventory.fSTORE_PurchaseOffer("Key Ring - Gems", args => bought = args);
+		Assert.True(bought.Succeeded);
+		Assert.Equal(10u, inventory.fSTORE_GemCount());
+		Assert.Equal(1u, inventory.fGetItemCount("keyRing"));
+
+		inventory.fSTORE_PurchaseOffer("Key Ring - Gems", args => bought = args);
+		Assert.False(bought.Succeeded);
+		Assert.Equal(10u, inventory.fSTORE_GemCount());
+		Assert.Equal(1u, inventory.fGetItemCount("keyRing"));
+	}
+
+	[Fact]
+	public void HardSyncReplacesTheLocalStateWithTheServers()
+	{
+		string folder = NewFolder();
+		Boot(folder);
+		SignIn();
+		WinLevel(777, tLevelStats.tMedal.cSilver);
+		tGame.Instance.GameServer.fDeleteLocalData();
+
+		Boot(folder);
+		Assert.Equal(0, tGame.Instance.Player.fLevelScore(0));
+		SignIn();
+		Assert.True(tGame.Instance.GameServer.fHardSyncTriggered());
+		tGame.Instance.fLoadScene("LevelMap");
+		EngineLoop.Step(30);
+		Assert.Equal(777, tGame.Instance.Player.fLevelScore(0));
+		Assert.Equal(tLevelStats.tMedal.cSilver, tGame.Instance.Player.fLevelMedal(0));
+	}
+
+	[Fact]
+	public void ElvoTiaCreatesTheUserOnA404AndLoadsItsData()
+	{
+		Boot(NewFolder());
+		PlayerPrefs.SetString("tElvoTia.Host", ElvoTiaServer.Start());
+		string loaded = null;
+		tElvoTiaEvents.fOnGameDataLoadSuccess += (data, size) => loaded = data;
+		tElvoTia.Instance.fInitialize();
+
+		tElvoTia.Instance.fGetUserInfo(tGame.Instance);
+		Wait(() => tElvoTia.State == tElvoTia.tElvoTiaState.GameDataLoadComplete);
+		Assert.Null(loaded);
+
+		tElvoTia.Instance.fGameDataSave("{\"gems\":5}", tGame.Instance);
+		Wait(() => tElvoTia.State == tElvoTia.tElvoTiaState.GameDataSaveComplete);
+		tElvoTia.Instance.fGetUserInfo(tGame.Instance);
+		Wait(() => loaded != null);
+		Assert.Equal("{\"gems\":5}", loaded);
+	}
+
+	static void Wait(System.Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++)
+		{
+			EngineLoop.Step(1);
+			Thread.Sleep(10);
+		}
+		Assert.True(done());
+	}
+}
