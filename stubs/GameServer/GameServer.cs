@@ -1,6 +1,6 @@
 // Stand-in for the game's own server that tGameServer talks to: accounts and sign-in, the synced save, the store catalog
 // from the game's offer table, gem purchases against the synced gems (cash ones answer unpaid), the content manifest and
-// friends' progress. In-process, on JSON strings; it keeps its accounts in a file in the data folder, so a restart finds them.
+// friends' progress. In-process, on JSON strings; it keeps its accounts in a file, so a restart of the program finds them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,16 +20,10 @@ public class GameServer
 	// The content manifest (tContentManifest JSON) the server hands out; the game's shipped one unless set.
 	public string ContentManifest = ((TextAsset)Resources.Load("Tables/Manifest", typeof(TextAsset))).text;
 
-	// The server of this machine's data folder (a test's fresh folder meets a fresh server).
+	// The one server of this machine: it keeps its accounts in the data folder of its first use.
 	public static GameServer Instance
 	{
-		get
-		{
-			string file = Path.Combine(Application.persistentDataPath, "GameServer.json");
-			if (sInstance == null || sInstance.mFile != file)
-				sInstance = new GameServer(file);
-			return sInstance;
-		}
+		get { return sInstance ?? (sInstance = new GameServer(Path.Combine(Application.persistentDataPath, "GameServer.json"))); }
 	}
 
 	GameServer(string file)

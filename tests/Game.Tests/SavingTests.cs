@@ -18,9 +18,10 @@ public class SavingTests
 		return Path.Combine(Path.GetTempPath(), "SavingTests", Path.GetRandomFileName());
 	}
 
-	static void SignIn()
+	static void SignIn(string facebookId = null)
 	{
-		tGame.Instance.fSignIn();
+		AuthenticationProcess process = NetworkProcess.CreateProcess<AuthenticationProcess>(tGame.Instance.gameObject);
+		tGame.Instance.StartCoroutine(process.RunCoroutine(new AuthenticationProcessParams { FacebookId = facebookId, FacebookToken = "token" }));
 		EngineLoop.Step(5);
 		Assert.True(tGame.Instance.GameServer.fSignedIn());
 	}
@@ -39,9 +40,9 @@ public class SavingTests
 		Boot(folder);
 		SignIn();
 		uint spins = tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("spin");
-		WinLevel(1234, tLevelStats.tMedal.cGold);
 		tGame.Instance.Player.fSetFlag("seenIntro", true);
 		tGame.Instance.Player.PlayerState.Inventory.fAddItem("spin", 2);
+		WinLevel(1234, tLevelStats.tMedal.cGold);
 
 		Boot(folder);
 		tPlayer player = tGame.Instance.Player;
@@ -74,15 +75,14 @@ public class SavingTests
 	[Fact]
 	public void HardSyncReplacesTheLocalStateWithTheServers()
 	{
-		string folder = NewFolder();
-		Boot(folder);
-		SignIn();
+		string facebookId = Path.GetRandomFileName();
+		Boot(NewFolder());
+		SignIn(facebookId);
 		WinLevel(777, tLevelStats.tMedal.cSilver);
-		tGame.Instance.GameServer.fDeleteLocalData();
 
-		Boot(folder);
-		Assert.Equal(0, tGame.Instance.Player.fLevelScore(0));
-		SignIn();
+		Boot(NewFolder());
+		WinLevel(100, tLevelStats.tMedal.cBronze);
+		SignIn(facebookId);
 		Assert.True(tGame.Instance.GameServer.fHardSyncTriggered());
 		tGame.Instance.fLoadScene("LevelMap");
 		EngineLoop.Step(30);
