@@ -5,17 +5,12 @@ using Xunit;
 
 public class SavingTests
 {
-	static void Boot(string folder)
+	static void Restart(string folder)
 	{
 		EngineLoop.Reset();
 		Application.persistentDataPath = folder;
 		new GameObject("Game").AddComponent<tGame>();
 		EngineLoop.Step(5);
-	}
-
-	static string NewFolder()
-	{
-		return Path.Combine(Path.GetTempPath(), "SavingTests", Path.GetRandomFileName());
 	}
 
 	static void SignIn(string facebookId = null)
@@ -36,15 +31,15 @@ public class SavingTests
 	[Fact]
 	public void ProgressInventoryAndFlagsSurviveARestart()
 	{
-		string folder = NewFolder();
-		Boot(folder);
+		GameBoot.Start(5);
+		string folder = Application.persistentDataPath;
 		SignIn();
 		uint spins = tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("spin");
 		tGame.Instance.Player.fSetFlag("seenIntro", true);
 		tGame.Instance.Player.PlayerState.Inventory.fAddItem("spin", 2);
 		WinLevel(1234, tLevelStats.tMedal.cGold);
 
-		Boot(folder);
+		Restart(folder);
 		tPlayer player = tGame.Instance.Player;
 		Assert.Equal(1234, player.fLevelScore(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_1));
 		Assert.Equal(tLevelStats.tMedal.cGold, player.fLevelMedal(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_1));
@@ -55,7 +50,7 @@ public class SavingTests
 	[Fact]
 	public void GemPurchaseTakesTheGemsAndGivesTheItemAndIsRefusedWhenTooFew()
 	{
-		Boot(NewFolder());
+		GameBoot.Start(5);
 		tInventoryData inventory = tGame.Instance.Player.PlayerState.Inventory;
 		inventory.fAddItem("gem", 60 - inventory.fSTORE_GemCount());
 		SignIn();
@@ -76,11 +71,11 @@ public class SavingTests
 	public void HardSyncReplacesTheLocalStateWithTheServers()
 	{
 		string facebookId = Path.GetRandomFileName();
-		Boot(NewFolder());
+		GameBoot.Start(5);
 		SignIn(facebookId);
 		WinLevel(777, tLevelStats.tMedal.cSilver);
 
-		Boot(NewFolder());
+		GameBoot.Start(5);
 		WinLevel(100, tLevelStats.tMedal.cBronze);
 		SignIn(facebookId);
 		Assert.True(tGame.Instance.GameServer.fHardSyncTriggered());
@@ -93,14 +88,16 @@ public class SavingTests
 	[Fact]
 	public void ElvoTiaCreatesTheUserOnA404AndLoadsItsData()
 	{
-		Boot(NewFolder());
+		GameBoot.Start(5);
 		PlayerPrefs.SetString("tElvoTia.Host", ElvoTiaServer.Start());
+		bool created = false;
 		string loaded = null;
+		tElvoTiaEvents.fOnAccountCreateSuccess += () => created = true;
 		tElvoTiaEvents.fOnGameDataLoadSuccess += (data, size) => loaded = data;
-		tElvoTia.Instance.fInitialize();
 
 		tElvoTia.Instance.fGetUserInfo(tGame.Instance);
 		Wait(() => tElvoTia.State == tElvoTia.tElvoTiaState.GameDataLoadComplete);
+		Assert.True(created);
 		Assert.Null(loaded);
 
 		tElvoTia.Instance.fGameDataSave("{\"gems\":5}", tGame.Instance);
