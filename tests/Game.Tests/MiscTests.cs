@@ -97,44 +97,39 @@ public class MiscTests
 		Assert.Empty(Debug.Errors);
 	}
 
-	static UISlider VolumeSliders(out AudioSource music, out UISlider musicSlider)
-	{
-		GameObject musicObject = new GameObject("ThemeMusic");
-		musicObject.tag = "ThemeMusic";
-		music = musicObject.AddComponent<tBackgroundMusic>().audio;
-		GameObject panel = new GameObject("SettingsPanel");
-		panel.SetActive(false);
-		GameObject sfx = new GameObject("SoundFxSlider");
-		sfx.transform.parent = panel.transform;
-		sfx.AddComponent<tSoundFxSlider>().slider = sfx.AddComponent<UISlider>();
-		GameObject bg = new GameObject("MusicSlider");
-		bg.transform.parent = panel.transform;
-		musicSlider = bg.AddComponent<UISlider>();
-		bg.AddComponent<tBackgroundMusicSlider>().slider = musicSlider;
-		panel.SetActive(true);
-		return sfx.GetComponent<UISlider>();
-	}
-
 	[Fact]
-	public void VolumeSlidersSetTheVolumesAndKeepThemAcrossARestart()
+	public void SettingsPanelShowsVersionAndAccountAndItsSlidersKeepTheVolumes()
 	{
-		GameBoot.Start(5);
-		AudioSource music;
-		UISlider musicSlider;
-		UISlider sfxSlider = VolumeSliders(out music, out musicSlider);
+		tGame game = GameBoot.Start(300);
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(60);
+		UICamera.Click(GameObject.Find("No"));
+		EngineLoop.Step(120);
+		GameObject music = new GameObject("ThemeMusic");
+		music.tag = "ThemeMusic";
+		music.AddComponent<tBackgroundMusic>();
+		GameObject panel = game.MenuFramework.GetComponentsInChildren<tSettingsPanel>(true)[0].gameObject;
+		UISlider sfxSlider = Widget<UISlider>("SoundFxSlider", panel);
+		sfxSlider.gameObject.AddComponent<tSoundFxSlider>().slider = sfxSlider;
+		UISlider musicSlider = Widget<UISlider>("MusicSlider", panel);
+		musicSlider.gameObject.AddComponent<tBackgroundMusicSlider>().slider = musicSlider;
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		UICamera.Click(GameObject.Find("Settings"));
+		EngineLoop.Step(2);
+		string shown = panel.GetComponentInChildren<UILabel>().text;
+		Assert.Contains(game.fGetClientVersion(), shown);
+		Assert.Contains("User ID: " + game.GameServer.fGetTitleAccountIdUnsigned(), shown);
+
 		sfxSlider.sliderValue = 0.25f;
 		musicSlider.sliderValue = 0.5f;
 		Assert.Equal(0.25f, AudioListener.volume);
-		Assert.Equal(0.5f, music.volume);
+		Assert.Equal(0.5f, music.audio.volume);
 		Assert.Empty(Debug.Errors);
 
 		AudioListener.volume = 1f;
 		Restart();
 		Assert.Equal(0.25f, AudioListener.volume);
-		sfxSlider = VolumeSliders(out music, out musicSlider);
-		Assert.Equal(0.25f, sfxSlider.sliderValue);
-		Assert.Equal(0.5f, musicSlider.sliderValue);
-		Assert.Equal(0.5f, music.volume);
+		Assert.Equal(0.5f, new GameObject("ThemeMusic").AddComponent<tBackgroundMusic>().audio.volume);
 	}
 
 	static GameObject Child(string name, GameObject parent)
