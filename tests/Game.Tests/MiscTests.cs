@@ -40,7 +40,6 @@ public class MiscTests
 		EngineLoop.Step(1);
 		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
 		Assert.False(controller.fCurrentTutorialFinished());
-		tGame.Instance.Player.fSave(true);
 
 		Restart();
 		PanelPrefab("MiniTutorialSlotMachine01");
