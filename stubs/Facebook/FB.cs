@@ -1,4 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (FB, FBResult era): a sign-in service; nobody is logged in unless a test's own call logs a user in.
+// Test hooks: friends and incoming app requests a test puts in, and a record of the app requests and feeds sent.
 using System;
 using System.Collections.Generic;
 using Facebook;
@@ -27,6 +28,9 @@ public static class FB
 	const string cNotLoggedIn = "not logged in";
 
 	public static readonly Dictionary<string, string> TestFriends = new Dictionary<string, string>();
+	public static readonly List<Dictionary<string, object>> TestIncomingRequests = new List<Dictionary<string, object>>();
+	public static readonly List<Dictionary<string, object>> SentAppRequests = new List<Dictionary<string, object>>();
+	public static readonly List<Dictionary<string, object>> SentFeeds = new List<Dictionary<string, object>>();
 	static string sUserName;
 	static int sNextId;
 
@@ -41,6 +45,15 @@ public static class FB
 		UserId = userId;
 		AccessToken = accessToken;
 		sUserName = userName;
+	}
+
+	public static void TestReset()
+	{
+		Logout();
+		TestFriends.Clear();
+		TestIncomingRequests.Clear();
+		SentAppRequests.Clear();
+		SentFeeds.Clear();
 	}
 
 	public static void Init(Action onInitComplete)
@@ -67,12 +80,18 @@ public static class FB
 
 	public static void AppRequest(string message, string[] to = null, string data = "", string title = "", FacebookDelegate callback = null)
 	{
-		Answer(callback, IsLoggedIn ? new Dictionary<string, object> { { "request", NewId() }, { "to", to ?? new string[0] } } : null);
+		Dictionary<string, object> sent = IsLoggedIn ? new Dictionary<string, object> { { "request", NewId() }, { "to", to ?? new string[0] } } : null;
+		if (sent != null)
+			SentAppRequests.Add(new Dictionary<string, object>(sent) { { "message", message }, { "data", data }, { "title", title } });
+		Answer(callback, sent);
 	}
 
 	public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "", FacebookDelegate callback = null)
 	{
-		Answer(callback, IsLoggedIn ? new Dictionary<string, object> { { "id", NewId() } } : null);
+		Dictionary<string, object> posted = IsLoggedIn ? new Dictionary<string, object> { { "id", NewId() } } : null;
+		if (posted != null)
+			SentFeeds.Add(new Dictionary<string, object>(posted) { { "name", linkName }, { "description", linkDescription }, { "picture", picture } });
+		Answer(callback, posted);
 	}
 
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
@@ -86,7 +105,7 @@ public static class FB
 		string id = path[0] == "me" ? UserId : path[0];
 		object answer = null;
 		if (method == HttpMethod.DELETE)
-			answer = true;
+			answer = TestIncomingRequests.RemoveAll(request => (string)request["id"] == path[0]) > 0 ? (object)true : null;
 		else if (method == HttpMethod.GET && path.Length == 1 && (id == UserId || TestFriends.ContainsKey(id)))
 			answer = User(id);
 		else if (method == HttpMethod.GET && path.Length == 2 && id == UserId && path[1] == "friends")
@@ -97,7 +116,7 @@ public static class FB
 			answer = new Dictionary<string, object> { { "data", friends } };
 		}
 		else if (method == HttpMethod.GET && path.Length == 2 && id == UserId && path[1] == "apprequests")
-			answer = new Dictionary<string, object> { { "data", new List<object>() } };
+			answer = new Dictionary<string, object> { { "data", new List<object>(TestIncomingRequests) } };
 		if (callback != null)
 			callback(answer == null ? new FBResult("", "unsupported query: " + query) : new FBResult(MiniJSON.Json.Serialize(answer), null));
 	}

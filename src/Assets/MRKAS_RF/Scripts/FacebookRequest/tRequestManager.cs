@@ -1,18 +1,29 @@
-// The Facebook request manager: holds received requests and their listeners; sent requests are written to the trace log.
+// The Facebook request manager: sends wall posts and app requests (through the friend selector), refreshes the received ones and tells its listeners.
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using Trace;
+using System.Linq;
+using UnityEngine;
 
-public class tRequestManager
+public class tRequestManager : iFriendSelectorNotify
 {
+	private const float cRefreshSeconds = 60.0f;
+
 	private readonly List<iRequest> mRequests = new List<iRequest>();
 	private readonly List<iRequestNotify> mNotifies = new List<iRequestNotify>();
 	private readonly HashSet<string> mBlacklist = new HashSet<string>();
 	private string mWallPostTitle;
+	private string mWallPostDescription;
+	private string mWallPostImage;
+	private eRequestType mSelectorRequestType;
+	private Func<string> mSelectorData;
+	private Action<bool, string[]> mSelectorOnSent;
 
 	public tRequestManager()
 	{
 		AllowRefresh = true;
+		tFacebook.OnLogoutHandlers += fOnLogout;
+		tGame.Instance.StartCoroutine(fRefreshRoutine());
 	}
 
 	public bool AllowRefresh { get; set; }
@@ -25,6 +36,8 @@ public class tRequestManager
 	public void fWallPostSetPending(string title, string description, string imageFile)
 	{
 		mWallPostTitle = title;
+		mWallPostDescription = description;
+		mWallPostImage = imageFile;
 	}
 
 	public void fWallPostClearPending()
@@ -34,14 +47,13 @@ public class tRequestManager
 
 	public void fSendWallPost()
 	{
-		tTrace.Log(eTrace.Facebook, "fSendWallPost: " + mWallPostTitle);
 		fBlacklist(eRequestType.WallPost, "0");
-		fWallPostClearPending();
+		FB.Feed(linkName: mWallPostTitle, linkDescription: mWallPostDescription, picture: mWallPostImage, callback: result => fWallPostClearPending());
 	}
 
 	public void fSendInvite()
 	{
-		tTrace.Log(eTrace.Facebook, "fSendInvite");
+		fShowSelector(eRequestType.Invite, eFriendSearchType.AppNotInstalled, null, tInviteRequest.fSerialize, null);
 	}
 
 	public bool fBlacklisted(eRequestType requestType, string playerId)
@@ -51,31 +63,22 @@ public class tRequestManager
 
 	public void fSendGateKeyAsk(tLevelStats.tActId actId, tLevelStats.tGroupId groupId, Func<tProfile, bool> filter)
 	{
-		tTrace.Log(eTrace.Facebook, "fSendGateKeyAsk: " + actId + " " + groupId);
+		fShowSelector(eRequestType.GateKeyAsk, eFriendSearchType.All, filter, () => tGateKeyAskRequest.fSerialize(actId, groupId), null);
 	}
 
 	public void fSendGateKeyAnswer(tLevelStats.tActId actId, tLevelStats.tGroupId groupId, string[] recipientIds)
 	{
-		tTrace.Log(eTrace.Facebook, "fSendGateKeyAnswer: " + actId + " " + groupId + " to " + string.Join(",", recipientIds));
-		foreach (string recipientId in recipientIds)
-		{
-			fBlacklist(eRequestType.GateKeyAnswer, recipientId);
-		}
+		fAppRequest(eRequestType.GateKeyAnswer, recipientIds, tGateKeyAnswerRequest.fSerialize(actId, groupId), null);
 	}
 
 	public void fSendMagicAsk(int count)
 	{
-		tTrace.Log(eTrace.Facebook, "fSendMagicAsk: " + count);
+		fShowSelector(eRequestType.MagicAsk, eFriendSearchType.All, profile => !fBlacklisted(eRequestType.MagicAsk, profile.Player.Id), fMagicAskSerialize, null);
 	}
 
 	public void fSendMagicAsk(int count, string[] recipientIds, Action<bool> onSent)
 	{
-		tTrace.Log(eTrace.Facebook, "fSendMagicAsk: " + count + " to " + string.Join(",", recipientIds));
-		foreach (string recipientId in recipientIds)
-		{
-			fBlacklist(eRequestType.MagicAsk, recipientId);
-		}
-		onSent(true);
+		fAppRequest(eRequestType.MagicAsk, recipientIds, fMagicAskSerialize(), (success, ids) => onSent(success));
 	}
 
 	public void fNotifyAdd(iRequestNotify notify)
@@ -91,23 +94,171 @@ public class tRequestManager
 
 	public void fRequestsAccept(List<iRequest> requests, Action<List<iRequest>> onDeleted)
 	{
+		int waiting = requests.Count;
 		foreach (iRequest request in requests)
 		{
 			request.fAccept();
-			mRequests.Remove(request);
-			foreach (iRequestNotify notify in mNotifies.ToArray())
+			fRemove(request, (failed, requestId) =>
 			{
-				notify.fOnRequestRemoved(request.FacebookRequest.RequestId);
-			}
+				if (--waiting == 0)
+				{
+					onDeleted(requests);
+				}
+			});
 		}
-		onDeleted(requests);
+
+		if (requests.Count == 0)
+		{
+			onDeleted(requests);
+		}
 	}
 
 	public bool fValidate()
 	{
-		mRequests.RemoveAll(request => !request.fValidate());
+		foreach (iRequest request in mRequests.Where(request => !request.fValidate()).ToList())
+		{
+			fRemove(request, null);
+		}
 		tGame.Instance.Player.fSave();
 		return true;
+	}
+
+	void iFriendSelectorNotify.fOnSend(IEnumerable<tProfile> profiles)
+	{
+		List<tProfile> recipients = profiles.ToList();
+		if (recipients.Count == 0)
+		{
+			return;
+		}
+		eRequestType requestType = mSelectorRequestType;
+		string data = mSelectorData();
+		Action<bool, string[]> onSent = mSelectorOnSent;
+		Action send = () => fAppRequest(requestType, recipients.Select(profile => profile.Player.Id).ToArray(), data, onSent);
+
+		tMenuFramework menu = tGame.Instance.MenuFramework;
+		menu.fShowMiniFacebookRequest(true);
+		tMiniFacebookRequest confirm = menu.fMiniFacebookRequest();
+		if (confirm == null)
+		{
+			send();
+			return;
+		}
+		confirm.fSetRecipients(send, requestType, recipients.Select(profile => profile.FullName).ToList());
+	}
+
+	private void fShowSelector(eRequestType requestType, eFriendSearchType searchType, Func<tProfile, bool> validator, Func<string> data, Action<bool, string[]> onSent)
+	{
+		mSelectorRequestType = requestType;
+		mSelectorData = data;
+		mSelectorOnSent = onSent;
+
+		tMenuFramework menu = tGame.Instance.MenuFramework;
+		menu.fShowMiniFriendSelector(true);
+		tFriendSelector selector = menu.fMiniFriendSelector();
+		selector.fSetTitle(tRequestHelper.fLocalizeTitle(requestType), requestType);
+		selector.fSetFriendSearchType(searchType);
+		selector.fSetValidator(validator);
+		selector.fNotifyAdd(this);
+	}
+
+	private void fAppRequest(eRequestType requestType, string[] recipientIds, string data, Action<bool, string[]> onSent)
+	{
+		FB.AppRequest(tRequestHelper.fLocalizeMessage(requestType), recipientIds, data, tRequestHelper.fLocalizeTitle(requestType), result =>
+		{
+			bool success = string.IsNullOrEmpty(result.Error);
+			if (success)
+			{
+				foreach (string recipientId in recipientIds)
+				{
+					fBlacklist(requestType, recipientId);
+				}
+			}
+			if (onSent != null)
+			{
+				onSent(success, recipientIds);
+			}
+		});
+	}
+
+	private string fMagicAskSerialize()
+	{
+		return MiniJSON.Json.Serialize(new Dictionary<string, object> { { "RequestType", eRequestType.MagicAsk.ToString() } });
+	}
+
+	private IEnumerator fRefreshRoutine()
+	{
+		while (true)
+		{
+			if (AllowRefresh && tGame.Instance.fSignedIn() && tFacebook.fIsSessionValid())
+			{
+				fRefresh();
+				yield return new WaitForSeconds(cRefreshSeconds);
+			}
+			yield return null;
+		}
+	}
+
+	private void fRefresh()
+	{
+		FB.API(tFacebookHelper.fRequestUrlBuild(new string[] { tFacebookHelper.cTokenMe, tFacebookHelper.cTokenAppRequests }), Facebook.HttpMethod.GET, result =>
+		{
+			Dictionary<string, object> answer = string.IsNullOrEmpty(result.Error) ? MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object> : null;
+			if (answer == null)
+			{
+				return;
+			}
+
+			mRequests.Clear();
+			foreach (Dictionary<string, object> requestData in (List<object>)answer[tFacebookHelper.cTokenData])
+			{
+				iRequest request = fDeserialize(tFacebookHelper.fFacebookRequestDeserialize(requestData, requestData), requestData);
+				if (request != null && request.AutoAccept)
+				{
+					request.fAccept();
+					tFacebookHelper.fRequestDelete(request.FacebookRequest.RequestId);
+				}
+				else if (request != null)
+				{
+					mRequests.Add(request);
+				}
+			}
+
+			foreach (iRequestNotify notify in mNotifies.ToArray())
+			{
+				notify.fOnRequestsRefreshed(mRequests);
+			}
+		});
+	}
+
+	private iRequest fDeserialize(tFacebookRequest facebookRequest, Dictionary<string, object> requestData)
+	{
+		switch (facebookRequest.RequestType)
+		{
+			case eRequestType.Challenge: return tChallengeRequest.fDeserialize(facebookRequest, requestData);
+			case eRequestType.GateKeyAsk: return tGateKeyAskRequest.fDeserialize(facebookRequest, requestData);
+			case eRequestType.GateKeyAnswer: return tGateKeyAnswerRequest.fDeserialize(facebookRequest, requestData);
+			case eRequestType.Invite: return tInviteRequest.fDeserialize(facebookRequest, requestData);
+			default: return null;
+		}
+	}
+
+	private void fRemove(iRequest request, Action<bool, string> onDeleted)
+	{
+		mRequests.Remove(request);
+		tFacebookHelper.fRequestDelete(request.FacebookRequest.RequestId, onDeleted);
+		foreach (iRequestNotify notify in mNotifies.ToArray())
+		{
+			notify.fOnRequestRemoved(request.FacebookRequest.RequestId);
+		}
+	}
+
+	private void fOnLogout()
+	{
+		mRequests.Clear();
+		foreach (iRequestNotify notify in mNotifies.ToArray())
+		{
+			notify.fOnRequestsRefreshed(mRequests);
+		}
 	}
 
 	private void fBlacklist(eRequestType requestType, string playerId)
