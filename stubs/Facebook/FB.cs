@@ -28,6 +28,7 @@ public static class FB
 	const string cNotLoggedIn = "not logged in";
 
 	public static readonly Dictionary<string, string> TestFriends = new Dictionary<string, string>();
+	public static readonly HashSet<string> TestFriendsWithoutApp = new HashSet<string>();
 	public static readonly List<Dictionary<string, object>> TestIncomingRequests = new List<Dictionary<string, object>>();
 	public static readonly List<Dictionary<string, object>> SentAppRequests = new List<Dictionary<string, object>>();
 	public static readonly List<Dictionary<string, object>> SentFeeds = new List<Dictionary<string, object>>();
@@ -51,6 +52,7 @@ public static class FB
 	{
 		Logout();
 		TestFriends.Clear();
+		TestFriendsWithoutApp.Clear();
 		TestIncomingRequests.Clear();
 		SentAppRequests.Clear();
 		SentFeeds.Clear();
@@ -124,11 +126,13 @@ public static class FB
 	static Dictionary<string, object> User(string id)
 	{
 		Dictionary<string, object> picture = new Dictionary<string, object> { { "url", "" }, { "is_silhouette", true } };
-		return new Dictionary<string, object> {
+		Dictionary<string, object> user = new Dictionary<string, object> {
 			{ "id", id },
 			{ "name", id == UserId ? sUserName : TestFriends[id] },
-			{ "picture", new Dictionary<string, object> { { "data", picture } } },
-			{ "installed", true } };
+			{ "picture", new Dictionary<string, object> { { "data", picture } } } };
+		if (!TestFriendsWithoutApp.Contains(id))
+			user["installed"] = true;
+		return user;
 	}
 
 	static string NewId()

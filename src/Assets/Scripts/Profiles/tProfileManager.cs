@@ -198,7 +198,7 @@ public class tProfileManager : MonoBehaviour
 			friendFbProfiles = Enumerable.Empty<tFacebookProfile>();
 		}
 
-		tPlayerData player = (args == null) ? tPlayerHelper.fCreateFromPlayerProgress() : args.Player;
+		tPlayerData player = (args == null || args.Player == null) ? tPlayerHelper.fCreateFromPlayerProgress() : args.Player;
 
 		fProfileBuild(
 					  player,
