@@ -38,9 +38,10 @@ public class SocialTests
 	}
 
 	// The title's Play with a user logged in by the test: the first-time dialog's yes logs the game in and signs in.
-	static tGame BootLoggedIn()
+	static tGame BootLoggedIn(params string[] friendsWithoutApp)
 	{
 		tGame game = Boot();
+		FB.TestFriendsWithoutApp.UnionWith(friendsWithoutApp);
 		FB.TestFriends["201"] = "Alice Smith";
 		FB.TestFriends["202"] = "Alan Jones";
 		FB.TestFriends["203"] = "Bob Brown";
@@ -62,14 +63,14 @@ public class SocialTests
 		checkbox.gameObject.AddComponent<BoxCollider>();
 		checkbox.eventReceiver = entry.gameObject;
 		checkbox.functionName = "fOnActivate";
+		entry.gameObject.SetActive(false);
 		return entry.gameObject;
 	}
 
 	[Fact]
 	public void InviteButtonListsAndSearchesFriendsWithoutTheAppAndSendsTheInvite()
 	{
-		FB.TestFriendsWithoutApp.UnionWith(new[] { "201", "202", "203" });
-		tGame game = BootLoggedIn();
+		tGame game = BootLoggedIn("201", "202", "203");
 		game.MenuFramework.fSetInterfaceEnabled(true);
 		tFriendSelector selector = View(game, "mMiniFriendSelector").GetComponent<tFriendSelector>();
 		typeof(tFriendSelector).GetField("mPrefabFriendContainer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(selector, FriendPrefab());

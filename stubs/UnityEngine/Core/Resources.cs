@@ -49,7 +49,7 @@ namespace UnityEngine
 				return go;
 			}
 			if (type.IsAbstract || typeof(Component).IsAssignableFrom(type)) return null;
-			Object o = type == typeof(Texture2D) ? new Texture2D(2, 2) : type == typeof(Material) ? new Material((Shader)null) : (Object)Activator.CreateInstance(type, true);
+			Object o = type == typeof(Texture2D) ? new Texture2D(2, 2) : type == typeof(Material) ? new Material((Shader)null) { mainTexture = new Texture2D(2, 2) { name = name } } : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
 		}
