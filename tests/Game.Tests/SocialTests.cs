@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -38,10 +39,8 @@ public class SocialTests
 	}
 
 	// The title's Play with a user logged in by the test: the first-time dialog's yes logs the game in and signs in.
-	static tGame BootLoggedIn(params string[] friendsWithoutApp)
+	static tGame PlayLoggedIn(tGame game)
 	{
-		tGame game = Boot();
-		FB.TestFriendsWithoutApp.UnionWith(friendsWithoutApp);
 		FB.TestFriends["201"] = "Alice Smith";
 		FB.TestFriends["202"] = "Alan Jones";
 		FB.TestFriends["203"] = "Bob Brown";
@@ -54,11 +53,25 @@ public class SocialTests
 		return game;
 	}
 
+	// A view the map scene would hold, wired the way the boot views are.
+	static T Wired<T>(bool active) where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(active);
+		T view = go.AddComponent<T>();
+		typeof(tBootViews).GetMethod("fWire", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { view, 1 });
+		return view;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+	}
+
 	// The list entry prefab the scene would hold: a tFriendCheckbox whose checkbox reports to it.
 	static GameObject FriendPrefab()
 	{
-		tFriendCheckbox entry = new GameObject("FriendEntry").AddComponent<tFriendCheckbox>();
-		typeof(tBootViews).GetMethod("fWire", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { entry, 1 });
+		tFriendCheckbox entry = Wired<tFriendCheckbox>(true);
 		UICheckbox checkbox = entry.GetComponentInChildren<UICheckbox>();
 		checkbox.gameObject.AddComponent<BoxCollider>();
 		checkbox.eventReceiver = entry.gameObject;
@@ -70,10 +83,12 @@ public class SocialTests
 	[Fact]
 	public void InviteButtonListsAndSearchesFriendsWithoutTheAppAndSendsTheInvite()
 	{
-		tGame game = BootLoggedIn("201", "202", "203");
+		tGame game = Boot();
+		FB.TestFriendsWithoutApp.UnionWith(new[] { "201", "202", "203" });
+		PlayLoggedIn(game);
 		game.MenuFramework.fSetInterfaceEnabled(true);
 		tFriendSelector selector = View(game, "mMiniFriendSelector").GetComponent<tFriendSelector>();
-		typeof(tFriendSelector).GetField("mPrefabFriendContainer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(selector, FriendPrefab());
+		Set(selector, "mPrefabFriendContainer", FriendPrefab());
 		View(game, "interfaceMenu").SendMessage("fInviteFriends");
 		EngineLoop.Step(2);
 		Assert.Same(selector, game.MenuFramework.fMiniFriendSelector());
@@ -89,6 +104,46 @@ public class SocialTests
 		var sent = Assert.Single(FB.SentAppRequests);
 		Assert.Equal(new[] { "201" }, sent["to"]);
 		Assert.Contains("\"Invite\"", (string)sent["data"]);
+		Assert.Empty(Debug.Errors);
+	}
+
+	static Dictionary<string, object> Incoming(string id, string from, string data)
+	{
+		return new Dictionary<string, object> { { "id", id }, { "from", new Dictionary<string, object> { { "id", from }, { "name", from } } }, { "message", "" }, { "data", data } };
+	}
+
+	// The map's message center with its message entry prefab, opened by the player.
+	static tMessageCenter OpenMessageCenter()
+	{
+		tMessageCenter center = Wired<tMessageCenter>(false);
+		Set(center, "mPrefabMessage", Wired<tMessageLabel>(true).gameObject);
+		center.gameObject.SetActive(true);
+		EngineLoop.Step(1);
+		return center;
+	}
+
+	[Fact]
+	public void GateKeyAskFromAFriendRoundTripsThroughTheMessageCenterAsAnAnswer()
+	{
+		tGame game = Boot();
+		FB.TestIncomingRequests.Add(Incoming("900", "201", tGateKeyAskRequest.fSerialize(tLevelStats.tActId.Act2, tLevelStats.tGroupId.Group_3)));
+		FB.TestIncomingRequests.Add(Incoming("901", "202", "{\"RequestType\":\"Nonsense\"}"));
+		PlayLoggedIn(game);
+		tMessageCenter center = OpenMessageCenter();
+		tMessageLabel label = Assert.Single(center.GetComponentsInChildren<tMessageLabel>());
+		Assert.Equal(eRequestType.GateKeyAsk, label.Request.RequestType);
+		Assert.Equal("201", label.Request.FacebookRequest.SenderId);
+
+		center.SendMessage("fCheckAll");
+		center.SendMessage("fAccept");
+		var sent = Assert.Single(FB.SentAppRequests);
+		Assert.Equal(new[] { "201" }, sent["to"]);
+		var answer = (Dictionary<string, object>)MiniJSON.Json.Deserialize((string)sent["data"]);
+		Assert.Equal("GateKeyAnswer", answer["RequestType"]);
+		Assert.Equal((long)tLevelStats.tActId.Act2, System.Convert.ToInt64(answer["ActId"]));
+		Assert.Equal((long)tLevelStats.tGroupId.Group_3, System.Convert.ToInt64(answer["GroupId"]));
+		Assert.Equal(new[] { "901" }, FB.TestIncomingRequests.Select(request => request["id"]));
+		Assert.Empty(center.GetComponentsInChildren<tMessageLabel>());
 		Assert.Empty(Debug.Errors);
 	}
 }
