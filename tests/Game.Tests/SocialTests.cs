@@ -3,8 +3,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SocialTests
+public class SocialTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		tFacebook.fShutdown();
+		FB.TestReset();
+	}
+
 	static tGame Boot()
 	{
 		tFacebook.fShutdown();
