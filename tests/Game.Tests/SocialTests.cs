@@ -51,9 +51,9 @@ public class SocialTests : System.IDisposable
 		FB.TestFriends["202"] = "Alan Jones";
 		FB.TestFriends["203"] = "Bob Brown";
 		FB.TestLogIn("100", "token", "Pat Player");
-		View(game, "mTitleMenu").SendMessage("fPlayGame");
+		UICamera.Click(GameObject.Find("Play"));
 		EngineLoop.Step(2);
-		View(game, "mFacebookFirstTimeDialog").SendMessage("fOnYes");
+		UICamera.Click(GameObject.Find("Yes"));
 		EngineLoop.Step(60);
 		Assert.True(game.fSignedIn());
 		return game;
@@ -150,6 +150,30 @@ public class SocialTests : System.IDisposable
 		Assert.Equal((long)tLevelStats.tGroupId.Group_3, System.Convert.ToInt64(answer["GroupId"]));
 		Assert.Equal(new[] { "901" }, FB.TestIncomingRequests.Select(request => request["id"]));
 		Assert.Empty(center.GetComponentsInChildren<tMessageLabel>());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void ThreeGateKeyAnswersAcceptedInTheMessageCenterUnlockTheGate()
+	{
+		tGame game = Boot();
+		foreach (string friend in new[] { "201", "202", "203" })
+			FB.TestIncomingRequests.Add(Incoming("9" + friend, friend, tGateKeyAnswerRequest.fSerialize(tLevelStats.tActId.Act1, tLevelStats.tGroupId.Group_1)));
+		PlayLoggedIn(game);
+		tLevelProgressData progress = game.Player.PlayerState.LevelProgress;
+		progress.fModifyUnlock(tLevelStats.tActId.Act1, tLevelStats.tGroupId.Group_1, tLevelStats.tLevelId.Level_5);
+		progress.fModifyScore(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_5, 1000, tLevelStats.tMedal.cBronze);
+		Assert.True(game.GateManager.fGateLocked());
+		game.LevelMapController = Wired<tLevelMapController>(false);
+		Set(game.LevelMapController, "mProgressGates", new tProgressGate[0]);
+
+		tMessageCenter center = OpenMessageCenter();
+		Assert.Equal(3, center.GetComponentsInChildren<tMessageLabel>().Count(label => label.Request.RequestType == eRequestType.GateKeyAnswer));
+		center.SendMessage("fCheckAll");
+		center.SendMessage("fAccept");
+		Assert.Equal(tLevelStats.tGroupId.Group_2, game.Player.GroupId);
+		Assert.Equal(0u, game.Player.PlayerState.Inventory.fGetItemCount("key"));
+		Assert.Empty(FB.TestIncomingRequests);
 		Assert.Empty(Debug.Errors);
 	}
 }

@@ -97,6 +97,7 @@ public class tRequestManager : iFriendSelectorNotify
 		int waiting = requests.Count;
 		foreach (iRequest request in requests)
 		{
+			mRequests.Remove(request);
 			request.fAccept();
 			fRemove(request, (failed, requestId) =>
 			{
