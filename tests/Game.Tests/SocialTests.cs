@@ -176,4 +176,17 @@ public class SocialTests : System.IDisposable
 		Assert.Empty(FB.TestIncomingRequests);
 		Assert.Empty(Debug.Errors);
 	}
+
+	[Fact]
+	public void LeaderboardsButtonWithoutGameCenterSignInShowsConnectToUse()
+	{
+		tGame game = Boot();
+		tLeaderboardsButton button = Wired<tLeaderboardsButton>(false);
+		button.gameObject.SetActive(true);
+		UICamera.Click(button.gameObject);
+		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
+		UILabel text = (UILabel)typeof(tYesNoDialog).GetField("mDescText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(View(game, "mInfoDialog").GetComponent<tYesNoDialog>());
+		Assert.Equal(Localization.Localize("LeaderboardsGoogleButton_ConnectToUse"), text.text);
+		Assert.Empty(Debug.Errors);
+	}
 }
