@@ -116,4 +116,15 @@ public class SavingTests
 		}
 		Assert.True(done());
 	}
+
+	[Fact]
+	public void SettingAnItemCountLowerSetsIt()
+	{
+		GameBoot.Start(5);
+		tInventoryData inventory = tGame.Instance.Player.PlayerState.Inventory;
+		inventory.fAddItem("spin", 10 - inventory.fGetItemCount("spin"));
+
+		tGame.Instance.GameServer.PlayerData.fSetInventoryItemCount(tInventoryData.fGetItemDef("spin").ServerId, 0, 3);
+		Assert.Equal(3u, inventory.fGetItemCount("spin"));
+	}
 }
