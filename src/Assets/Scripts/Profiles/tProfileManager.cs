@@ -198,7 +198,7 @@ public class tProfileManager : MonoBehaviour
 			friendFbProfiles = Enumerable.Empty<tFacebookProfile>();
 		}
 
-		tPlayerData player = (args == null || args.Player == null) ? tPlayerHelper.fCreateFromPlayerProgress() : args.Player;
+		tPlayerData player = (args == null) ? tPlayerHelper.fCreateFromPlayerProgress() : args.Player;
 
 		fProfileBuild(
 					  player,
@@ -496,7 +496,7 @@ public class tProfileManager : MonoBehaviour
 	private void fReInitialize(tGameServer.tResponseArgs args)
 	{
 		fDestroy();
-		fInitialize((tGameServer.tProfileResponseArgs)args);
+		fInitialize(args as tGameServer.tProfileResponseArgs);
 		OnProfilesReinitialized();
 	}
 
