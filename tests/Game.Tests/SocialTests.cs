@@ -20,22 +20,25 @@ public class SocialTests : System.IDisposable
 		return game;
 	}
 
+	static T Get<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+	}
+
 	static GameObject View(tGame game, string field)
 	{
-		return (GameObject)typeof(tMenuFramework).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(game.MenuFramework);
+		return Get<GameObject>(game.MenuFramework, field);
 	}
 
 	[Fact]
 	public void FacebookButtonWithNobodyLoggedInAsksThenTakesTheRefusalQuietly()
 	{
 		tGame game = Boot();
-		game.MenuFramework.fSetInterfaceEnabled(true);
-		EngineLoop.Step(1);
-		View(game, "interfaceMenu").SendMessage("fInviteFriends");
+		UICamera.Click(GameObject.Find("Facebook"));
 		EngineLoop.Step(2);
 		Assert.True(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
 
-		View(game, "mFacebookFirstTimeDialog").SendMessage("fOnYes");
+		UICamera.Click(GameObject.Find("Yes"));
 		EngineLoop.Step(5);
 		Assert.False(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
 		Assert.False(tFacebook.fIsSessionValid());
@@ -185,7 +188,7 @@ public class SocialTests : System.IDisposable
 		button.gameObject.SetActive(true);
 		UICamera.Click(button.gameObject);
 		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
-		UILabel text = (UILabel)typeof(tYesNoDialog).GetField("mDescText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(View(game, "mInfoDialog").GetComponent<tYesNoDialog>());
+		UILabel text = Get<UILabel>(View(game, "mInfoDialog").GetComponent<tYesNoDialog>(), "mDescText");
 		Assert.Equal(Localization.Localize("LeaderboardsGoogleButton_ConnectToUse"), text.text);
 		Assert.Empty(Debug.Errors);
 	}
