@@ -31,7 +31,7 @@ public class SocialTests : System.IDisposable
 	}
 
 	[Fact]
-	public void FacebookButtonWithNobodyLoggedInAsksThenTakesTheRefusalQuietly()
+	public void FacebookButtonWithNobodyLoggedInAsksTakesTheRefusalQuietlyAndAsksAgain()
 	{
 		tGame game = Boot();
 		UICamera.Click(GameObject.Find("Facebook"));
@@ -44,6 +44,10 @@ public class SocialTests : System.IDisposable
 		Assert.False(tFacebook.fIsSessionValid());
 		Assert.Null(game.MenuFramework.fMiniFriendSelector());
 		Assert.Empty(FB.SentAppRequests);
+
+		UICamera.Click(GameObject.Find("Facebook"));
+		EngineLoop.Step(5);
+		Assert.True(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
 		Assert.Empty(Debug.Errors);
 	}
 

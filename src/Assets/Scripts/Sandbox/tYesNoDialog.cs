@@ -102,6 +102,11 @@ public class tYesNoDialog : MonoBehaviour
     //===========================================
     // Private Methods
     //===========================================
+    void OnEnable( )
+    {
+        Result = null;
+    }
+
     void fOnYes(  )
     {
         Result = true;
