@@ -170,7 +170,13 @@ public class tGame : tGameBase
 	private IEnumerator fSignInRoutine()
 	{
 		AuthenticationProcess process = NetworkProcess.CreateProcess<AuthenticationProcess>(gameObject);
-		yield return StartCoroutine(process.RunCoroutine(new AuthenticationProcessParams()));
+		AuthenticationProcessParams parameters = new AuthenticationProcessParams();
+		if (tFacebook.fIsSessionValid())
+		{
+			parameters.FacebookId = tFacebook.UserId;
+			parameters.FacebookToken = tFacebook.AccessToken;
+		}
+		yield return StartCoroutine(process.RunCoroutine(parameters));
 
 		mSignedIn = true;
 		OnSignIn();
