@@ -1,0 +1,89 @@
+// The LevelMap scene's objects as the scene holds them, no art: map scene, map camera, the level map with a node, button and path per level, and a progress gate per gate.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class MapScene
+{
+	public static tLevelMapController Build()
+	{
+		GameObject picture = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profilePicture");
+		picture.AddComponent<MeshRenderer>();
+		picture.AddComponent<TweenPosition>();
+		Set(picture.AddComponent<tProfileBehaviour>(), "mImageGameObject", picture);
+		GameObject profileUi = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profileGroupUi");
+		Set(profileUi.AddComponent<tProfileGroupUi>(), "mGroupPlayer", Group(profileUi), "mGroupFriends", Group(profileUi));
+
+		GameObject root = new GameObject("MapSelectRoot");
+		root.SetActive(false);
+		Child(root, "MapScene").AddComponent<tMapScene>();
+		tCameraControl cameraControl = Child(root, "MapCamera").AddComponent<tCameraControl>();
+		cameraControl.myCamera = Child(cameraControl.gameObject, "Camera");
+		cameraControl.myCamera.AddComponent<Camera>();
+
+		GameObject map = Child(root, "LevelMap");
+		tLevelMapController controller = map.AddComponent<tLevelMapController>();
+		Set(controller, "mLevelReticle", Child(map, "Reticle"));
+		List<tLevelNode> nodes = new List<tLevelNode>();
+		for (tLevelStats.tActId act = tLevelStats.tActId.Act1; act < tLevelStats.tActId.Count; act++)
+		{
+			for (tLevelStats.tLevelId level = tLevelStats.tLevelId.Level_1; level < tLevelStats.tLevelId.Count; level++)
+			{
+				nodes.Add(Node(map, profileUi, tGame.Instance.LevelTable.fGetLevelStats(act, level)));
+			}
+			for (tLevelStats.tGroupId group = tLevelStats.tGroupId.Group_1; group < tLevelStats.tGroupId.Count; group++)
+			{
+				if (tGame.Instance.GateManager.fGateDefTryGet(act, group) == null) continue;
+				GameObject gate = Child(map, "Gate " + act + " " + group);
+				gate.AddComponent<Animation>();
+				Set(gate.AddComponent<tProgressGate>(), "mActId", act, "mGroupId", group, "mParticleRoot", gate.transform);
+			}
+		}
+		Set(controller, "levelNodes", nodes);
+		root.SetActive(true);
+		return controller;
+	}
+
+	static tLevelNode Node(GameObject map, GameObject profileUi, tLevelStats stats)
+	{
+		GameObject go = Child(map, stats.fGetLoadName());
+		go.AddComponent<AudioSource>();
+		tLevelNode node = go.AddComponent<tLevelNode>();
+		Set(node, "mUiPrefab", profileUi, "mActId", stats.ActId, "mLevelId", stats.LevelId, "mGroupId", stats.GroupId);
+		foreach (string view in new[] { "mBronzeMedal", "mSilverMedal", "mGoldMedal", "mPlatinumMedal", "mActiveNodeIndicator", "mUnlockedNodeIndicator", "mLockedNodeIndicator" })
+			Set(node, view, Child(go, view).AddComponent<MeshRenderer>());
+		go.AddComponent<tLevelNodeButton>();
+
+		tMapPath path = Child(go, "Path").AddComponent<tMapPath>();
+		GameObject pathNodeObject = Child(path.gameObject, "PathNode");
+		pathNodeObject.AddComponent<AudioSource>();
+		tPathNode pathNode = pathNodeObject.AddComponent<tPathNode>();
+		Set(pathNode, "mUnlockedNode", Child(pathNodeObject, "Unlocked").AddComponent<MeshRenderer>(), "mLockedNode", Child(pathNodeObject, "Locked").AddComponent<MeshRenderer>());
+		if (tGame.Instance.LevelTable.fGetLevelStats(stats.NextLevelActId, stats.NextLevelId).GroupId != stats.GroupId)
+			Set(pathNode, "mGateActId", stats.ActId, "mGateGroupId", stats.GroupId);
+		Set(path, "mPathNodes", new List<tPathNode> { pathNode }, "mStructuresToLoad", new List<tStructureLoader>(), "mCloudsToFade", new List<tTimedShaderOpacityFade>());
+		Set(node, "mNextLevelPath", path);
+		return node;
+	}
+
+	static tProfileGroupBehaviour Group(GameObject ui)
+	{
+		tProfileGroupBehaviour group = ui.AddComponent<tProfileGroupBehaviour>();
+		foreach (string anchor in new[] { "mAnchorPosition", "mOffsetCollapsed", "mOffsetExpandedHorizontal", "mOffsetExpandedVertical" })
+			Set(group, anchor, ui.transform);
+		return group;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static void Set(object target, params object[] namesAndValues)
+	{
+		for (int i = 0; i < namesAndValues.Length; i += 2)
+			target.GetType().GetField((string)namesAndValues[i], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, namesAndValues[i + 1]);
+	}
+}

@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Act = tLevelStats.tActId;
+using Level = tLevelStats.tLevelId;
+using Medal = tLevelStats.tMedal;
+
+public class MapTests
+{
+	static void Win(tGame game, string level, Medal medal)
+	{
+		Application.LoadLevel(level);
+		EngineLoop.Step(1);
+		game.Player.fLevelWin(5000, medal, eScoreGoals.None);
+	}
+
+	static tGame Restart()
+	{
+		string path = Application.persistentDataPath;
+		EngineLoop.Reset();
+		Application.persistentDataPath = path;
+		tGame game = new GameObject("Game").AddComponent<tGame>();
+		EngineLoop.Step(300);
+		return game;
+	}
+
+	static tLevelMapController OpenMap(tGame game)
+	{
+		if (tGameData.Instance == null)
+		{
+			tGameData data = game.gameObject.AddComponent<tGameData>();
+			data.mFontReference_Key = new List<string>();
+			data.mRateAppData = game.gameObject.AddComponent<RateAppData>();
+			typeof(RateAppData).GetField("_levelData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(data.mRateAppData, new List<RateAppData.LevelData>());
+			data.mFacebookData = game.gameObject.AddComponent<FacebookData>();
+			data.mFacebookData._facebookLikeReminderAtLevels = new List<FacebookData.LevelData>();
+			data.mGateData = game.gameObject.AddComponent<GateData>();
+		}
+		game.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		tLevelMapController map = MapScene.Build();
+		EngineLoop.Step(60);
+		return map;
+	}
+
+	static string Label(GameObject panel, string name)
+	{
+		return panel.GetComponentsInChildren<UILabel>().First(label => label.name == name).text;
+	}
+
+	[Fact]
+	public void PickingALevelOpensItsPopupWithItsGoalsAndBestScoreAndPlaysItButALockedLevelStaysLocked()
+	{
+		Win(GameBoot.Start(300), "1_1", Medal.cSilver);
+		tGame game = Restart();
+		tLevelMapController map = OpenMap(game);
+		tLevelNode played = map.fGetLevelNode(Act.Act1, Level.Level_1);
+		tLevelNode locked = map.fGetLevelNode(Act.Act1, Level.Level_3);
+		Assert.True(played.transform.Find("mSilverMedal").renderer.enabled);
+		Assert.False(played.transform.Find("mBronzeMedal").renderer.enabled);
+		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_2).fGetIsLocked());
+
+		UICamera.Click(locked.gameObject);
+		Assert.Equal(eMenuID.LevelLocked, game.MenuFramework.fGetCurrentMenu());
+		Assert.True(locked.fGetIsLocked());
+
+		UICamera.Click(played.gameObject);
+		EngineLoop.Step(1);
+		Assert.Equal(eMenuID.LevelDetails, game.MenuFramework.fGetCurrentMenu());
+		GameObject popup = game.MenuFramework.fGetCurrentMenuObject();
+		Assert.Equal("5000", Label(popup, "mScore"));
+		Assert.Equal("100", Label(popup, "mGemLabel"));
+		Assert.Equal("02:00", Label(popup, "mTimeLabel"));
+		popup.GetComponentInChildren<tLevelPopupScreen>().SendMessage("fCheckStartLevel");
+		EngineLoop.Step(100);
+		Assert.Equal("1_1", Application.loadedLevelName);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenItsPathIsOpen()
+	{
+		tGame game = GameBoot.Start(300);
+		for (int level = 1; level <= 5; level++) Win(game, "1_" + level, Medal.cBronze);
+		Assert.Equal(Level.Level_5, game.Player.LevelId);
+		tLevelMapController map = OpenMap(game = Restart());
+		tProgressGate gate = map.GetComponentInChildren<tProgressGate>();
+		UICamera.Click(gate.gameObject);
+		EngineLoop.Step(200);
+		Assert.Equal(eMenuID.SectionGate, game.MenuFramework.fGetCurrentMenu());
+		Assert.Equal(Level.Level_5, game.Player.LevelId);
+
+		for (int level = 1; level <= 3; level++) Win(game, "1_" + level, Medal.cSilver);
+		map = OpenMap(game = Restart());
+		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
+		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
+		EngineLoop.Step(200);
+		Assert.Equal(Level.Level_6, game.Player.LevelId);
+		map = OpenMap(game);
+		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
+		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_7).fGetIsLocked());
+	}
+
+	[Fact]
+	public void ThreeKeysUnlockTheGateWhenItsMedalsAreNotMet()
+	{
+		tGame game = GameBoot.Start(300);
+		for (int level = 1; level <= 5; level++) Win(game, "1_" + level, Medal.cBronze);
+		Assert.False(game.GateManager.fGateTryUnlock());
+		game.Player.PlayerState.Inventory.fAddItem("key", 3);
+		Assert.True(game.GateManager.fGateTryUnlock());
+		Assert.Equal(0u, game.Player.PlayerState.Inventory.fGetItemCount("key"));
+		Assert.Equal(Level.Level_6, game.Player.LevelId);
+	}
+
+	[Fact]
+	public void MedalsAreCountedPerActAtTheGatesMedalOrBetter()
+	{
+		int[] medals = Enumerable.Repeat((int)Medal.cNone, 30).ToArray();
+		medals[0] = (int)Medal.cGold;
+		medals[1] = (int)Medal.cSilver;
+		medals[2] = (int)Medal.cBronze;
+		medals[15] = (int)Medal.cPlatinum;
+		tLevelProgressData progress = new tLevelProgressData(1, 0, 0, new int[30], medals);
+		Assert.Equal(2, progress.fMedalCountByActId(Act.Act1, Medal.cSilver));
+		Assert.Equal(1, progress.fMedalCountByActId(Act.Act2, Medal.cGold));
+		Assert.Equal(0, progress.fMedalCountByActId(Act.Act1, Medal.cNone));
+	}
+}
