@@ -27,16 +27,6 @@ public class MapTests
 
 	static tLevelMapController OpenMap(tGame game)
 	{
-		if (tGameData.Instance == null)
-		{
-			tGameData data = game.gameObject.AddComponent<tGameData>();
-			data.mFontReference_Key = new List<string>();
-			data.mRateAppData = game.gameObject.AddComponent<RateAppData>();
-			typeof(RateAppData).GetField("_levelData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(data.mRateAppData, new List<RateAppData.LevelData>());
-			data.mFacebookData = game.gameObject.AddComponent<FacebookData>();
-			data.mFacebookData._facebookLikeReminderAtLevels = new List<FacebookData.LevelData>();
-			data.mGateData = game.gameObject.AddComponent<GateData>();
-		}
 		game.fLoadScene("LevelMap");
 		EngineLoop.Step(60);
 		tLevelMapController map = MapScene.Build();
