@@ -8,11 +8,11 @@ using Medal = tLevelStats.tMedal;
 
 public class MapTests
 {
-	static void Win(tGame game, string level, Medal medal)
+	static void Win(string level, Medal medal)
 	{
 		Application.LoadLevel(level);
 		EngineLoop.Step(1);
-		game.Player.fLevelWin(5000, medal, eScoreGoals.None);
+		tGame.Instance.Player.fLevelWin(5000, medal, eScoreGoals.None);
 	}
 
 	static tGame Restart()
@@ -25,10 +25,19 @@ public class MapTests
 		return game;
 	}
 
-	static tLevelMapController OpenMap(tGame game)
+	static tLevelMapController PlayToMap()
 	{
-		game.fLoadScene("LevelMap");
+		tGame game = Restart();
+		UICamera.Click(GameObject.Find("Play"));
 		EngineLoop.Step(60);
+		if (game.MenuFramework.fIsShowingFacebookFirstTimeDialog()) UICamera.Click(GameObject.Find("No"));
+		EngineLoop.Step(120);
+		Assert.Equal("LevelMap", Application.loadedLevelName);
+		return BuildMap();
+	}
+
+	static tLevelMapController BuildMap()
+	{
 		tLevelMapController map = MapScene.Build();
 		EngineLoop.Step(60);
 		return map;
@@ -42,9 +51,10 @@ public class MapTests
 	[Fact]
 	public void PickingALevelOpensItsPopupWithItsGoalsAndBestScoreAndPlaysItButALockedLevelStaysLocked()
 	{
-		Win(GameBoot.Start(300), "1_1", Medal.cSilver);
-		tGame game = Restart();
-		tLevelMapController map = OpenMap(game);
+		GameBoot.Start(300);
+		Win("1_1", Medal.cSilver);
+		tLevelMapController map = PlayToMap();
+		tGame game = tGame.Instance;
 		tLevelNode played = map.fGetLevelNode(Act.Act1, Level.Level_1);
 		tLevelNode locked = map.fGetLevelNode(Act.Act1, Level.Level_3);
 		Assert.True(played.transform.Find("mSilverMedal").renderer.enabled);
@@ -71,23 +81,24 @@ public class MapTests
 	[Fact]
 	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenItsPathIsOpen()
 	{
-		tGame game = GameBoot.Start(300);
-		for (int level = 1; level <= 5; level++) Win(game, "1_" + level, Medal.cBronze);
-		Assert.Equal(Level.Level_5, game.Player.LevelId);
-		tLevelMapController map = OpenMap(game = Restart());
-		tProgressGate gate = map.GetComponentInChildren<tProgressGate>();
-		UICamera.Click(gate.gameObject);
+		GameBoot.Start(300);
+		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
+		Assert.Equal(Level.Level_5, tGame.Instance.Player.LevelId);
+		tLevelMapController map = PlayToMap();
+		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
 		EngineLoop.Step(200);
-		Assert.Equal(eMenuID.SectionGate, game.MenuFramework.fGetCurrentMenu());
-		Assert.Equal(Level.Level_5, game.Player.LevelId);
+		Assert.Equal(eMenuID.SectionGate, tGame.Instance.MenuFramework.fGetCurrentMenu());
+		Assert.Equal(Level.Level_5, tGame.Instance.Player.LevelId);
 
-		for (int level = 1; level <= 3; level++) Win(game, "1_" + level, Medal.cSilver);
-		map = OpenMap(game = Restart());
+		for (int level = 1; level <= 3; level++) Win("1_" + level, Medal.cSilver);
+		map = PlayToMap();
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
 		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
 		EngineLoop.Step(200);
-		Assert.Equal(Level.Level_6, game.Player.LevelId);
-		map = OpenMap(game);
+		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);
+		tGame.Instance.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		map = BuildMap();
 		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_7).fGetIsLocked());
 	}
@@ -96,7 +107,7 @@ public class MapTests
 	public void ThreeKeysUnlockTheGateWhenItsMedalsAreNotMet()
 	{
 		tGame game = GameBoot.Start(300);
-		for (int level = 1; level <= 5; level++) Win(game, "1_" + level, Medal.cBronze);
+		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
 		Assert.False(game.GateManager.fGateTryUnlock());
 		game.Player.PlayerState.Inventory.fAddItem("key", 3);
 		Assert.True(game.GateManager.fGateTryUnlock());

@@ -416,11 +416,11 @@ public class tProgressGateLabel : MonoBehaviour
 
         if (mUnlockedParticleEffect)
         {
-            Instantiate(mUnlockedParticleEffect, mLockIcon.transform.position, Quaternion.identity);
+            GameObject effect = (GameObject)Instantiate(mUnlockedParticleEffect, mLockIcon.transform.position, Quaternion.identity);
             
-            mUnlockedParticleEffect.particleSystem.Play();
+            effect.particleSystem.Play();
             mLockIcon.spriteName = "guiButtonUnlock";
-            yield return new WaitForSeconds(mUnlockedParticleEffect.particleSystem.startLifetime * 0.5f);
+            yield return new WaitForSeconds(effect.particleSystem.startLifetime * 0.5f);
         }
 
         tGame.Instance.MenuFramework.ChangeTo(eMenuID.None);
