@@ -116,6 +116,22 @@ public class MapTests
 	}
 
 	[Fact]
+	public void AKeyRingBoughtWithGemsAtTheGateUnlocksIt()
+	{
+		GameBoot.Start(300);
+		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
+		tLevelMapController map = PlayToMap();
+		tInventoryData inventory = tGame.Instance.Player.PlayerState.Inventory;
+		inventory.fAddItem("gem", 60);
+		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
+		EngineLoop.Step(200);
+		tGame.Instance.MenuFramework.fGetCurrentMenuObject().GetComponentInChildren<tProgressGateLabel>().SendMessage("fOnTryPurchase");
+		Assert.Equal(10u, inventory.fSTORE_GemCount());
+		Assert.Equal(0u, inventory.fGetItemCount("keyRing"));
+		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);
+	}
+
+	[Fact]
 	public void MedalsAreCountedPerActAtTheGatesMedalOrBetter()
 	{
 		int[] medals = Enumerable.Repeat((int)Medal.cNone, 30).ToArray();
