@@ -118,15 +118,15 @@ public class MapTests
 	[Fact]
 	public void AKeyRingBoughtWithGemsAtTheGateUnlocksIt()
 	{
-		GameBoot.Start(300);
+		GameBoot.Start(300).Player.PlayerState.Inventory.fAddItem("gem", 50);
 		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
 		tLevelMapController map = PlayToMap();
 		tInventoryData inventory = tGame.Instance.Player.PlayerState.Inventory;
-		inventory.fAddItem("gem", 60);
+		uint gems = inventory.fSTORE_GemCount();
 		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
 		EngineLoop.Step(200);
 		tGame.Instance.MenuFramework.fGetCurrentMenuObject().GetComponentInChildren<tProgressGateLabel>().SendMessage("fOnTryPurchase");
-		Assert.Equal(10u, inventory.fSTORE_GemCount());
+		Assert.Equal(gems - 50, inventory.fSTORE_GemCount());
 		Assert.Equal(0u, inventory.fGetItemCount("keyRing"));
 		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);
 	}
