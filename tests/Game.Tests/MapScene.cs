@@ -7,12 +7,7 @@ public static class MapScene
 {
 	public static tLevelMapController Build()
 	{
-		GameObject picture = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profilePicture");
-		picture.AddComponent<MeshRenderer>();
-		picture.AddComponent<TweenPosition>();
-		Set(picture.AddComponent<tProfileBehaviour>(), "mImageGameObject", picture);
-		GameObject profileUi = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profileGroupUi");
-		Set(profileUi.AddComponent<tProfileGroupUi>(), "mGroupPlayer", Group(profileUi), "mGroupFriends", Group(profileUi));
+		GameObject profileUi = Prefabs();
 
 		GameObject root = new GameObject("MapSelectRoot");
 		root.SetActive(false);
@@ -44,6 +39,25 @@ public static class MapScene
 		return controller;
 	}
 
+	static GameObject Prefabs()
+	{
+		GameObject profileUi = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profileGroupUi");
+		if (profileUi.GetComponent<tProfileGroupUi>() != null) return profileUi;
+		Set(profileUi.AddComponent<tProfileGroupUi>(), "mGroupPlayer", Group(profileUi), "mGroupFriends", Group(profileUi));
+		GameObject picture = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profilePicture");
+		picture.AddComponent<MeshRenderer>();
+		picture.AddComponent<TweenPosition>();
+		Set(picture.AddComponent<tProfileBehaviour>(), "mImageGameObject", picture);
+		GameObject lockedStructure = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_lockedStructure");
+		lockedStructure.SetActive(false);
+		lockedStructure.AddComponent<MeshRenderer>();
+		lockedStructure.AddComponent<Animation>();
+		Set(lockedStructure.AddComponent<tTimedShaderOpacityFade>(), "mChildrenToFade", new GameObject[0]);
+		Set(lockedStructure.AddComponent<tLockedStructure>(), "mKey", lockedStructure);
+		lockedStructure.SetActive(true);
+		return profileUi;
+	}
+
 	static tLevelNode Node(GameObject map, GameObject profileUi, tLevelStats stats)
 	{
 		GameObject go = Child(map, stats.fGetLoadName());
@@ -59,9 +73,14 @@ public static class MapScene
 		pathNodeObject.AddComponent<AudioSource>();
 		tPathNode pathNode = pathNodeObject.AddComponent<tPathNode>();
 		Set(pathNode, "mUnlockedNode", Child(pathNodeObject, "Unlocked").AddComponent<MeshRenderer>(), "mLockedNode", Child(pathNodeObject, "Locked").AddComponent<MeshRenderer>());
+		List<tStructureLoader> structures = new List<tStructureLoader>();
 		if (tGame.Instance.LevelTable.fGetLevelStats(stats.NextLevelActId, stats.NextLevelId).GroupId != stats.GroupId)
+		{
 			Set(pathNode, "mGateActId", stats.ActId, "mGateGroupId", stats.GroupId);
-		Set(path, "mPathNodes", new List<tPathNode> { pathNode }, "mStructuresToLoad", new List<tStructureLoader>(), "mCloudsToFade", new List<tTimedShaderOpacityFade>());
+			structures.Add(Child(path.gameObject, "Structure").AddComponent<tStructureLoader>());
+			Set(structures[0], "mLockedStructureToSpawn", "pm_lockedStructure", "mStructureToSpawn", "pm_structure");
+		}
+		Set(path, "mPathNodes", new List<tPathNode> { pathNode }, "mStructuresToLoad", structures, "mCloudsToFade", new List<tTimedShaderOpacityFade>());
 		Set(node, "mNextLevelPath", path);
 		return node;
 	}

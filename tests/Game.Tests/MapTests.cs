@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Act = tLevelStats.tActId;
@@ -38,8 +39,13 @@ public class MapTests
 
 	static tLevelMapController BuildMap()
 	{
+		foreach (tProgressGateLabel label in tGame.Instance.MenuFramework.GetComponentsInChildren<tProgressGateLabel>(true))
+		{
+			GameObject effect = (GameObject)typeof(tProgressGateLabel).GetField("mUnlockedParticleEffect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(label);
+			if (effect.particleSystem == null) effect.AddComponent<ParticleSystem>();
+		}
 		tLevelMapController map = MapScene.Build();
-		EngineLoop.Step(60);
+		EngineLoop.Step(120);
 		return map;
 	}
 
@@ -89,6 +95,7 @@ public class MapTests
 		EngineLoop.Step(200);
 		Assert.Equal(eMenuID.SectionGate, tGame.Instance.MenuFramework.fGetCurrentMenu());
 		Assert.Equal(Level.Level_5, tGame.Instance.Player.LevelId);
+		Assert.NotNull(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
 
 		for (int level = 1; level <= 3; level++) Win("1_" + level, Medal.cSilver);
 		map = PlayToMap();
@@ -101,6 +108,8 @@ public class MapTests
 		map = BuildMap();
 		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_7).fGetIsLocked());
+		Assert.Null(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
+		Assert.Empty(Debug.Errors);
 	}
 
 	[Fact]
