@@ -1,0 +1,199 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SocialTests : System.IDisposable
+{
+	public void Dispose()
+	{
+		tFacebook.fShutdown();
+		FB.TestReset();
+	}
+
+	static tGame Boot()
+	{
+		tFacebook.fShutdown();
+		FB.TestReset();
+		tGame game = GameBoot.Start(300);
+		Assert.True(game.MenuFramework.fGetTitleEnabled());
+		return game;
+	}
+
+	static T Get<T>(object target, string field)
+	{
+		return (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+	}
+
+	static GameObject View(tGame game, string field)
+	{
+		return Get<GameObject>(game.MenuFramework, field);
+	}
+
+	[Fact]
+	public void FacebookButtonWithNobodyLoggedInAsksTakesTheRefusalQuietlyAndAsksAgain()
+	{
+		tGame game = Boot();
+		UICamera.Click(GameObject.Find("Facebook"));
+		EngineLoop.Step(2);
+		Assert.True(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
+
+		UICamera.Click(GameObject.Find("Yes"));
+		EngineLoop.Step(5);
+		Assert.False(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
+		Assert.False(tFacebook.fIsSessionValid());
+		Assert.Null(game.MenuFramework.fMiniFriendSelector());
+		Assert.Empty(FB.SentAppRequests);
+
+		UICamera.Click(GameObject.Find("Facebook"));
+		EngineLoop.Step(5);
+		Assert.True(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
+		Assert.Empty(Debug.Errors);
+	}
+
+	// The title's Play with a user logged in by the test: the first-time dialog's yes logs the game in and signs in.
+	static tGame PlayLoggedIn(tGame game)
+	{
+		FB.TestFriends["201"] = "Alice Smith";
+		FB.TestFriends["202"] = "Alan Jones";
+		FB.TestFriends["203"] = "Bob Brown";
+		FB.TestLogIn("100", "token", "Pat Player");
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(2);
+		UICamera.Click(GameObject.Find("Yes"));
+		EngineLoop.Step(60);
+		Assert.True(game.fSignedIn());
+		return game;
+	}
+
+	// A view the map scene would hold, wired the way the boot views are.
+	static T Wired<T>(bool active) where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(active);
+		T view = go.AddComponent<T>();
+		typeof(tBootViews).GetMethod("fWire", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { view, 1 });
+		return view;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	// The list entry prefab the scene would hold: a tFriendCheckbox whose checkbox reports to it.
+	static GameObject FriendPrefab()
+	{
+		tFriendCheckbox entry = Wired<tFriendCheckbox>(true);
+		UICheckbox checkbox = entry.GetComponentInChildren<UICheckbox>();
+		checkbox.gameObject.AddComponent<BoxCollider>();
+		checkbox.eventReceiver = entry.gameObject;
+		checkbox.functionName = "fOnActivate";
+		entry.gameObject.SetActive(false);
+		return entry.gameObject;
+	}
+
+	[Fact]
+	public void InviteButtonListsAndSearchesFriendsWithoutTheAppAndSendsTheInvite()
+	{
+		tGame game = Boot();
+		FB.TestFriendsWithoutApp.UnionWith(new[] { "201", "202", "203" });
+		PlayLoggedIn(game);
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		tFriendSelector selector = View(game, "mMiniFriendSelector").GetComponent<tFriendSelector>();
+		Set(selector, "mPrefabFriendContainer", FriendPrefab());
+		View(game, "interfaceMenu").SendMessage("fInviteFriends");
+		EngineLoop.Step(2);
+		Assert.Same(selector, game.MenuFramework.fMiniFriendSelector());
+
+		selector.GetComponentInChildren<UIInput>().text = "al";
+		EngineLoop.Step(1);
+		tFriendCheckbox[] listed = selector.GetComponentsInChildren<tFriendCheckbox>().Where(entry => entry.gameObject.activeSelf && entry.Profile != null).ToArray();
+		Assert.Equal(new[] { "Alan Jones", "Alice Smith" }, listed.Select(entry => entry.Profile.FullName));
+
+		UICamera.Click(listed[1].GetComponentInChildren<UICheckbox>().gameObject);
+		selector.SendMessage("fSendToFriends");
+		View(game, "mMiniFacebookRequest").SendMessage("fSend");
+		var sent = Assert.Single(FB.SentAppRequests);
+		Assert.Equal(new[] { "201" }, sent["to"]);
+		Assert.Contains("\"Invite\"", (string)sent["data"]);
+		Assert.Empty(Debug.Errors);
+	}
+
+	static Dictionary<string, object> Incoming(string id, string from, string data)
+	{
+		return new Dictionary<string, object> { { "id", id }, { "from", new Dictionary<string, object> { { "id", from }, { "name", from } } }, { "message", "" }, { "data", data } };
+	}
+
+	// The map's message center with its message entry prefab, opened by the player.
+	static tMessageCenter OpenMessageCenter()
+	{
+		tMessageCenter center = Wired<tMessageCenter>(false);
+		Set(center, "mPrefabMessage", Wired<tMessageLabel>(true).gameObject);
+		center.gameObject.SetActive(true);
+		EngineLoop.Step(1);
+		return center;
+	}
+
+	[Fact]
+	public void GateKeyAskFromAFriendRoundTripsThroughTheMessageCenterAsAnAnswer()
+	{
+		tGame game = Boot();
+		FB.TestIncomingRequests.Add(Incoming("900", "201", tGateKeyAskRequest.fSerialize(tLevelStats.tActId.Act2, tLevelStats.tGroupId.Group_3)));
+		FB.TestIncomingRequests.Add(Incoming("901", "202", "{\"RequestType\":\"Nonsense\"}"));
+		PlayLoggedIn(game);
+		tMessageCenter center = OpenMessageCenter();
+		tMessageLabel label = Assert.Single(center.GetComponentsInChildren<tMessageLabel>());
+		Assert.Equal(eRequestType.GateKeyAsk, label.Request.RequestType);
+		Assert.Equal("201", label.Request.FacebookRequest.SenderId);
+
+		center.SendMessage("fCheckAll");
+		center.SendMessage("fAccept");
+		var sent = Assert.Single(FB.SentAppRequests);
+		Assert.Equal(new[] { "201" }, sent["to"]);
+		var answer = (Dictionary<string, object>)MiniJSON.Json.Deserialize((string)sent["data"]);
+		Assert.Equal("GateKeyAnswer", answer["RequestType"]);
+		Assert.Equal((long)tLevelStats.tActId.Act2, System.Convert.ToInt64(answer["ActId"]));
+		Assert.Equal((long)tLevelStats.tGroupId.Group_3, System.Convert.ToInt64(answer["GroupId"]));
+		Assert.Equal(new[] { "901" }, FB.TestIncomingRequests.Select(request => request["id"]));
+		Assert.Empty(center.GetComponentsInChildren<tMessageLabel>());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void ThreeGateKeyAnswersAcceptedInTheMessageCenterUnlockTheGate()
+	{
+		tGame game = Boot();
+		foreach (string friend in new[] { "201", "202", "203" })
+			FB.TestIncomingRequests.Add(Incoming("9" + friend, friend, tGateKeyAnswerRequest.fSerialize(tLevelStats.tActId.Act1, tLevelStats.tGroupId.Group_1)));
+		PlayLoggedIn(game);
+		tLevelProgressData progress = game.Player.PlayerState.LevelProgress;
+		progress.fModifyUnlock(tLevelStats.tActId.Act1, tLevelStats.tGroupId.Group_1, tLevelStats.tLevelId.Level_5);
+		progress.fModifyScore(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_5, 1000, tLevelStats.tMedal.cBronze);
+		Assert.True(game.GateManager.fGateLocked());
+		game.LevelMapController = Wired<tLevelMapController>(false);
+		Set(game.LevelMapController, "mProgressGates", new tProgressGate[0]);
+
+		tMessageCenter center = OpenMessageCenter();
+		Assert.Equal(3, center.GetComponentsInChildren<tMessageLabel>().Count(label => label.Request.RequestType == eRequestType.GateKeyAnswer));
+		center.SendMessage("fCheckAll");
+		center.SendMessage("fAccept");
+		Assert.Equal(tLevelStats.tGroupId.Group_2, game.Player.GroupId);
+		Assert.Equal(0u, game.Player.PlayerState.Inventory.fGetItemCount("key"));
+		Assert.Empty(FB.TestIncomingRequests);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void LeaderboardsButtonWithoutGameCenterSignInShowsConnectToUse()
+	{
+		tGame game = Boot();
+		tLeaderboardsButton button = Wired<tLeaderboardsButton>(false);
+		button.gameObject.SetActive(true);
+		UICamera.Click(button.gameObject);
+		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
+		UILabel text = Get<UILabel>(View(game, "mInfoDialog").GetComponent<tYesNoDialog>(), "mDescText");
+		Assert.Equal(Localization.Localize("LeaderboardsGoogleButton_ConnectToUse"), text.text);
+		Assert.Empty(Debug.Errors);
+	}
+}
