@@ -1,4 +1,4 @@
-// Saved games store: one file per save name under Application.persistentDataPath/SavedGames.
+// Saved games store: one file per save name under Application.persistentDataPath/SavedGames; the last saved is the one with the higher save count.
 using System;
 using System.IO;
 using UnityEngine;
@@ -49,12 +49,19 @@ public class tSavedGamesPlayer
 
 	public int fGetLastSavedGameIndex(string name0, string name1)
 	{
-		DateTime? time0 = fGetLastTimeSaved(name0);
-		DateTime? time1 = fGetLastTimeSaved(name1);
-		if (time0 == null && time1 == null)
+		int count0 = fGetSaveCount(name0);
+		int count1 = fGetSaveCount(name1);
+		if (count0 < 0 && count1 < 0)
 			return -1;
-		if (time0 == null || (time1 != null && time1.Value > time0.Value))
-			return 1;
-		return 0;
+		return (count1 > count0) ? 1 : 0;
+	}
+
+	// A save starts with its version and its save count (see tGameClientPlayerData.fSaveDataToSaveGames).
+	private int fGetSaveCount(string name)
+	{
+		if (!fSaveDataExists(name))
+			return -1;
+		byte[] data = fLoadDataFromFile(name);
+		return (data.Length >= 8) ? BitConverter.ToInt32(data, 4) : 0;
 	}
 }
