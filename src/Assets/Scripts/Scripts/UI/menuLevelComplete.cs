@@ -355,6 +355,7 @@ public class menuLevelComplete : MonoBehaviour
 			mBoostUnlockedLabel.gameObject.SetActive( false );
 			mBoostUnlockedLabelDrop.gameObject.SetActive( false );
 		}
+		fStartLevelComplete();
 	}
 	#endregion
 	

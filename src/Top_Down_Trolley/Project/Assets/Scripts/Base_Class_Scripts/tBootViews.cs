@@ -96,8 +96,26 @@ public static class tBootViews
 			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "No", dialog.gameObject, "fOnNo");
 		}
 
+		fLevelButtons(root, framework);
 		root.SetActive(true);
 		return framework;
+	}
+
+	// The level's HUD pause button and the buttons of the pause, fail and level-complete screens.
+	private static void fLevelButtons(GameObject root, tMenuFramework framework)
+	{
+		fMenuButton(fGet<GameObject>(framework, "hudPanel"), "Pause", framework, eMenuID.Pause);
+		GameObject pause = root.GetComponentsInChildren<tOnPauseScreen>(true)[0].gameObject;
+		GameObject fail = root.GetComponentsInChildren<tOnFailScreen>(true)[0].gameObject;
+		GameObject complete = root.GetComponentsInChildren<menuLevelComplete>(true)[0].gameObject;
+		fButton(pause, "Resume", pause, "fUnpauseGame");
+		foreach (GameObject screen in new[] { pause, fail, complete })
+		{
+			fButton(screen, "Restart", screen, "fCheckRestartLevel");
+		}
+		fChild(pause.transform, "Quit", true).AddComponent<tLoadMapButton>();
+		fChild(fail.transform, "Quit", true).AddComponent<tLoadMapButton>();
+		fButton(complete, "Next", complete, "fEndLevel");
 	}
 
 	private static void fButton(GameObject parent, string name, GameObject target, string function)
@@ -152,6 +170,15 @@ public static class tBootViews
 		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 		{
 			return Activator.CreateInstance(type);
+		}
+		if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(tBootViews).Assembly && type.GetConstructor(Type.EmptyTypes) != null && depth <= cMaxDepth)
+		{
+			object nested = Activator.CreateInstance(type);
+			foreach (FieldInfo nestedField in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				nestedField.SetValue(nested, nestedField.GetValue(nested) ?? fMake(parent, nestedField, depth + 1));
+			}
+			return nested;
 		}
 		bool isView = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(MonoBehaviour) && type != typeof(Component) && type != typeof(Behaviour));
 		if (!isView || depth > cMaxDepth || typeof(tGameBase).IsAssignableFrom(type) || type == typeof(tMenuFramework))

@@ -1,0 +1,134 @@
+// A level's scene as Unity loads it: after tGame.fLoadScene, the objects the scene holds (camera, input, prince, GUI, scene script), fields wired as the inspector would.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class LevelScene
+{
+	public static T Load<T>(string sceneName) where T : tSceneScript
+	{
+		tGame.Instance.fLoadScene(sceneName);
+		for (int i = 0; i < 100 && Application.loadedLevelName != sceneName; i++) EngineLoop.Step(1);
+
+		var roots = new List<GameObject>();
+		GameObject cameras = Root(roots, "Cameras");
+		GameObject main = Child(cameras, "MainCamera");
+		main.AddComponent<Camera>();
+		main.AddComponent<tCameraZoom>();
+		main.AddComponent<tTargetTransform>();
+		tCamera camera = main.AddComponent<tCamera>();
+		camera.mName = "MainCamera";
+		cameras.AddComponent<tCameraController>().mDefaultCamera = camera;
+
+		Wire(Root(roots, "Input").AddComponent<tInputSystem>());
+
+		GameObject prince = Root(roots, "Prince");
+		prince.tag = "Player";
+		prince.AddComponent<SphereCollider>();
+		prince.AddComponent<Rigidbody>();
+		GameObject pelvis = Child(prince, "bind_pelvis");
+		pelvis.AddComponent<Rigidbody>();
+		pelvis.AddComponent<SphereCollider>();
+		pelvis.AddComponent<PlayerCollider>();
+		prince.AddComponent<tRagdoll>().ragdollRoot = pelvis;
+		GameObject attack = Child(prince, "AttackRoot");
+		attack.AddComponent<Rigidbody>();
+		attack.AddComponent<SphereCollider>();
+		attack.AddComponent<tColliderLogic>();
+		tSword sword = Pickup<tSword>("sword");
+		sword.transform.parent = prince.transform;
+		sword.swordHand = Child(prince, "hand_R");
+		foreach (Type t in new[] { typeof(tStatsInstance), typeof(tTriggerLogic), typeof(tCameraShot) })
+			prince.AddComponent(t);
+		tPlayerController controller = prince.AddComponent<tPlayerController>();
+		controller.mPlayerRagdoll = prince.GetComponent<tRagdoll>();
+		tPrinceLogic logic = prince.AddComponent<tPrinceLogic>();
+		Set(logic, "mAttackRoot", attack);
+		Set(logic, "mBoneZPlane", pelvis);
+		RagdollAnimation animation = Child(prince, "RagdollAnimation").AddComponent<RagdollAnimation>();
+		animation.ragdoll = controller.mPlayerRagdoll;
+		animation.ragdollAnimation = prince.GetComponent<Animation>();
+		Set(logic, "mRagdollAnimation", animation);
+		Set(logic, "mSword", sword);
+		Set(logic, "mGrabHand", Child(prince, "grab_hand").AddComponent<Rigidbody>());
+		foreach (Component c in prince.GetComponents<Component>()) Wire(c);
+
+		Wire(Root(roots, "DemoInGameGUI").AddComponent<tDemoInGameGUI>());
+		Wire(Root(roots, "BoostMenu").AddComponent<tBoostMenuController>());
+		T scene = Root(roots, "SceneScript").AddComponent<T>();
+		Set(scene, "mCheckForGoldMedal", tGame.Instance.CurrentSceneStats != null);
+		Wire(scene);
+
+		foreach (GameObject go in roots) go.SetActive(true);
+		for (int i = 0; i < 100 && tGame.Instance.Loading; i++) EngineLoop.Step(1);
+		return scene;
+	}
+
+	public static T Pickup<T>(string itemName) where T : tPickUp
+	{
+		GameObject go = new GameObject(itemName);
+		go.AddComponent<SphereCollider>().isTrigger = true;
+		go.AddComponent<MeshRenderer>();
+		T pickup = go.AddComponent<T>();
+		pickup.mItemName = itemName;
+		Wire(pickup);
+		return pickup;
+	}
+
+	public static Collider Limb { get { return tGame.Instance.Prince.GetComponentInChildren<PlayerCollider>().collider; } }
+
+	public static void Touch(Component target, Collider by = null)
+	{
+		target.SendMessage("OnTriggerEnter", by ?? tGame.Instance.Prince.collider);
+	}
+
+	static void Set(object target, string name, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+			if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(target, value); return; }
+	}
+
+	static GameObject Root(List<GameObject> roots, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		roots.Add(go);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	public static void Wire(Component component, int depth = 0)
+	{
+		for (Type type = component.GetType(); type != null && type.Assembly == typeof(tGame).Assembly; type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || field.IsInitOnly || field.GetValue(component) != null)
+					continue;
+				field.SetValue(component, Make(component.transform, field.FieldType, field.Name, depth));
+			}
+		}
+	}
+
+	static object Make(Transform parent, Type type, string name, int depth)
+	{
+		if (type == typeof(string)) return string.Empty;
+		if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+		bool view = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(MonoBehaviour) && type != typeof(Component) && type != typeof(Behaviour));
+		if (!view || depth > 3 || typeof(tGameBase).IsAssignableFrom(type) || typeof(tSceneScript).IsAssignableFrom(type)) return null;
+		GameObject go = Child(parent.gameObject, name);
+		if (type == typeof(GameObject)) return go;
+		if (type == typeof(Transform)) return go.transform;
+		Component c = go.AddComponent(type);
+		if (type.Assembly == typeof(tGame).Assembly) Wire(c, depth + 1);
+		return c;
+	}
+}

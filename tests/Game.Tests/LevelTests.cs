@@ -1,0 +1,119 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests
+{
+	static T Play<T>(string sceneName) where T : tSceneScript
+	{
+		GameBoot.Start(200);
+		return LevelScene.Load<T>(sceneName);
+	}
+
+	static void Click(Component under, string name)
+	{
+		UICamera.Click(under.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject);
+	}
+
+	static string Label(Component screen, string name)
+	{
+		return screen.GetComponentsInChildren<UILabel>().First(l => l.name == name).text;
+	}
+
+	[Fact]
+	public void ALevelWonGetsTheCalculatedScoreAndMedalOnTheCompleteScreenAndKeepsThem()
+	{
+		tScene1_6 scene = Play<tScene1_6>("1_6");
+		LevelScene.Touch(scene.triggerStart, LevelScene.Limb);
+		EngineLoop.Step(300);
+		tGem gem = LevelScene.Pickup<tGem>("gem");
+		EngineLoop.Step(1);
+		LevelScene.Touch(gem);
+		Assert.Equal(1, scene.fGetLevelGemCount());
+
+		LevelScene.Touch(scene.triggerExit, LevelScene.Limb);
+		EngineLoop.Step(90);
+		tGame game = tGame.Instance;
+		Assert.Equal(eSceneScriptState.Win, scene.SceneScriptState);
+		Assert.Equal(eMenuID.SceneWin, game.MenuFramework.fGetCurrentMenu());
+
+		tLevelStats stats = game.CurrentSceneStats;
+		int seconds = (int)scene.fGetLevelTime();
+		Assert.InRange(seconds, 5, 6);
+		int score = tScoreCalculator.fCalculateScore(1, stats.GoalGems, 0, 3, seconds, stats.fGetGoalTime(), 0, 5);
+		tLevelStats.tMedal medal;
+		eScoreGoals goals;
+		tScoreCalculator.fCalculateMedal(1, stats.GoalGems, 0, 3, seconds, stats.fGetGoalTime(), 0, 5, out medal, out goals);
+		EngineLoop.Step(1200);
+		menuLevelComplete complete = (menuLevelComplete)Object.FindObjectOfType(typeof(menuLevelComplete));
+		Assert.Equal(score.ToString(), Label(complete, "scoreLabel"));
+		Assert.Equal("LevelComplete_BronzeAwarded", Label(complete, "medalAwardedLabel"));
+
+		game.Player.fLoad();
+		Assert.Equal(score, game.Player.fLevelScore(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_6));
+		Assert.Equal(medal, game.Player.fLevelMedal(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_6));
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void TouchMovesThePrinceTheCameraFollowsAndAMagicDropRefillsHisDrainedMeter()
+	{
+		Play<tScene1_6>("1_6");
+		tPrinceLogic prince = tGame.Instance.Prince;
+		UICamera.Drag(UICamera.fallThrough, new Vector2(40, 0));
+		Assert.True(prince.PlayerRagdoll.Root.velocity.x > 0);
+		prince.transform.position = new Vector3(10, 5, 0);
+		EngineLoop.Step(120);
+		Assert.InRange(tGame.Instance.CameraLogic.fGetCurrentCamera().transform.position.x, 9.5f, 10.5f);
+
+		tStatsInstance stats = prince.GetComponent<tStatsInstance>();
+		prince.fDrainMagic();
+		tMagicDrop drop = LevelScene.Pickup<tMagicDrop>("magic_drop");
+		EngineLoop.Step(1);
+		LevelScene.Touch(drop);
+		EngineLoop.Step(1);
+		Assert.True(stats.fGetStatValue(tScalingStat.tStatType.cStat_MagicMeter) > 0);
+	}
+
+	[Fact]
+	public void PauseStopsTheLevelClockResumeRestartsItAndQuitGoesToTheMap()
+	{
+		tScene1_6 scene = Play<tScene1_6>("1_6");
+		tGame game = tGame.Instance;
+		Component hud = game.MenuFramework.transform.Find("hudPanel");
+		Click(hud, "Pause");
+		EngineLoop.Step(2);
+		float paused = scene.fGetLevelTime();
+		EngineLoop.Step(60);
+		Assert.Equal(paused, scene.fGetLevelTime());
+
+		Component pause = (Component)Object.FindObjectOfType(typeof(tOnPauseScreen));
+		Click(pause, "Resume");
+		EngineLoop.Step(60);
+		Assert.True(scene.fGetLevelTime() > paused + 0.9f);
+		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentPopup());
+
+		Click(hud, "Pause");
+		Click(pause, "Quit");
+		for (int i = 0; i < 300 && Application.loadedLevelName != "LevelMap"; i++) EngineLoop.Step(1);
+		Assert.Equal("LevelMap", Application.loadedLevelName);
+		Assert.True(scene == null);
+	}
+
+	[Fact]
+	public void AMiniGameFailsOnItsFailTriggerShowsTheFailScreenAndRestarts()
+	{
+		tScenemg_pb_1_1 scene = Play<tScenemg_pb_1_1>("mg_pb_1_1");
+		LevelScene.Touch(scene.triggerStart, LevelScene.Limb);
+		EngineLoop.Step(90);
+		LevelScene.Touch(scene.triggerFail01, LevelScene.Limb);
+		EngineLoop.Step(90);
+		Assert.Equal(eSceneScriptState.Lose, scene.SceneScriptState);
+		Assert.Equal(eMenuID.SceneFail, tGame.Instance.MenuFramework.fGetCurrentPopup());
+
+		Click((Component)Object.FindObjectOfType(typeof(tOnFailScreen)), "Restart");
+		for (int i = 0; i < 300 && (scene != null || tGame.Instance.Loading); i++) EngineLoop.Step(1);
+		Assert.True(scene == null);
+		Assert.Equal("mg_pb_1_1", Application.loadedLevelName);
+	}
+}
