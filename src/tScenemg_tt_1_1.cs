@@ -6,5 +6,6 @@ public class tScenemg_tt_1_1 : tSceneScript
 {
 	protected override void Start ()
 	{
+		base.Start();
 	}
 }

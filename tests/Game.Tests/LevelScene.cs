@@ -54,11 +54,19 @@ public static class LevelScene
 		Set(logic, "mGrabHand", Child(prince, "grab_hand").AddComponent<Rigidbody>());
 		foreach (Component c in prince.GetComponents<Component>()) Wire(c);
 
-		Wire(Root(roots, "DemoInGameGUI").AddComponent<tDemoInGameGUI>());
-		Wire(Root(roots, "BoostMenu").AddComponent<tBoostMenuController>());
 		T scene = Root(roots, "SceneScript").AddComponent<T>();
 		Set(scene, "mCheckForGoldMedal", tGame.Instance.CurrentSceneStats != null);
 		Wire(scene);
+		Wire(Root(roots, "DemoInGameGUI").AddComponent<tDemoInGameGUI>());
+		Wire(Root(roots, "BoostMenu").AddComponent<tBoostMenuController>());
+		GameObject hud = Root(roots, "InGamePanel");
+		hud.AddComponent<UIPanel>();
+		tInGameScreen screen = hud.AddComponent<tInGameScreen>();
+		Wire(screen);
+		screen.mWidgets.mProgressMeterSlider.gameObject.AddComponent<UIPanel>();
+		foreach (tZCoinIndicator indicator in hud.GetComponentsInChildren<tZCoinIndicator>(true)) indicator.gameObject.AddComponent<AudioSource>();
+		Wire(hud.AddComponent<StarController>());
+		Wire(Root(roots, "StarFinder").AddComponent<tStarFinderController>());
 
 		foreach (GameObject go in roots) go.SetActive(true);
 		for (int i = 0; i < 100 && tGame.Instance.Loading; i++) EngineLoop.Step(1);
@@ -122,6 +130,13 @@ public static class LevelScene
 		if (type == typeof(string)) return string.Empty;
 		if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
 		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+		if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(tGame).Assembly && type.GetConstructor(Type.EmptyTypes) != null && depth <= 3)
+		{
+			object nested = Activator.CreateInstance(type);
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+				f.SetValue(nested, f.GetValue(nested) ?? Make(parent, f.FieldType, f.Name, depth + 1));
+			return nested;
+		}
 		bool view = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(MonoBehaviour) && type != typeof(Component) && type != typeof(Behaviour));
 		if (!view || depth > 3 || typeof(tGameBase).IsAssignableFrom(type) || typeof(tSceneScript).IsAssignableFrom(type)) return null;
 		GameObject go = Child(parent.gameObject, name);

@@ -27,9 +27,12 @@ public class LevelTests
 		LevelScene.Touch(scene.triggerStart, LevelScene.Limb);
 		EngineLoop.Step(300);
 		tGem gem = LevelScene.Pickup<tGem>("gem");
+		tStar star = LevelScene.Pickup<tStar>("star");
 		EngineLoop.Step(1);
 		LevelScene.Touch(gem);
+		LevelScene.Touch(star);
 		Assert.Equal(1, scene.fGetLevelGemCount());
+		Assert.Equal(1, scene.fGetStarsCollected());
 
 		LevelScene.Touch(scene.triggerExit, LevelScene.Limb);
 		EngineLoop.Step(90);
@@ -40,10 +43,10 @@ public class LevelTests
 		tLevelStats stats = game.CurrentSceneStats;
 		int seconds = (int)scene.fGetLevelTime();
 		Assert.InRange(seconds, 5, 6);
-		int score = tScoreCalculator.fCalculateScore(1, stats.GoalGems, 0, 3, seconds, stats.fGetGoalTime(), 0, 5);
+		int score = tScoreCalculator.fCalculateScore(1, stats.GoalGems, 1, 3, seconds, stats.fGetGoalTime(), 0, 5);
 		tLevelStats.tMedal medal;
 		eScoreGoals goals;
-		tScoreCalculator.fCalculateMedal(1, stats.GoalGems, 0, 3, seconds, stats.fGetGoalTime(), 0, 5, out medal, out goals);
+		tScoreCalculator.fCalculateMedal(1, stats.GoalGems, 1, 3, seconds, stats.fGetGoalTime(), 0, 5, out medal, out goals);
 		EngineLoop.Step(1200);
 		menuLevelComplete complete = (menuLevelComplete)Object.FindObjectOfType(typeof(menuLevelComplete));
 		Assert.Equal(score.ToString(), Label(complete, "scoreLabel"));

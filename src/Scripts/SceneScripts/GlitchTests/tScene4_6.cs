@@ -13,5 +13,6 @@ public class tScene4_6 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 	}
 }

@@ -10,5 +10,6 @@ public class tScene5_1 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 	}
 }

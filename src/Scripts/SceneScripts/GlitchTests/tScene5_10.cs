@@ -10,5 +10,6 @@ public class tScene5_10 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 	}
 }

@@ -10,5 +10,6 @@ public class tScene5_12 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 	}
 }

@@ -13,6 +13,7 @@ public class tScene5_14 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 		
 	}
 }

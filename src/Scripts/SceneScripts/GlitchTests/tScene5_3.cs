@@ -13,6 +13,7 @@ public class tScene5_3 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 
 	}
 }

@@ -13,5 +13,6 @@ public class tScene5_4 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 	}
 }

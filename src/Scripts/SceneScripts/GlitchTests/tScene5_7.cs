@@ -10,6 +10,7 @@ public class tScene5_7 : tSceneScript
 
 	protected override void Start()
 	{
+		base.Start();
 
 	}
 }

@@ -5,5 +5,6 @@ public class tScene4_10 : tSceneScript
 {
 	protected override void Start () 
 	{
+		base.Start();
 	}
 }

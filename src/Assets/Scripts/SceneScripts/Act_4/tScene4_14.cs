@@ -5,5 +5,6 @@ public class tScene4_14 : tSceneScript
 {
 	protected override void Start () 
 	{
+		base.Start();
 	}
 }

@@ -5,5 +5,6 @@ public class tScene4_15 : tSceneScript
 {
 	protected override void Start () 
 	{
+		base.Start();
 	}
 }
