@@ -67,6 +67,7 @@ public static class LevelScene
 		foreach (tZCoinIndicator indicator in hud.GetComponentsInChildren<tZCoinIndicator>(true)) indicator.gameObject.AddComponent<AudioSource>();
 		Wire(hud.AddComponent<StarController>());
 		Wire(Root(roots, "StarFinder").AddComponent<tStarFinderController>());
+		Wire(Root(roots, "RoyalAbilities").AddComponent<tRoyalAbilityController>());
 
 		foreach (GameObject go in roots) go.SetActive(true);
 		for (int i = 0; i < 100 && tGame.Instance.Loading; i++) EngineLoop.Step(1);

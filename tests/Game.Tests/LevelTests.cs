@@ -79,6 +79,26 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void HangingFromAGrabNodeBurnsMagicUntilTheMagicDepletedScreenPausesTheLevel()
+	{
+		Play<tScene1_6>("1_6");
+		GameObject node = new GameObject("GrabNode", typeof(SphereCollider), typeof(Rigidbody));
+		tGrabController grab = node.AddComponent<tGrabController>();
+		grab.controlRadius = 1000;
+		LevelScene.Wire(grab);
+		EngineLoop.Step(1);
+		tPrinceLogic prince = tGame.Instance.Prince;
+		LevelScene.Touch(prince, node.collider);
+		UICamera.Press(prince.gameObject, true, new Vector2(100, 100));
+		for (int i = 0; i < 4000 && tGame.Instance.MenuFramework.fGetCurrentPopup() == eMenuID.None; i++) EngineLoop.Step(1);
+		Assert.True(prince.IsGrabbing);
+		Assert.Equal(0f, prince.GetComponent<tStatsInstance>().fGetStatValue(tScalingStat.tStatType.cStat_MagicMeter));
+		Assert.Equal(eMenuID.SceneMagicDepleted, tGame.Instance.MenuFramework.fGetCurrentPopup());
+		EngineLoop.Step(1);
+		Assert.True(tGame.Instance.fGetScenePaused());
+	}
+
+	[Fact]
 	public void PauseStopsTheLevelClockResumeRestartsItAndQuitGoesToTheMap()
 	{
 		tScene1_6 scene = Play<tScene1_6>("1_6");
