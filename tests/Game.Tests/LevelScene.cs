@@ -143,6 +143,7 @@ public static class LevelScene
 		GameObject go = Child(parent.gameObject, name);
 		if (type == typeof(GameObject)) return go;
 		if (type == typeof(Transform)) return go.transform;
+		if (type.Assembly == typeof(tGame).Assembly && !typeof(Collider).IsAssignableFrom(type)) go.AddComponent<SphereCollider>();
 		Component c = go.AddComponent(type);
 		if (type.Assembly == typeof(tGame).Assembly) Wire(c, depth + 1);
 		return c;
