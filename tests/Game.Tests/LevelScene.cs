@@ -1,4 +1,4 @@
-// A level's scene as Unity loads it: after tGame.fLoadScene, the objects the scene holds (camera, input, prince, GUI, scene script), fields wired as the inspector would.
+// A level's scene as Unity loads it: after tGame.fLoadScene, the objects the scene holds (camera, input, prince, scene script, GUI, HUD), fields wired as the inspector would.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,7 +9,12 @@ public static class LevelScene
 	public static T Load<T>(string sceneName) where T : tSceneScript
 	{
 		tGame.Instance.fLoadScene(sceneName);
-		for (int i = 0; i < 100 && Application.loadedLevelName != sceneName; i++) EngineLoop.Step(1);
+		return Build<T>(sceneName);
+	}
+
+	public static T Build<T>(string sceneName) where T : tSceneScript
+	{
+		for (int i = 0; i < 300 && Application.loadedLevelName != sceneName; i++) EngineLoop.Step(1);
 
 		var roots = new List<GameObject>();
 		GameObject cameras = Root(roots, "Cameras");

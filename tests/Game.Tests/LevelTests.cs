@@ -135,8 +135,10 @@ public class LevelTests
 		Assert.Equal(eMenuID.SceneFail, tGame.Instance.MenuFramework.fGetCurrentPopup());
 
 		Click((Component)Object.FindObjectOfType(typeof(tOnFailScreen)), "Restart");
-		for (int i = 0; i < 300 && (scene != null || tGame.Instance.Loading); i++) EngineLoop.Step(1);
+		for (int i = 0; i < 300 && (scene != null || Application.loadedLevelName != "mg_pb_1_1"); i++) EngineLoop.Step(1);
 		Assert.True(scene == null);
-		Assert.Equal("mg_pb_1_1", Application.loadedLevelName);
+		scene = LevelScene.Build<tScenemg_pb_1_1>("mg_pb_1_1");
+		Assert.Equal(eSceneScriptState.Playing, scene.SceneScriptState);
+		Assert.Equal(eMenuID.None, tGame.Instance.MenuFramework.fGetCurrentPopup());
 	}
 }
