@@ -124,6 +124,13 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ALevelWhoseScriptOverridesStartStillFinishesLoading()
+	{
+		Play<tScene5_1>("5_1");
+		Assert.False(tGame.Instance.Loading);
+	}
+
+	[Fact]
 	public void AMiniGameFailsOnItsFailTriggerShowsTheFailScreenAndRestarts()
 	{
 		tScenemg_pb_1_1 scene = Play<tScenemg_pb_1_1>("mg_pb_1_1");
