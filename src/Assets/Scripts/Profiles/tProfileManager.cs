@@ -496,7 +496,7 @@ public class tProfileManager : MonoBehaviour
 	private void fReInitialize(tGameServer.tResponseArgs args)
 	{
 		fDestroy();
-		fInitialize((tGameServer.tProfileResponseArgs)args);
+		fInitialize(args as tGameServer.tProfileResponseArgs);
 		OnProfilesReinitialized();
 	}
 
