@@ -104,7 +104,6 @@ public static class tBootViews
 		return framework;
 	}
 
-	// The level's HUD pause button and the buttons of the pause, fail and level-complete screens.
 	private static void fLevelButtons(GameObject root, tMenuFramework framework)
 	{
 		fMenuButton(fGet<GameObject>(framework, "hudPanel"), "Pause", framework, eMenuID.Pause);
