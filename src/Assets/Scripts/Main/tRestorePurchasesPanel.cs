@@ -26,6 +26,7 @@ public class tRestorePurchasesPanel : MonoBehaviour
         mSpinner.SetActive(true);
         mYesButton.SetActive(false);
         mNoButton.SetActive(false);
+        Billing.Restore(restored => fShowOkAndResults(true, restored));
     }
 
     private void fShowOkAndResults(bool success, int restoredCount)

@@ -47,6 +47,7 @@ public class tInventoryData
     private const string cMismatchedBalanceKey = "Store_Error_MismatchedBalance";
     private const string cMismatchedInventoryKey = "Store_Error_MismatchedInventory";
     private const string cNullWaitingPurchase = "Store_Error_NullWaitingPurchase";
+    private const string cPurchaseFailureKey = "Store_Error_PurchaseFailure";
 
     private int mSelectedPrinceVersion;
     private Queue<tPendingPurchase> mWaitingPurchase = new Queue<tPendingPurchase>();
@@ -435,7 +436,7 @@ public class tInventoryData
     public void fSTORE_PurchaseOfferWithCash(iOffer selectedOffer, Action<tGameServer.tPurchaseResponseArgs> handler)
     {
         mWaitingPurchase.Enqueue(new tPendingPurchase(handler, selectedOffer, fSTORE_GemCount()));
-        
+        Billing.Purchase(selectedOffer.IapId, error => fOnPurchaseResponseHandler(new tGameServer.tPurchaseResponseArgs(cPurchaseFailureKey, selectedOffer)));
     }
 
     public string fSTORE_GetOfferSpriteName(iOffer offer)
