@@ -98,4 +98,56 @@ public class StoreTests
 		Shown<tStorePanel>().SendMessage("fExitShop");
 		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentPopup());
 	}
+
+	[Fact]
+	public void SpentMagicRefillComesBackWhenItsTimerRunsOut()
+	{
+		tGame game = Boot();
+		tInventoryData inventory = game.Player.PlayerState.Inventory;
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		inventory.fConsumeItem(tInventoryData.cMagicRefillId);
+		EngineLoop.Step(1);
+		Assert.Equal(4u, inventory.fSTORE_MagicRefillCount());
+		Assert.InRange(inventory.fSTORE_SecondsRemainingUntilMagicRefill(), 1790, 1800);
+
+		game.GameServer.PlayerData.fSetInventoryTimer(tInventoryData.cMagicRefillId, System.DateTime.UtcNow.Ticks);
+		EngineLoop.Step(1);
+		Assert.Equal(5u, inventory.fSTORE_MagicRefillCount());
+		Assert.Equal(-1, inventory.fSTORE_SecondsRemainingUntilMagicRefill());
+	}
+
+	[Fact]
+	public void SlotMachinePullSpendsTheSpinTokenForARewardFromTheRewardTable()
+	{
+		tGame game = Boot();
+		tInventoryData inventory = game.Player.PlayerState.Inventory;
+		inventory.fConsumeItem(tInventoryData.cMagicRefillId);
+		Dictionary<string, int> before = game.GameServer.PlayerData.fInventoryItems().ToDictionary(item => item.Key, item => item.Value.count);
+		game.MenuFramework.fSceneTransition("SlotMachine");
+		for (int i = 0; i < 100 && Application.loadedLevelName != "SlotMachine"; i++) EngineLoop.Step(1);
+
+		tSlotMachine machine = new GameObject("SlotMachine").AddComponent<tSlotMachine>();
+		foreach (FieldInfo field in typeof(tSlotMachine).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		{
+			GameObject part = new GameObject(field.Name, typeof(Animation), typeof(AudioSource));
+			field.SetValue(machine, field.FieldType == typeof(GameObject) ? part : part.AddComponent<ParticleSystem>());
+		}
+		tSlotMachineController slot = game.MenuFramework.GetComponentsInChildren<tSlotMachineController>(true)[0];
+		slot.gameObject.AddComponent<AudioSource>();
+		UISlider lever = slot.GetComponentsInChildren<UISlider>(true)[0];
+		lever.sliderValue = 0f;
+		EngineLoop.Step(1);
+		Assert.Equal(eMenuID.SlotMachine, game.MenuFramework.fGetCurrentMenu());
+		Assert.Equal(before["spin"], (int)inventory.fGetItemCount("spin"));
+		lever.sliderValue = 1f;
+		EngineLoop.Step(600);
+
+		Dictionary<string, int> after = game.GameServer.PlayerData.fInventoryItems().ToDictionary(item => item.Key, item => item.Value.count);
+		List<string> changed = after.Where(item => !before.ContainsKey(item.Key) || before[item.Key] != item.Value)
+			.Select(item => item.Key + " " + (item.Value - (before.ContainsKey(item.Key) ? before[item.Key] : 0))).ToList();
+		Assert.Equal(2, changed.Count);
+		Assert.Contains("spin -1", changed);
+		Assert.Contains(changed.First(c => c != "spin -1"), new[] { "gem 10", "refillMagicFull 1", "gemMagnet 1", "starFinder 1", "swiftGuide 1", "ezTime 1", "fireShield 1" });
+		Assert.NotNull(Shown<tPurchaseCongratsMenu>());
+	}
 }
