@@ -1,6 +1,5 @@
 // The store, the slot machine and the magic refills, run from tGame's start as a player runs them.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -8,13 +7,11 @@ using Xunit;
 
 public class StoreTests
 {
-	static tGame Boot(bool startingGrant = true)
+	static tGame Boot()
 	{
-		EngineLoop.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("store-test").FullName;
-		if (startingGrant) new GameObject("InitialPlayerData").AddComponent<tInitialPlayerData>();
-		new GameObject("GameData").AddComponent<tGameData>().mFontReference_Key = new List<string>();
-		tGame game = new GameObject("Game").AddComponent<tGame>();
+		tGame game = GameBoot.Start(300);
+		new GameObject("InitialPlayerData").AddComponent<tInitialPlayerData>();
+		game.Player.fLoad();
 		foreach (string name in new[] { "mPurchaseConfirm", "mPurchaseConfirmGems", "mPurchaseCongratsMenu", "mMagicOptionsDialog" })
 		{
 			FieldInfo field = typeof(tMenuFramework).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
@@ -25,7 +22,6 @@ public class StoreTests
 			view.SetActive(true);
 			field.SetValue(game.MenuFramework, popup);
 		}
-		EngineLoop.Step(150);
 		game.fSignIn();
 		EngineLoop.Step(2);
 		return game;
@@ -53,7 +49,7 @@ public class StoreTests
 	{
 		tGame game = Boot();
 		tInventoryData inventory = game.Player.PlayerState.Inventory;
-		game.MenuFramework.ChangePopupMenu(eMenuID.Shop);
+		UICamera.Click(GameObject.Find("Store"));
 		EngineLoop.Step(1);
 		Assert.Equal(new[] { "Gem Pile", "Magic Refills", "Spin Tokens", "Infini-Magic", "Double Magic", "Permanent Active PowerUps" }, Offers().Select(b => b.Offer.OfferId));
 
@@ -83,8 +79,9 @@ public class StoreTests
 	[Fact]
 	public void TooFewGemsForMagicRefillsOpensTheGemPurchase()
 	{
-		tGame game = Boot(startingGrant: false);
+		tGame game = Boot();
 		tInventoryData inventory = game.Player.PlayerState.Inventory;
+		inventory.fConsumeAllItems(tInventoryData.cGemId, string.Empty);
 		game.MenuFramework.fShowMagicOptionsDialog(game.gameObject, eMiniLivesMode.Map, eMagicOptionsMode.Standard);
 		Shown<tMiniLivesPurchaseMenu>().SendMessage("fPurchaseMagic");
 		Shown<tMiniBoostPurchaseMenu>().SendMessage("fTryPurchase");
@@ -92,7 +89,7 @@ public class StoreTests
 
 		Assert.Equal(eMenuID.Shop, game.MenuFramework.fGetCurrentPopup());
 		Assert.Equal(new[] { "Gem Pile" }, Offers().Select(b => b.Offer.OfferId));
-		Assert.Equal(0u, inventory.fSTORE_MagicRefillCount());
+		Assert.Equal(5u, inventory.fSTORE_MagicRefillCount());
 		Assert.Empty(Debug.Errors);
 
 		Shown<tStorePanel>().SendMessage("fExitShop");
@@ -135,7 +132,6 @@ public class StoreTests
 		tSlotMachineController slot = game.MenuFramework.GetComponentsInChildren<tSlotMachineController>(true)[0];
 		slot.gameObject.AddComponent<AudioSource>();
 		UISlider lever = slot.GetComponentsInChildren<UISlider>(true)[0];
-		lever.sliderValue = 0f;
 		EngineLoop.Step(1);
 		Assert.Equal(eMenuID.SlotMachine, game.MenuFramework.fGetCurrentMenu());
 		Assert.Equal(before["spin"], (int)inventory.fGetItemCount("spin"));
