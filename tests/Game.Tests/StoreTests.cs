@@ -146,4 +146,35 @@ public class StoreTests
 		Assert.Contains(changed.First(c => c != "spin -1"), new[] { "gem 10", "refillMagicFull 1", "gemMagnet 1", "starFinder 1", "swiftGuide 1", "ezTime 1", "fireShield 1" });
 		Assert.NotNull(Shown<tPurchaseCongratsMenu>());
 	}
+
+	[Fact]
+	public void BoostBoughtInTheBoostMenuRaisesThePrincesMagnetPullForItsTime()
+	{
+		tGame game = Boot();
+		EngineLoop.Step(120);
+		game.GameServer.fLevelProgressScoreModify(2, 1000, (int)tLevelStats.tMedal.cBronze);
+		game.Player.fLoad();
+		game.Player.fSetFlag("BoostUnlock_GemMagnet", true);
+		LevelScene.Load<tScene1_6>("1_6");
+		tBoostMenuController menu = Shown<tBoostMenuController>();
+		List<tBoostMenuOfferButton> offered = menu.GetComponentsInChildren<tBoostMenuOfferButton>().Where(b => b.Offer != null).ToList();
+		Assert.Equal(new[] { "Gem Magnet", "Star Finder", "Swift Guide", "EZ Time", "Fire Shield" }, offered.Select(b => b.Offer.OfferId));
+		Assert.Equal(new[] { "Gem Magnet" }, offered.Where(b => !b.IsLocked).Select(b => b.Offer.OfferId));
+
+		UICamera.Click(offered[0].gameObject);
+		Assert.Equal(490u, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.True(offered[0].IsHighlighted);
+		EngineLoop.Step(60);
+		menu.SendMessage("fCloseBoostMenu");
+		EngineLoop.Step(60);
+		tStatsInstance prince = game.Prince.GetComponent<tStatsInstance>();
+		Assert.Equal(0u, game.Player.PlayerState.Inventory.fGetItemCount(tInventoryData.cBoostGemMagnetId));
+		Assert.Equal(5f, prince.fGetStatValue(tScalingStat.tStatType.cStat_MagneticPull));
+		Assert.Equal(1f, Time.timeScale);
+
+		EngineLoop.FrameTime = 1f;
+		EngineLoop.Step(600);
+		EngineLoop.FrameTime = 1f / 60f;
+		Assert.Equal(1f, prince.fGetStatValue(tScalingStat.tStatType.cStat_MagneticPull));
+	}
 }
