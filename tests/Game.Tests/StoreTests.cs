@@ -150,6 +150,8 @@ public class StoreTests
 	[Fact]
 	public void BoostBoughtInTheBoostMenuRaisesThePrincesMagnetPullForItsTime()
 	{
+		foreach (System.Type messenger in new[] { typeof(nMessenger.tMessenger<tBuffController.tBuffTargetEvent>), typeof(nMessenger.tMessenger<tInventoryItemDef, GameObject>) })
+			((System.Collections.IDictionary)messenger.GetField("mEventTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		tGame game = Boot();
 		EngineLoop.Step(120);
 		game.GameServer.fLevelProgressScoreModify(2, 1000, (int)tLevelStats.tMedal.cBronze);
