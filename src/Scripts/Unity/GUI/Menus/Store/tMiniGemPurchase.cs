@@ -25,7 +25,7 @@ public class tMiniGemPurchase : MonoBehaviour
 
 	private void fCongratsEndedHandler()
 	{
-		mPurchaseCompleteReceiver.SendMessage("fPurchaseGemsComplete");
+		if (mPurchaseCompleteReceiver != null) mPurchaseCompleteReceiver.SendMessage("fPurchaseGemsComplete");
 
 		//disable all game objects
 		gameObject.transform.parent.gameObject.SetActive(false);
@@ -39,7 +39,7 @@ public class tMiniGemPurchase : MonoBehaviour
 		if(purchaseOffers.Count != 1)
 		{
 			tGame.Instance.MenuFramework.fShowErrorDialog("Error_MiniGemOfferMismatch", false, true);
-			mPurchaseCompleteReceiver.SendMessage("fPurchaseCancel");
+			if (mPurchaseCompleteReceiver != null) mPurchaseCompleteReceiver.SendMessage("fPurchaseCancel");
 
 			//disable all game objects
 			gameObject.transform.parent.gameObject.SetActive(false);
@@ -51,7 +51,7 @@ public class tMiniGemPurchase : MonoBehaviour
 
 	private void fCancelPurchase()
 	{
-		mPurchaseCompleteReceiver.SendMessage("fPurchaseCancel");
+		if (mPurchaseCompleteReceiver != null) mPurchaseCompleteReceiver.SendMessage("fPurchaseCancel");
 
 		//disable all game objects
 		gameObject.transform.parent.gameObject.SetActive(false);
