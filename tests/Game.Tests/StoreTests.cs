@@ -1,4 +1,4 @@
-// The store, the slot machine and the magic refills, run from tGame's start as a player runs them.
+// The store, the boost menu and its buff, the slot machine and the magic refills, run from tGame's start as a player runs them.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
