@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Act = tLevelStats.tActId;
+using Level = tLevelStats.tLevelId;
+using Medal = tLevelStats.tMedal;
+
+public class MapTests
+{
+	static void Win(string level, Medal medal)
+	{
+		Application.LoadLevel(level);
+		EngineLoop.Step(1);
+		tGame.Instance.Player.fLevelWin(5000, medal, eScoreGoals.None);
+	}
+
+	static tGame Restart()
+	{
+		string path = Application.persistentDataPath;
+		EngineLoop.Reset();
+		Application.persistentDataPath = path;
+		tGame game = new GameObject("Game").AddComponent<tGame>();
+		EngineLoop.Step(300);
+		return game;
+	}
+
+	static tLevelMapController PlayToMap()
+	{
+		tGame game = Restart();
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(60);
+		if (game.MenuFramework.fIsShowingFacebookFirstTimeDialog()) UICamera.Click(GameObject.Find("No"));
+		EngineLoop.Step(120);
+		Assert.Equal("LevelMap", Application.loadedLevelName);
+		return BuildMap();
+	}
+
+	static tLevelMapController BuildMap()
+	{
+		foreach (tProgressGateLabel label in tGame.Instance.MenuFramework.GetComponentsInChildren<tProgressGateLabel>(true))
+		{
+			GameObject effect = (GameObject)typeof(tProgressGateLabel).GetField("mUnlockedParticleEffect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(label);
+			if (effect.particleSystem == null) effect.AddComponent<ParticleSystem>();
+		}
+		tLevelMapController map = MapScene.Build();
+		EngineLoop.Step(120);
+		return map;
+	}
+
+	static string Label(GameObject panel, string name)
+	{
+		return panel.GetComponentsInChildren<UILabel>().First(label => label.name == name).text;
+	}
+
+	[Fact]
+	public void PickingALevelOpensItsPopupWithItsGoalsAndBestScoreAndPlaysItButALockedLevelStaysLocked()
+	{
+		GameBoot.Start(300);
+		Win("1_1", Medal.cSilver);
+		tLevelMapController map = PlayToMap();
+		tGame game = tGame.Instance;
+		tLevelNode played = map.fGetLevelNode(Act.Act1, Level.Level_1);
+		tLevelNode locked = map.fGetLevelNode(Act.Act1, Level.Level_3);
+		Assert.True(played.transform.Find("mSilverMedal").renderer.enabled);
+		Assert.False(played.transform.Find("mBronzeMedal").renderer.enabled);
+		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_2).fGetIsLocked());
+
+		UICamera.Click(locked.gameObject);
+		Assert.Equal(eMenuID.LevelLocked, game.MenuFramework.fGetCurrentMenu());
+		Assert.True(locked.fGetIsLocked());
+
+		UICamera.Click(played.gameObject);
+		EngineLoop.Step(1);
+		Assert.Equal(eMenuID.LevelDetails, game.MenuFramework.fGetCurrentMenu());
+		GameObject popup = game.MenuFramework.fGetCurrentMenuObject();
+		Assert.Equal("5000", Label(popup, "mScore"));
+		Assert.Equal("100", Label(popup, "mGemLabel"));
+		Assert.Equal("02:00", Label(popup, "mTimeLabel"));
+		popup.GetComponentInChildren<tLevelPopupScreen>().SendMessage("fCheckStartLevel");
+		EngineLoop.Step(100);
+		Assert.Equal("1_1", Application.loadedLevelName);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenItsPathIsOpen()
+	{
+		GameBoot.Start(300);
+		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
+		Assert.Equal(Level.Level_5, tGame.Instance.Player.LevelId);
+		tLevelMapController map = PlayToMap();
+		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
+		EngineLoop.Step(200);
+		Assert.Equal(eMenuID.SectionGate, tGame.Instance.MenuFramework.fGetCurrentMenu());
+		Assert.Equal(Level.Level_5, tGame.Instance.Player.LevelId);
+		Assert.NotNull(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
+
+		for (int level = 1; level <= 3; level++) Win("1_" + level, Medal.cSilver);
+		map = PlayToMap();
+		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
+		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
+		EngineLoop.Step(200);
+		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);
+		tGame.Instance.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		map = BuildMap();
+		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
+		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_7).fGetIsLocked());
+		Assert.Null(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void ThreeKeysUnlockTheGateWhenItsMedalsAreNotMet()
+	{
+		tGame game = GameBoot.Start(300);
+		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
+		Assert.False(game.GateManager.fGateTryUnlock());
+		game.Player.PlayerState.Inventory.fAddItem("key", 3);
+		Assert.True(game.GateManager.fGateTryUnlock());
+		Assert.Equal(0u, game.Player.PlayerState.Inventory.fGetItemCount("key"));
+		Assert.Equal(Level.Level_6, game.Player.LevelId);
+	}
+
+	[Fact]
+	public void AKeyRingBoughtWithGemsAtTheGateUnlocksIt()
+	{
+		GameBoot.Start(300).Player.PlayerState.Inventory.fAddItem("gem", 50);
+		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
+		tLevelMapController map = PlayToMap();
+		tInventoryData inventory = tGame.Instance.Player.PlayerState.Inventory;
+		uint gems = inventory.fSTORE_GemCount();
+		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
+		EngineLoop.Step(200);
+		tGame.Instance.MenuFramework.fGetCurrentMenuObject().GetComponentInChildren<tProgressGateLabel>().SendMessage("fOnTryPurchase");
+		Assert.Equal(gems - 50, inventory.fSTORE_GemCount());
+		Assert.Equal(0u, inventory.fGetItemCount("keyRing"));
+		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);
+	}
+
+	[Fact]
+	public void MedalsAreCountedPerActAtTheGatesMedalOrBetter()
+	{
+		int[] medals = Enumerable.Repeat((int)Medal.cNone, 30).ToArray();
+		medals[0] = (int)Medal.cGold;
+		medals[1] = (int)Medal.cSilver;
+		medals[2] = (int)Medal.cBronze;
+		medals[15] = (int)Medal.cPlatinum;
+		tLevelProgressData progress = new tLevelProgressData(1, 0, 0, new int[30], medals);
+		Assert.Equal(2, progress.fMedalCountByActId(Act.Act1, Medal.cSilver));
+		Assert.Equal(1, progress.fMedalCountByActId(Act.Act2, Medal.cGold));
+		Assert.Equal(0, progress.fMedalCountByActId(Act.Act1, Medal.cNone));
+	}
+}
