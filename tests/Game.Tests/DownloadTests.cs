@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using JalraRix.PackageDownloader.Downloaders;
 using UnityEngine;
 using Xunit;
@@ -14,6 +16,12 @@ public class DownloadTests
 			for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
 		}
 		return (~crc).ToString();
+	}
+
+	// The fetches are real HTTP requests: give them real time between frames.
+	static void StepUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 1500 && !done(); i++) { EngineLoop.Step(1); Thread.Sleep(2); }
 	}
 
 	static tContentAsset Asset(string name, byte[] data, string crc, params string[] dependencies)
@@ -38,7 +46,7 @@ public class DownloadTests
 		Assert.False(game.PackageDownloader.fIsPrefetched("1_1"));
 
 		game.fLoadScene("1_1");
-		for (int i = 0; i < 600 && Application.loadedLevelName != "1_1"; i++) EngineLoop.Step(1);
+		StepUntil(() => Application.loadedLevelName == "1_1");
 
 		Assert.Equal("1_1", Application.loadedLevelName);
 		Assert.True(game.PackageDownloader.fIsPrefetched("1_1"));
@@ -55,7 +63,7 @@ public class DownloadTests
 		tGame game = BootWithContent(new Dictionary<string, byte[]> { { "bundles/1_2", level } }, Asset("1_2", level, "12345"));
 
 		iDownloadHandle handle = game.PackageDownloader.fLoadPackageListAndDependenciesHandle(new[] { "1_2" }, false);
-		for (int i = 0; i < 600 && !handle.IsDone; i++) { float p; game.PackageDownloader.fBusyFetching(out p); EngineLoop.Step(1); }
+		StepUntil(() => { float p; game.PackageDownloader.fBusyFetching(out p); return handle.IsDone; });
 
 		Assert.True(handle.IsDone);
 		Assert.True(handle.TimedOut);
@@ -70,7 +78,7 @@ public class DownloadTests
 
 		Assert.True(game.MenuFramework.fShowDownloadDialog(new[] { "1_3" }, false));
 		Assert.True(game.MenuFramework.fIsShowingDownloadDialog());
-		for (int i = 0; i < 600 && game.MenuFramework.fIsShowingDownloadDialog(); i++) EngineLoop.Step(1);
+		StepUntil(() => !game.MenuFramework.fIsShowingDownloadDialog());
 
 		Assert.False(game.MenuFramework.fIsShowingDownloadDialog());
 		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
