@@ -112,10 +112,15 @@ public class GameServer
 		if ((int)gems["count"] < gemCost)
 			return Error("Store_Error_InsufficientGems");
 		gems["count"] = (int)gems["count"] - gemCost;
-		JsonNode item = Item(account, itemDefinitionId);
-		item["count"] = (int)item["count"] + (int)offer["count"];
+		int count = 0;
+		if (itemDefinitionId != 0)
+		{
+			JsonNode item = Item(account, itemDefinitionId);
+			count = (int)item["count"] + (int)offer["count"];
+			item["count"] = count;
+		}
 		Store();
-		return new JsonObject { ["gems"] = (int)gems["count"], ["count"] = (int)item["count"] }.ToJsonString();
+		return new JsonObject { ["gems"] = (int)gems["count"], ["count"] = count }.ToJsonString();
 	}
 
 	public string Manifest()

@@ -244,15 +244,17 @@ public class tGameServer
 	public void fPurchaseOfferWithGems(iOffer offer, Action<tResponseArgs> onResponse)
 	{
 		tPurchaseResponseArgs response = new tPurchaseResponseArgs(null, offer);
-		long itemId = tInventoryData.fGetItemDef(offer.InventoryItemId).ServerId;
+		tInventoryItemDef item = tInventoryData.fGetItemDef(offer.InventoryItemId);
+		long itemId = (item == null) ? 0 : item.ServerId;
 		JsonNode reply = fReply(GameServer.Instance.Purchase(mToken, offer.OfferId, tInventoryData.fGetItemDef(tInventoryData.cGemId).ServerId, itemId), response);
 		if (reply != null)
 		{
 			response.ExpectedGemTotal = (uint)reply["gems"];
-			response.Items = new List<tPurchaseResponseArgs.tPurchasedItem>
+			response.Items = new List<tPurchaseResponseArgs.tPurchasedItem>();
+			if (item != null)
 			{
-				new tPurchaseResponseArgs.tPurchasedItem { definitionId = itemId, count = (int)reply["count"] }
-			};
+				response.Items.Add(new tPurchaseResponseArgs.tPurchasedItem { definitionId = itemId, count = (int)reply["count"] });
+			}
 		}
 		onResponse(response);
 		if (response.Succeeded)
