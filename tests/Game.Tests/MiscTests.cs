@@ -51,45 +51,44 @@ public class MiscTests
 		Assert.Empty(Debug.Errors);
 	}
 
-	static tTutorialEvent TutorialEvent(GameObject sequence, string name, tTutorialEvent.eventType type, string text)
+	static void TutorialEvent(GameObject sequence, string name, tTutorialEvent.eventType type, string text, string prompt)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = sequence.transform;
-		tTutorialEvent tutorialEvent = go.AddComponent<tTutorialEvent>();
+		tTutorialEvent tutorialEvent = Widget<tTutorialEvent>(name, sequence);
 		tutorialEvent._selectedEventType = type;
 		tutorialEvent._textTutorialName = text;
-		tutorialEvent._promptButtonName = type == tTutorialEvent.eventType.Tap ? "JumpButton" : "";
-		tutorialEvent._promptIndicatorName = tutorialEvent._promptTriggerName = tutorialEvent._customObjectName = "";
-		tutorialEvent._waitTime = 1f;
-		return tutorialEvent;
+		tutorialEvent._promptButtonName = tutorialEvent._promptTriggerName = prompt;
+		tutorialEvent._promptIndicatorName = tutorialEvent._customObjectName = "";
 	}
 
 	[Fact]
 	public void LevelTutorialSequenceShowsItsPanelAndAdvancesOnItsTriggers()
 	{
-		GameBoot.Start(5);
+		GameBoot.Start(200);
+		LevelScene.Load<tScene1_6>("1_6");
 		PanelPrefab("TutorialJump");
 		tTutorialController controller = tGame.Instance.MenuFramework.TutorialController;
 		GameObject button = new GameObject("JumpButton");
 		button.AddComponent<tTutorialObject>();
 		BoxCollider buttonCollider = button.AddComponent<BoxCollider>();
+		GameObject trigger = new GameObject("LedgeTrigger");
+		trigger.AddComponent<BoxCollider>().isTrigger = true;
 		GameObject sequenceObject = new GameObject("TutorialSequence");
 		sequenceObject.SetActive(false);
 		tTutorialSequence sequence = sequenceObject.AddComponent<tTutorialSequence>();
 		sequence._uiRootsNames = new tTutorialSequence.UIRootsNames[0];
-		TutorialEvent(sequenceObject, "Event01", tTutorialEvent.eventType.Tap, "TutorialJump");
-		TutorialEvent(sequenceObject, "Event02", tTutorialEvent.eventType.Wait, "");
+		TutorialEvent(sequenceObject, "Event01", tTutorialEvent.eventType.Tap, "TutorialJump", "JumpButton");
+		TutorialEvent(sequenceObject, "Event02", tTutorialEvent.eventType.Trigger, "", "LedgeTrigger");
 
 		sequenceObject.SetActive(true);
 		EngineLoop.Step(1);
 		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
 		EngineLoop.Step(150);
 		Assert.True(buttonCollider.enabled);
-		Assert.False(sequence.IsComplete);
-
 		UICamera.Click(button);
 		Assert.False(buttonCollider.enabled);
-		EngineLoop.Step(70);
+		Assert.False(sequence.IsComplete);
+
+		trigger.SendMessage("OnTriggerStay", tGame.Instance.Prince.collider);
 		Assert.True(sequence.IsComplete);
 		EngineLoop.Step(70);
 		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
