@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (FB, FBResult era): a sign-in service; nobody is logged in unless a test's own call logs a user in.
-// Test hooks: friends and incoming app requests a test puts in, and a record of the app requests and feeds sent.
+// Test hooks: friends, their picture URLs and incoming app requests a test puts in, and a record of the app requests and feeds sent.
 using System;
 using System.Collections.Generic;
 using Facebook;
@@ -29,6 +29,7 @@ public static class FB
 
 	public static readonly Dictionary<string, string> TestFriends = new Dictionary<string, string>();
 	public static readonly HashSet<string> TestFriendsWithoutApp = new HashSet<string>();
+	public static readonly Dictionary<string, string> TestPictureUrls = new Dictionary<string, string>();
 	public static readonly List<Dictionary<string, object>> TestIncomingRequests = new List<Dictionary<string, object>>();
 	public static readonly List<Dictionary<string, object>> SentAppRequests = new List<Dictionary<string, object>>();
 	public static readonly List<Dictionary<string, object>> SentFeeds = new List<Dictionary<string, object>>();
@@ -53,6 +54,7 @@ public static class FB
 		Logout();
 		TestFriends.Clear();
 		TestFriendsWithoutApp.Clear();
+		TestPictureUrls.Clear();
 		TestIncomingRequests.Clear();
 		SentAppRequests.Clear();
 		SentFeeds.Clear();
@@ -125,7 +127,9 @@ public static class FB
 
 	static Dictionary<string, object> User(string id)
 	{
-		Dictionary<string, object> picture = new Dictionary<string, object> { { "url", "" }, { "is_silhouette", true } };
+		string url;
+		TestPictureUrls.TryGetValue(id, out url);
+		Dictionary<string, object> picture = new Dictionary<string, object> { { "url", url ?? "" }, { "is_silhouette", url == null } };
 		Dictionary<string, object> user = new Dictionary<string, object> {
 			{ "id", id },
 			{ "name", id == UserId ? sUserName : TestFriends[id] },

@@ -196,4 +196,31 @@ public class SocialTests : System.IDisposable
 		Assert.Equal(Localization.Localize("LeaderboardsGoogleButton_ConnectToUse"), text.text);
 		Assert.Empty(Debug.Errors);
 	}
+
+	// A friend's synced progress on the game server: up to level 1_3 with two scores.
+	static void FriendProgress(string facebookId)
+	{
+		string token = (string)System.Text.Json.Nodes.JsonNode.Parse(GameServer.Instance.SignIn("{\"facebookId\":\"" + facebookId + "\"}"))["token"];
+		string sync = "{\"currentSyncId\":0,\"progress\":{\"unlockedAct\":0,\"unlockedGroup\":0,\"unlockedLevel\":2},\"levelStats\":[{\"index\":0,\"score\":4000,\"medal\":1},{\"index\":1,\"score\":3000,\"medal\":1}]}";
+		string hash = System.Convert.ToBase64String(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(sync)));
+		GameServer.Instance.Sync(token, "{\"SyncObject\":" + sync + ",\"JsonHash\":\"" + hash + "\"}");
+	}
+
+	[Fact]
+	public void FriendsProgressAndTheirDownloadedPicturesShowOnTheLevelMap()
+	{
+		tGame game = Boot();
+		FriendProgress("301");
+		FB.TestPictureUrls["301"] = ContentServer.Start(new Dictionary<string, byte[]> { { "301.png", new byte[] { 1 } } }) + "/301.png";
+		FB.TestFriends["301"] = "Fay Friend";
+		PlayLoggedIn(game);
+		game.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		tLevelMapController map = MapScene.Build();
+		EngineLoop.Step(60);
+		tProfileBehaviour friend = Assert.Single(map.fGetLevelNode(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_3).ProfileGroupFriends.GetComponentsInChildren<tProfileBehaviour>());
+		Assert.Equal("Fay Friend", friend.Profile.FullName);
+		Assert.Equal("301", friend.renderer.material.mainTexture.name);
+		Assert.Empty(Debug.Errors);
+	}
 }
