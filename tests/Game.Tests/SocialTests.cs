@@ -223,4 +223,45 @@ public class SocialTests : System.IDisposable
 		Assert.Equal("301", friend.renderer.material.mainTexture.name);
 		Assert.Empty(Debug.Errors);
 	}
+
+	static tYesNoDialog MapAfterLevel1_6(tGame game, string dialog)
+	{
+		LevelScene.Load<tScene1_6>("1_6");
+		game.Player.fLevelWin(100, tLevelStats.tMedal.cNone, eScoreGoals.None);
+		game.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		MapScene.Build();
+		EngineLoop.Step(120);
+		return View(game, dialog).GetComponent<tYesNoDialog>();
+	}
+
+	[Fact]
+	public void AfterAListedLevelTheMapAsksToRateTheAppThenNextTimeToLikeOnFacebookWhichPaysItsReward()
+	{
+		tGame game = Boot();
+		Get<List<RateAppData.LevelData>>(tGameData.Instance.RateAppData, "_levelData").Add(new RateAppData.LevelData { levelId = tLevelStats.tLevelId.Level_6 });
+		FacebookData facebook = tGameData.Instance.FacebookData;
+		facebook._facebookLikeReminderAtLevels.Add(new FacebookData.LevelData { levelId = tLevelStats.tLevelId.Level_6 });
+		facebook.FacebookLikeReward.Gems = 25;
+		uint gems = game.Player.PlayerState.Inventory.fSTORE_GemCount();
+
+		tYesNoDialog rate = MapAfterLevel1_6(game, "mRateAppDialog");
+		Assert.True(rate.gameObject.activeSelf);
+		Assert.False(game.MenuFramework.fIsShowingFacebookLikeDialog());
+		UICamera.Click(rate.transform.Find("mButtonContainer/No").gameObject);
+		EngineLoop.Step(2);
+		Assert.False(rate.gameObject.activeSelf);
+
+		tYesNoDialog like = MapAfterLevel1_6(game, "mFacebookLikeDialog");
+		Assert.False(rate.gameObject.activeSelf);
+		Assert.True(like.gameObject.activeSelf);
+		UICamera.Click(like.transform.Find("mButtonContainer/Yes").gameObject);
+		EngineLoop.Step(2);
+		Assert.False(like.gameObject.activeSelf);
+		Assert.Equal(gems + 25, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+
+		MapAfterLevel1_6(game, "mFacebookLikeDialog");
+		Assert.False(like.gameObject.activeSelf);
+		Assert.Empty(Debug.Errors);
+	}
 }

@@ -103,6 +103,15 @@ public class tInterfaceMenu : MonoBehaviour
 		return (mMenuActions.Count > 0);
 	}
 	
+	void OnEnable()
+	{
+		// Listen for shiny things to occur
+		tLevelMapController levelMap = (tLevelMapController)FindObjectOfType( typeof(tLevelMapController) );
+		if(levelMap != null){
+			levelMap.OnInitalized += fOnLevelMapInitialized;
+		}
+	}
+
 	void Start()
 	{
         if (FindObjectOfType(typeof(tTitleScene))){
@@ -120,11 +129,6 @@ public class tInterfaceMenu : MonoBehaviour
 			fSetSpinTokenCountEnabled(true);
 		}
 
-		// Listen for shiny things to occur
-		tLevelMapController levelMap = (tLevelMapController)FindObjectOfType( typeof(tLevelMapController) );
-		if(levelMap != null){
-			levelMap.OnInitalized += fOnLevelMapInitialized;
-		}
 		uint gemCount = tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount();
 		if (mGemCount != null) { mGemCount.text = gemCount.ToString(); }
 		mGemTicker = new Ticker(Style.Linear, mGemCountDuration, gemCount);
