@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Act = tLevelStats.tActId;
@@ -39,11 +38,6 @@ public class MapTests
 
 	static tLevelMapController BuildMap()
 	{
-		foreach (tProgressGateLabel label in tGame.Instance.MenuFramework.GetComponentsInChildren<tProgressGateLabel>(true))
-		{
-			GameObject effect = (GameObject)typeof(tProgressGateLabel).GetField("mUnlockedParticleEffect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(label);
-			if (effect.particleSystem == null) effect.AddComponent<ParticleSystem>();
-		}
 		tLevelMapController map = MapScene.Build();
 		EngineLoop.Step(120);
 		return map;
@@ -55,7 +49,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void PickingALevelOpensItsPopupWithItsGoalsAndBestScoreAndPlaysItButALockedLevelStaysLocked()
+	public void PickingALevelOpensItsPopupWithItsGoalsAndBestScoreAndPlaysItAfterAnotherButALockedLevelStaysLocked()
 	{
 		GameBoot.Start(300);
 		Win("1_1", Medal.cSilver);
@@ -71,6 +65,8 @@ public class MapTests
 		Assert.Equal(eMenuID.LevelLocked, game.MenuFramework.fGetCurrentMenu());
 		Assert.True(locked.fGetIsLocked());
 
+		UICamera.Click(map.fGetLevelNode(Act.Act1, Level.Level_2).gameObject);
+		EngineLoop.Step(1);
 		UICamera.Click(played.gameObject);
 		EngineLoop.Step(1);
 		Assert.Equal(eMenuID.LevelDetails, game.MenuFramework.fGetCurrentMenu());

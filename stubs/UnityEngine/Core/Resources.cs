@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources (UnityEngine): TextAssets from the output's Resources/ folder, blank placeholders for art (an untyped load of a shipped blank `.mat` gives a Material).
+// Stand-in for Unity's Resources (UnityEngine): TextAssets from the output's Resources/ folder, blank placeholders for art (an untyped load of a shipped blank `.mat` gives a Material), and assets the boot views add as prefabs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +28,8 @@ namespace UnityEngine
 			if (found != null) loaded[key] = found;
 			return found;
 		}
+
+		public static void Add(string path, Object asset) { loaded[typeof(Object).FullName + "|" + path] = asset; }
 
 		static string FindFile(string path)
 		{

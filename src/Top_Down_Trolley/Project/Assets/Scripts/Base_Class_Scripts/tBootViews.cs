@@ -1,4 +1,4 @@
-// The boot scene's views as the inspector wired them, no art: the menu framework, its panels and dialogs, each serialized view field a child object with its component.
+// The boot scene's views as the inspector wired them, no art: the menu framework, its panels and dialogs, each serialized view field a child object with its component; each panel a prefab its loader spawns from Resources.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,6 +54,9 @@ public static class tBootViews
 		root.transform.parent = parent;
 		tMenuFramework framework = root.AddComponent<tMenuFramework>();
 
+		GameObject prefabs = new GameObject("PanelPrefabs");
+		prefabs.SetActive(false);
+		UnityEngine.Object.DontDestroyOnLoad(prefabs);
 		List<GameObject> panels = new List<GameObject>();
 		foreach (eMenuID id in Enum.GetValues(typeof(eMenuID)))
 		{
@@ -61,7 +64,10 @@ public static class tBootViews
 			Type controller;
 			if (cPanels.TryGetValue(id, out controller))
 			{
-				fWire(fChild(loader.transform, id.ToString(), true).AddComponent(controller), 1);
+				GameObject prefab = fChild(prefabs.transform, id.ToString(), true);
+				fWire(prefab.AddComponent(controller), 1);
+				Resources.Add("Prefabs/Menus/" + id, prefab);
+				loader.AddComponent<panelLoader>().panelToSpawn = id.ToString();
 			}
 			panels.Add(loader);
 		}
@@ -92,7 +98,11 @@ public static class tBootViews
 		GameObject interfaceMenu = fGet<GameObject>(framework, "interfaceMenu");
 		fMenuButton(interfaceMenu, "Settings", framework, eMenuID.HelpAndSupport);
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
-		fGet<UISlider>(root.GetComponentsInChildren<tSlotMachineController>(true)[0], "mLeverSlider").sliderValue = 0f;
+		fGet<UISlider>(prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0], "mLeverSlider").sliderValue = 0f;
+		foreach (tProgressGateLabel label in prefabs.GetComponentsInChildren<tProgressGateLabel>(true))
+		{
+			fGet<GameObject>(label, "mUnlockedParticleEffect").AddComponent<ParticleSystem>();
+		}
 		foreach (tYesNoDialog dialog in root.GetComponentsInChildren<tYesNoDialog>(true))
 		{
 			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "Yes", dialog.gameObject, "fOnYes");
