@@ -117,7 +117,7 @@ public class LevelTests
 		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentPopup());
 
 		Click(hud, "Pause");
-		Click(pause, "Quit");
+		Click((Component)Object.FindObjectOfType(typeof(tOnPauseScreen)), "Quit");
 		for (int i = 0; i < 300 && Application.loadedLevelName != "LevelMap"; i++) EngineLoop.Step(1);
 		Assert.Equal("LevelMap", Application.loadedLevelName);
 		Assert.True(scene == null);

@@ -129,11 +129,9 @@ public class StoreTests
 			GameObject part = new GameObject(field.Name, typeof(Animation), typeof(AudioSource));
 			field.SetValue(machine, field.FieldType == typeof(GameObject) ? part : part.AddComponent<ParticleSystem>());
 		}
-		tSlotMachineController slot = game.MenuFramework.GetComponentsInChildren<tSlotMachineController>(true)[0];
-		slot.gameObject.AddComponent<AudioSource>();
-		UISlider lever = slot.GetComponentsInChildren<UISlider>(true)[0];
 		EngineLoop.Step(1);
 		Assert.Equal(eMenuID.SlotMachine, game.MenuFramework.fGetCurrentMenu());
+		UISlider lever = game.MenuFramework.GetComponentInChildren<tSlotMachineController>().GetComponentsInChildren<UISlider>(true)[0];
 		Assert.Equal(before["spin"], (int)inventory.fGetItemCount("spin"));
 		lever.sliderValue = 1f;
 		EngineLoop.Step(600);

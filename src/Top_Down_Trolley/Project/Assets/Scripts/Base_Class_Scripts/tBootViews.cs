@@ -98,7 +98,9 @@ public static class tBootViews
 		GameObject interfaceMenu = fGet<GameObject>(framework, "interfaceMenu");
 		fMenuButton(interfaceMenu, "Settings", framework, eMenuID.HelpAndSupport);
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
-		fGet<UISlider>(prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0], "mLeverSlider").sliderValue = 0f;
+		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
+		slot.gameObject.AddComponent<AudioSource>();
+		fGet<UISlider>(slot, "mLeverSlider").sliderValue = 0f;
 		foreach (tProgressGateLabel label in prefabs.GetComponentsInChildren<tProgressGateLabel>(true))
 		{
 			fGet<GameObject>(label, "mUnlockedParticleEffect").AddComponent<ParticleSystem>();
@@ -109,17 +111,17 @@ public static class tBootViews
 			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "No", dialog.gameObject, "fOnNo");
 		}
 
-		fLevelButtons(root, framework);
+		fLevelButtons(prefabs, framework);
 		root.SetActive(true);
 		return framework;
 	}
 
-	private static void fLevelButtons(GameObject root, tMenuFramework framework)
+	private static void fLevelButtons(GameObject prefabs, tMenuFramework framework)
 	{
 		fMenuButton(fGet<GameObject>(framework, "hudPanel"), "Pause", framework, eMenuID.Pause);
-		GameObject pause = root.GetComponentsInChildren<tOnPauseScreen>(true)[0].gameObject;
-		GameObject fail = root.GetComponentsInChildren<tOnFailScreen>(true)[0].gameObject;
-		GameObject complete = root.GetComponentsInChildren<menuLevelComplete>(true)[0].gameObject;
+		GameObject pause = prefabs.GetComponentsInChildren<tOnPauseScreen>(true)[0].gameObject;
+		GameObject fail = prefabs.GetComponentsInChildren<tOnFailScreen>(true)[0].gameObject;
+		GameObject complete = prefabs.GetComponentsInChildren<menuLevelComplete>(true)[0].gameObject;
 		fButton(pause, "Resume", pause, "fUnpauseGame");
 		foreach (GameObject screen in new[] { pause, fail, complete })
 		{
