@@ -82,6 +82,7 @@ public class LevelTests
 	public void HangingFromAGrabNodeBurnsMagicUntilTheMagicDepletedScreenPausesTheLevel()
 	{
 		Play<tScene1_6>("1_6");
+		tGame.Instance.Player.PlayerState.Inventory.fConsumeAllItems(tInventoryData.cMagicRefillId, string.Empty);
 		GameObject node = new GameObject("GrabNode", typeof(SphereCollider), typeof(Rigidbody));
 		tGrabController grab = node.AddComponent<tGrabController>();
 		grab.controlRadius = 1000;

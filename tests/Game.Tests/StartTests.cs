@@ -22,7 +22,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void PlayDecliningFacebookSignsInPastUpsightAndLoadsTheFirstLevel()
+	public void PlayDecliningFacebookSignsInPastUpsightWithTheStartingGrantAndLoadsTheFirstLevel()
 	{
 		tGame game = GameBoot.Start(300);
 		UICamera.Click(GameObject.Find("Play"));
@@ -32,6 +32,8 @@ public class StartTests
 		UICamera.Click(GameObject.Find("No"));
 		EngineLoop.Step(120);
 		Assert.True(game.fSignedIn());
+		Assert.Equal(500u, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.Equal(1u, game.Player.PlayerState.Inventory.fGetItemCount("spin"));
 		Assert.Equal("1_0", Application.loadedLevelName);
 		Assert.Empty(Debug.Errors);
 	}

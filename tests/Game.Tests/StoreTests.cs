@@ -10,8 +10,6 @@ public class StoreTests
 	static tGame Boot()
 	{
 		tGame game = GameBoot.Start(300);
-		new GameObject("InitialPlayerData").AddComponent<tInitialPlayerData>();
-		game.Player.fLoad();
 		foreach (string name in new[] { "mPurchaseConfirm", "mPurchaseConfirmGems", "mPurchaseCongratsMenu", "mMagicOptionsDialog" })
 		{
 			FieldInfo field = typeof(tMenuFramework).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);

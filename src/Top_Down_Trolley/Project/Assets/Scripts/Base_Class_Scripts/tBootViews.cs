@@ -40,6 +40,7 @@ public static class tBootViews
 
 	public static tMenuFramework fBuild(Transform parent)
 	{
+		fChild(parent, "InitialPlayerData", true).AddComponent<tInitialPlayerData>();
 		GameObject gameData = fChild(parent, "GameData", false);
 		fWire(gameData.AddComponent<tGameData>(), 0);
 		fWire(gameData.AddComponent<tTutorialData>(), 0);

@@ -103,13 +103,13 @@ public class tGame : tGameBase
 		PackageDownloader.fSetManifest(GameServer.PlayerData.fGetDownloaderManifest());
 		RequestManager = new tRequestManager();
 
+		fBuildViews();
 		Player = new tPlayer();
 		Player.fLoad();
 
 		ProfileManager = gameObject.AddComponent<tProfileManager>();
 		GateManager = gameObject.AddComponent<tGateManager>();
 
-		fBuildViews();
 		StartCoroutine(fShowTitle());
 	}
 
