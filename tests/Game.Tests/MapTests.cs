@@ -81,7 +81,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenItsPathIsOpen()
+	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenGivesItsRewardAndItsPathIsOpen()
 	{
 		GameBoot.Start(300);
 		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
@@ -96,8 +96,13 @@ public class MapTests
 		for (int level = 1; level <= 3; level++) Win("1_" + level, Medal.cSilver);
 		map = PlayToMap();
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
+		uint gems = tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount();
 		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
 		EngineLoop.Step(200);
+		Assert.True(tRewardsOverlay.Exists);
+		EngineLoop.Step(200);
+		Assert.False(tRewardsOverlay.Exists);
+		Assert.Equal(gems + 10, tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);
 		tGame.Instance.fLoadScene("LevelMap");
 		EngineLoop.Step(60);
@@ -105,6 +110,22 @@ public class MapTests
 		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_7).fGetIsLocked());
 		Assert.Null(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void MedalsWonThisSessionGiveTheirRewardsWhenTheMapOpens()
+	{
+		GameBoot.Start(300);
+		uint gems = tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount();
+		Win("1_1", Medal.cSilver);
+		tGame.Instance.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		BuildMap();
+		Assert.True(tRewardsOverlay.Exists);
+		EngineLoop.Step(200);
+		Assert.False(tRewardsOverlay.Exists);
+		Assert.Equal(gems + 20, tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.Empty(Debug.Errors);
 	}
 

@@ -10,6 +10,7 @@ public static class tBootViews
 	private const int cMaxDepth = 4;
 	private const float cLogoRollTime = 2.0f;
 	private const float cTransitionTime = 0.5f;
+	private const int cRewardGems = 10;
 
 	private static readonly Dictionary<string, Type> cViews = new Dictionary<string, Type>
 	{
@@ -47,6 +48,7 @@ public static class tBootViews
 		DownloadTipsData tips = gameData.GetComponent<tGameData>().mDownloadTipsData;
 		fGet<List<string>>(tips, "mTipLocKeys").Add("Download_Tip");
 		fGet<List<string>>(tips, "mArtSpriteNames").Add("Download_Art");
+		fRewardEntries(gameData.GetComponent<tGameData>());
 		gameData.SetActive(true);
 
 		GameObject root = new GameObject("MenuFramework");
@@ -98,6 +100,11 @@ public static class tBootViews
 		fMenuButton(title, "Store", framework, eMenuID.Shop);
 		GameObject interfaceMenu = fGet<GameObject>(framework, "interfaceMenu");
 		fMenuButton(interfaceMenu, "Settings", framework, eMenuID.HelpAndSupport);
+		tRewardsOverlay rewards = fChild(prefabs.transform, "MedalRewards", true).AddComponent<tRewardsOverlay>();
+		rewards._rewardPrefab = fChild(prefabs.transform, "GenericReward", true);
+		fWire(rewards._rewardPrefab.AddComponent<tGenericReward>(), 1);
+		fWire(rewards, 1);
+		fSet(interfaceMenu.GetComponent<tInterfaceMenu>(), "mMedalRewardsPrefab", rewards.gameObject);
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
 		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
 		slot.gameObject.AddComponent<AudioSource>();
@@ -115,6 +122,21 @@ public static class tBootViews
 		fLevelButtons(prefabs, framework);
 		root.SetActive(true);
 		return framework;
+	}
+
+	private static void fRewardEntries(tGameData data)
+	{
+		for (tLevelStats.tActId act = tLevelStats.tActId.Act1; act < tLevelStats.tActId.Count; act++)
+		{
+			for (tLevelStats.tGroupId group = tLevelStats.tGroupId.Group_1; group < tLevelStats.tGroupId.Count; group++)
+			{
+				data.mGateData._gateEntries.Add(new GateData.GateEntry { _actId = act, _groupId = group, _reward = new RewardData { Gems = cRewardGems } });
+			}
+		}
+		foreach (tLevelStats.tMedal medal in new[] { tLevelStats.tMedal.cBronze, tLevelStats.tMedal.cSilver, tLevelStats.tMedal.cGold, tLevelStats.tMedal.cPlatinum })
+		{
+			data.mMedalData.MedalEntries.Add(new MedalEntry(medal) { _gemReward = cRewardGems, _rewardName_LocalizationKey = medal.ToString() });
+		}
 	}
 
 	private static void fLevelButtons(GameObject prefabs, tMenuFramework framework)
