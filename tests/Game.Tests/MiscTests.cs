@@ -1,0 +1,223 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class MiscTests
+{
+	static void Restart()
+	{
+		string dataPath = Application.persistentDataPath;
+		EngineLoop.Reset();
+		Application.persistentDataPath = dataPath;
+		new GameObject("Game").AddComponent<tGame>();
+		EngineLoop.Step(5);
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	static tTutorialPanel PanelPrefab(string name)
+	{
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/Tutorials/Panel (" + name + ")");
+		if (prefab.GetComponent<tTutorialPanel>() == null)
+		{
+			prefab.AddComponent<UIPanel>();
+			prefab.AddComponent<tTutorialPanel>().DialogLines = new List<string> { name };
+		}
+		return prefab.GetComponent<tTutorialPanel>();
+	}
+
+	[Fact]
+	public void MenuMiniTutorialShowsOnceAndItsFlagIsKept()
+	{
+		GameBoot.Start(5);
+		PanelPrefab("MiniTutorialSlotMachine01");
+		tTutorialController controller = tGame.Instance.MenuFramework.TutorialController;
+		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
+		EngineLoop.Step(1);
+		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
+		Assert.False(controller.fCurrentTutorialFinished());
+
+		Restart();
+		PanelPrefab("MiniTutorialSlotMachine01");
+		controller = tGame.Instance.MenuFramework.TutorialController;
+		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
+		EngineLoop.Step(1);
+		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
+		Assert.True(tGame.Instance.Player.fGetFlag("MiniTutorialSlotMachine01"));
+		Assert.Empty(Debug.Errors);
+	}
+
+	static void TutorialEvent(GameObject sequence, string name, tTutorialEvent.eventType type, string text, string prompt)
+	{
+		tTutorialEvent tutorialEvent = Widget<tTutorialEvent>(name, sequence);
+		tutorialEvent._selectedEventType = type;
+		tutorialEvent._textTutorialName = text;
+		tutorialEvent._promptButtonName = tutorialEvent._promptTriggerName = prompt;
+		tutorialEvent._promptIndicatorName = tutorialEvent._customObjectName = "";
+	}
+
+	[Fact]
+	public void LevelTutorialSequenceShowsItsPanelAndAdvancesOnItsTriggers()
+	{
+		GameBoot.Start(200);
+		LevelScene.Load<tScene1_6>("1_6");
+		PanelPrefab("TutorialJump");
+		tTutorialController controller = tGame.Instance.MenuFramework.TutorialController;
+		GameObject button = new GameObject("JumpButton");
+		button.AddComponent<tTutorialObject>();
+		BoxCollider buttonCollider = button.AddComponent<BoxCollider>();
+		GameObject trigger = new GameObject("LedgeTrigger");
+		trigger.AddComponent<BoxCollider>().isTrigger = true;
+		GameObject sequenceObject = new GameObject("TutorialSequence");
+		sequenceObject.SetActive(false);
+		tTutorialSequence sequence = sequenceObject.AddComponent<tTutorialSequence>();
+		sequence._uiRootsNames = new tTutorialSequence.UIRootsNames[0];
+		TutorialEvent(sequenceObject, "Event01", tTutorialEvent.eventType.Tap, "TutorialJump", "JumpButton");
+		TutorialEvent(sequenceObject, "Event02", tTutorialEvent.eventType.Trigger, "", "LedgeTrigger");
+
+		sequenceObject.SetActive(true);
+		EngineLoop.Step(1);
+		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
+		EngineLoop.Step(150);
+		Assert.True(buttonCollider.enabled);
+		UICamera.Click(button);
+		Assert.False(buttonCollider.enabled);
+		Assert.False(sequence.IsComplete);
+
+		trigger.SendMessage("OnTriggerStay", tGame.Instance.Prince.collider);
+		Assert.True(sequence.IsComplete);
+		EngineLoop.Step(70);
+		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void SettingsPanelShowsVersionAndAccountAndItsSlidersKeepTheVolumes()
+	{
+		tGame game = GameBoot.Start(300);
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(60);
+		UICamera.Click(GameObject.Find("No"));
+		EngineLoop.Step(120);
+		GameObject music = new GameObject("ThemeMusic");
+		music.tag = "ThemeMusic";
+		music.AddComponent<tBackgroundMusic>();
+		GameObject panel = game.MenuFramework.GetComponentsInChildren<tSettingsPanel>(true)[0].gameObject;
+		UISlider sfxSlider = Widget<UISlider>("SoundFxSlider", panel);
+		sfxSlider.gameObject.AddComponent<tSoundFxSlider>().slider = sfxSlider;
+		UISlider musicSlider = Widget<UISlider>("MusicSlider", panel);
+		musicSlider.gameObject.AddComponent<tBackgroundMusicSlider>().slider = musicSlider;
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		UICamera.Click(GameObject.Find("Settings"));
+		EngineLoop.Step(2);
+		string shown = panel.GetComponentInChildren<UILabel>().text;
+		Assert.Contains(game.fGetClientVersion(), shown);
+		Assert.Contains("User ID: " + game.GameServer.fGetTitleAccountIdUnsigned(), shown);
+
+		sfxSlider.sliderValue = 0.25f;
+		musicSlider.sliderValue = 0.5f;
+		Assert.Equal(0.25f, AudioListener.volume);
+		Assert.Equal(0.5f, music.audio.volume);
+		Assert.Empty(Debug.Errors);
+
+		AudioListener.volume = 1f;
+		Restart();
+		Assert.Equal(0.25f, AudioListener.volume);
+		Assert.Equal(0.5f, new GameObject("ThemeMusic").AddComponent<tBackgroundMusic>().audio.volume);
+	}
+
+	static GameObject Child(string name, GameObject parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Widget<T>(string name, GameObject parent) where T : Component
+	{
+		return Child(name, parent).AddComponent<T>();
+	}
+
+	[Fact]
+	public void RewardsOverlayAndTickerShowAnAward()
+	{
+		GameBoot.Start(5);
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		tGenericReward reward = Widget<tGenericReward>("GenericReward", prefabs);
+		reward._textLabel = Widget<UILabel>("Text", reward.gameObject);
+		reward._sprite = Widget<UISprite>("Sprite", reward.gameObject);
+		tRewardsOverlay overlay = Widget<tRewardsOverlay>("RewardsOverlay", prefabs);
+		overlay._rewardPrefab = reward.gameObject;
+		overlay._titleContainer = overlay._unlockedContainer = overlay._container1 = Child("Title", overlay.gameObject);
+		overlay._titleLabel = overlay._titleDropLabel = Widget<UILabel>("TitleLabel", overlay._titleContainer);
+		overlay._anchor1 = Child("Anchor1", overlay.gameObject);
+		bool completed = false;
+		uint gems = tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("gem");
+		var spawnParams = new tRewardsOverlay.SpawnParams { text = "Gold", rewardData = new RewardData { Gems = 5 }, onComplete = () => completed = true };
+
+		GameObject shown = tRewardsOverlay.SpawnPrefab(overlay.gameObject, new GameObject("Attach"), spawnParams);
+		RewardData.RewardPlayer(tGame.Instance.Player, spawnParams.rewardData);
+		EngineLoop.Step(30);
+		tGenericReward award = shown.GetComponentInChildren<tGenericReward>();
+		Assert.Equal("+5", award._textLabel.text);
+		Assert.Equal(tInventoryData.fGetItemDef("gem").SpriteName, award.Sprite.spriteName);
+		Assert.Equal(gems + 5, tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("gem"));
+		Assert.True(tRewardsOverlay.Exists);
+		EngineLoop.Step(200);
+		Assert.True(completed);
+		Assert.False(tRewardsOverlay.Exists);
+
+		GameObject tickerObject = new GameObject("Ticker");
+		tickerObject.SetActive(false);
+		tTickerController ticker = tickerObject.AddComponent<tTickerController>();
+		UILabel tickerLabel = Widget<UILabel>("Label", tickerObject);
+		TweenAlpha fade = tickerLabel.gameObject.AddComponent<TweenAlpha>();
+		fade.eventReceiver = tickerObject;
+		fade.callWhenFinished = "fOnTweenComplete";
+		Set(ticker, "mUILabel", tickerLabel);
+		Set(ticker, "mTextTweenAlpha", fade);
+		Set(ticker, "mLocMessages", new List<string> { "Ticker_Gift", "Ticker_Spin" });
+		tickerObject.SetActive(true);
+		EngineLoop.Step(1);
+		Assert.Equal("Ticker_Gift", tickerLabel.text);
+		EngineLoop.Step(360);
+		Assert.Equal("Ticker_Spin", tickerLabel.text);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void DemoTitleScreenButtonsLoadTheChosenLevel()
+	{
+		GameBoot.Start(5);
+		GameObject title = new GameObject("DemoTitle");
+		title.SetActive(false);
+		tDemoTitleGUI gui = title.AddComponent<tDemoTitleGUI>();
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		gui.globalGUIObject = Widget<tDemoGlobalGUI>("GlobalGUI", prefabs).gameObject;
+		gui.tspCamera = Widget<Camera>("Camera", title).gameObject;
+		gui.tspMusic = gui.snoring1 = gui.snoring2 = gui.snoring3 = title.AddComponent<AudioSource>();
+		gui.ambientAudioTrigger = Widget<tAmbientAudioTrigger>("Ambient", title);
+		gui.backgroundObject = Child("Background", title);
+		Widget<Animation>("Sleeping", gui.backgroundObject);
+		gui.spawnerBat = Widget<tSlimeBatSpawner>("Bats", title);
+		gui.fx_z = Widget<ParticleSystem>("Z", title);
+		title.SetActive(true);
+		EngineLoop.Step(200);
+
+		foreach (string button in new[] { "titlePlay", "Act 1", "Prince's Chamber" })
+		{
+			GUI.Click(button);
+			EngineLoop.Step(2);
+		}
+		Assert.NotEqual("1_1", Application.loadedLevelName);
+		EngineLoop.Step(150);
+		Assert.Equal("1_1", Application.loadedLevelName);
+		Assert.Empty(Debug.Errors);
+	}
+}
