@@ -106,15 +106,12 @@ public class MiscTests
 		GameObject music = new GameObject("ThemeMusic");
 		music.tag = "ThemeMusic";
 		music.AddComponent<tBackgroundMusic>();
-		GameObject panel = game.MenuFramework.GetComponentsInChildren<tSettingsPanel>(true)[0].gameObject;
-		UISlider sfxSlider = Widget<UISlider>("SoundFxSlider", panel);
-		sfxSlider.gameObject.AddComponent<tSoundFxSlider>().slider = sfxSlider;
-		UISlider musicSlider = Widget<UISlider>("MusicSlider", panel);
-		musicSlider.gameObject.AddComponent<tBackgroundMusicSlider>().slider = musicSlider;
 		game.MenuFramework.fSetInterfaceEnabled(true);
 		UICamera.Click(GameObject.Find("Settings"));
 		EngineLoop.Step(2);
-		string shown = panel.GetComponentInChildren<UILabel>().text;
+		string shown = game.MenuFramework.GetComponentInChildren<tSettingsPanel>().GetComponentInChildren<UILabel>().text;
+		UISlider sfxSlider = GameObject.Find("SoundFxSlider").GetComponent<UISlider>();
+		UISlider musicSlider = GameObject.Find("MusicSlider").GetComponent<UISlider>();
 		Assert.Contains(game.fGetClientVersion(), shown);
 		Assert.Contains("User ID: " + game.GameServer.fGetTitleAccountIdUnsigned(), shown);
 
@@ -146,21 +143,13 @@ public class MiscTests
 	public void RewardsOverlayAndTickerShowAnAward()
 	{
 		GameBoot.Start(5);
-		GameObject prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
-		tGenericReward reward = Widget<tGenericReward>("GenericReward", prefabs);
-		reward._textLabel = Widget<UILabel>("Text", reward.gameObject);
-		reward._sprite = Widget<UISprite>("Sprite", reward.gameObject);
-		tRewardsOverlay overlay = Widget<tRewardsOverlay>("RewardsOverlay", prefabs);
-		overlay._rewardPrefab = reward.gameObject;
-		overlay._titleContainer = overlay._unlockedContainer = overlay._container1 = Child("Title", overlay.gameObject);
-		overlay._titleLabel = overlay._titleDropLabel = Widget<UILabel>("TitleLabel", overlay._titleContainer);
-		overlay._anchor1 = Child("Anchor1", overlay.gameObject);
+		tInterfaceMenu menu = tGame.Instance.MenuFramework.GetComponentsInChildren<tInterfaceMenu>(true)[0];
+		GameObject overlay = (GameObject)typeof(tInterfaceMenu).GetField("mMedalRewardsPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
 		bool completed = false;
 		uint gems = tGame.Instance.Player.PlayerState.Inventory.fGetItemCount("gem");
 		var spawnParams = new tRewardsOverlay.SpawnParams { text = "Gold", rewardData = new RewardData { Gems = 5 }, onComplete = () => completed = true };
 
-		GameObject shown = tRewardsOverlay.SpawnPrefab(overlay.gameObject, new GameObject("Attach"), spawnParams);
+		GameObject shown = tRewardsOverlay.SpawnPrefab(overlay, new GameObject("Attach"), spawnParams);
 		RewardData.RewardPlayer(tGame.Instance.Player, spawnParams.rewardData);
 		EngineLoop.Step(30);
 		tGenericReward award = shown.GetComponentInChildren<tGenericReward>();

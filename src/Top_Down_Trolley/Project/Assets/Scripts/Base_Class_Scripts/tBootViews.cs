@@ -109,6 +109,11 @@ public static class tBootViews
 		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
 		slot.gameObject.AddComponent<AudioSource>();
 		fGet<UISlider>(slot, "mLeverSlider").sliderValue = 0f;
+		GameObject settings = prefabs.GetComponentsInChildren<tSettingsPanel>(true)[0].gameObject;
+		UISlider sfxSlider = fChild(settings.transform, "SoundFxSlider", true).AddComponent<UISlider>();
+		sfxSlider.gameObject.AddComponent<tSoundFxSlider>().slider = sfxSlider;
+		UISlider musicSlider = fChild(settings.transform, "MusicSlider", true).AddComponent<UISlider>();
+		musicSlider.gameObject.AddComponent<tBackgroundMusicSlider>().slider = musicSlider;
 		foreach (tProgressGateLabel label in prefabs.GetComponentsInChildren<tProgressGateLabel>(true))
 		{
 			fGet<GameObject>(label, "mUnlockedParticleEffect").AddComponent<ParticleSystem>();
