@@ -81,18 +81,6 @@ public class SocialTests : System.IDisposable
 		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 	}
 
-	// The list entry prefab the scene would hold: a tFriendCheckbox whose checkbox reports to it.
-	static GameObject FriendPrefab()
-	{
-		tFriendCheckbox entry = Wired<tFriendCheckbox>(true);
-		UICheckbox checkbox = entry.GetComponentInChildren<UICheckbox>();
-		checkbox.gameObject.AddComponent<BoxCollider>();
-		checkbox.eventReceiver = entry.gameObject;
-		checkbox.functionName = "fOnActivate";
-		entry.gameObject.SetActive(false);
-		return entry.gameObject;
-	}
-
 	[Fact]
 	public void InviteButtonListsAndSearchesFriendsWithoutTheAppAndSendsTheInvite()
 	{
@@ -101,8 +89,7 @@ public class SocialTests : System.IDisposable
 		PlayLoggedIn(game);
 		game.MenuFramework.fSetInterfaceEnabled(true);
 		tFriendSelector selector = View(game, "mMiniFriendSelector").GetComponent<tFriendSelector>();
-		Set(selector, "mPrefabFriendContainer", FriendPrefab());
-		View(game, "interfaceMenu").SendMessage("fInviteFriends");
+		UICamera.Click(GameObject.Find("mInviteButton"));
 		EngineLoop.Step(2);
 		Assert.Same(selector, game.MenuFramework.fMiniFriendSelector());
 
@@ -125,14 +112,13 @@ public class SocialTests : System.IDisposable
 		return new Dictionary<string, object> { { "id", id }, { "from", new Dictionary<string, object> { { "id", from }, { "name", from } } }, { "message", "" }, { "data", data } };
 	}
 
-	// The map's message center with its message entry prefab, opened by the player.
-	static tMessageCenter OpenMessageCenter()
+	// The interface menu's message button opens the message center.
+	static tMessageCenter OpenMessageCenter(tGame game)
 	{
-		tMessageCenter center = Wired<tMessageCenter>(false);
-		Set(center, "mPrefabMessage", Wired<tMessageLabel>(true).gameObject);
-		center.gameObject.SetActive(true);
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		UICamera.Click(GameObject.Find("Messages"));
 		EngineLoop.Step(1);
-		return center;
+		return (tMessageCenter)Object.FindObjectOfType(typeof(tMessageCenter));
 	}
 
 	[Fact]
@@ -142,7 +128,7 @@ public class SocialTests : System.IDisposable
 		FB.TestIncomingRequests.Add(Incoming("900", "201", tGateKeyAskRequest.fSerialize(tLevelStats.tActId.Act2, tLevelStats.tGroupId.Group_3)));
 		FB.TestIncomingRequests.Add(Incoming("901", "202", "{\"RequestType\":\"Nonsense\"}"));
 		PlayLoggedIn(game);
-		tMessageCenter center = OpenMessageCenter();
+		tMessageCenter center = OpenMessageCenter(game);
 		tMessageLabel label = Assert.Single(center.GetComponentsInChildren<tMessageLabel>());
 		Assert.Equal(eRequestType.GateKeyAsk, label.Request.RequestType);
 		Assert.Equal("201", label.Request.FacebookRequest.SenderId);
@@ -174,7 +160,7 @@ public class SocialTests : System.IDisposable
 		game.LevelMapController = Wired<tLevelMapController>(false);
 		Set(game.LevelMapController, "mProgressGates", new tProgressGate[0]);
 
-		tMessageCenter center = OpenMessageCenter();
+		tMessageCenter center = OpenMessageCenter(game);
 		Assert.Equal(3, center.GetComponentsInChildren<tMessageLabel>().Count(label => label.Request.RequestType == eRequestType.GateKeyAnswer));
 		center.SendMessage("fCheckAll");
 		center.SendMessage("fAccept");

@@ -105,6 +105,7 @@ public static class tBootViews
 		fWire(rewards._rewardPrefab.AddComponent<tGenericReward>(), 1);
 		fWire(rewards, 1);
 		fSet(interfaceMenu.GetComponent<tInterfaceMenu>(), "mMedalRewardsPrefab", rewards.gameObject);
+		fSocialViews(prefabs, framework, interfaceMenu);
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
 		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
 		slot.gameObject.AddComponent<AudioSource>();
@@ -127,6 +128,32 @@ public static class tBootViews
 		fLevelButtons(prefabs, framework);
 		root.SetActive(true);
 		return framework;
+	}
+
+	private static void fSocialViews(GameObject prefabs, tMenuFramework framework, GameObject interfaceMenu)
+	{
+		tFriendCheckbox friend = fChild(prefabs.transform, "FriendCheckbox", false).AddComponent<tFriendCheckbox>();
+		fWire(friend, 1);
+		UICheckbox checkbox = friend.GetComponentsInChildren<UICheckbox>(true)[0];
+		checkbox.gameObject.AddComponent<BoxCollider>();
+		checkbox.eventReceiver = friend.gameObject;
+		checkbox.functionName = "fOnActivate";
+		fSet(fGet<GameObject>(framework, "mMiniFriendSelector").GetComponent<tFriendSelector>(), "mPrefabFriendContainer", friend.gameObject);
+		UIButtonMessage invite = fGet<GameObject>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mInviteButton").AddComponent<UIButtonMessage>();
+		invite.target = interfaceMenu;
+		invite.functionName = "fInviteFriends";
+
+		tMessageCenter center = fChild(prefabs.transform, "MessageCenter", true).AddComponent<tMessageCenter>();
+		fSet(center, "mPrefabMessage", fChild(prefabs.transform, "MessageLabel", true));
+		fWire(fGet<GameObject>(center, "mPrefabMessage").AddComponent<tMessageLabel>(), 1);
+		fWire(center, 1);
+		Resources.Add("Prefabs/Menus/MessageCenter", center.gameObject);
+		GameObject loader = fChild(interfaceMenu.transform, "PanelLoader (MessageCenter)", false);
+		loader.AddComponent<panelLoader>().panelToSpawn = "MessageCenter";
+		GameObject messages = fChild(interfaceMenu.transform, "Messages", true);
+		fWire(messages.AddComponent<tMessageButton>(), 1);
+		messages.AddComponent<tToggleObjectButton>().enableObject = loader;
+		fChild(center.transform, "Close", true).AddComponent<tToggleObjectButton>().disableObject = loader;
 	}
 
 	private static void fRewardEntries(tGameData data)
