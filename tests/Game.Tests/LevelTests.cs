@@ -82,6 +82,7 @@ public class LevelTests
 	public void HangingFromAGrabNodeBurnsMagicUntilTheMagicDepletedScreenPausesTheLevel()
 	{
 		Play<tScene1_6>("1_6");
+		tGame.Instance.Player.PlayerState.Inventory.fConsumeAllItems(tInventoryData.cMagicRefillId, string.Empty);
 		GameObject node = new GameObject("GrabNode", typeof(SphereCollider), typeof(Rigidbody));
 		tGrabController grab = node.AddComponent<tGrabController>();
 		grab.controlRadius = 1000;
@@ -117,7 +118,7 @@ public class LevelTests
 		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentPopup());
 
 		Click(hud, "Pause");
-		Click(pause, "Quit");
+		Click((Component)Object.FindObjectOfType(typeof(tOnPauseScreen)), "Quit");
 		for (int i = 0; i < 300 && Application.loadedLevelName != "LevelMap"; i++) EngineLoop.Step(1);
 		Assert.Equal("LevelMap", Application.loadedLevelName);
 		Assert.True(scene == null);

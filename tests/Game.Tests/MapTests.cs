@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Act = tLevelStats.tActId;
@@ -39,11 +38,6 @@ public class MapTests
 
 	static tLevelMapController BuildMap()
 	{
-		foreach (tProgressGateLabel label in tGame.Instance.MenuFramework.GetComponentsInChildren<tProgressGateLabel>(true))
-		{
-			GameObject effect = (GameObject)typeof(tProgressGateLabel).GetField("mUnlockedParticleEffect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(label);
-			if (effect.particleSystem == null) effect.AddComponent<ParticleSystem>();
-		}
 		tLevelMapController map = MapScene.Build();
 		EngineLoop.Step(120);
 		return map;
@@ -55,7 +49,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void PickingALevelOpensItsPopupWithItsGoalsAndBestScoreAndPlaysItButALockedLevelStaysLocked()
+	public void PickingALevelOpensItsPopupWithItsGoalsAndBestScoreAndPlaysItAfterAnotherButALockedLevelStaysLocked()
 	{
 		GameBoot.Start(300);
 		Win("1_1", Medal.cSilver);
@@ -71,6 +65,8 @@ public class MapTests
 		Assert.Equal(eMenuID.LevelLocked, game.MenuFramework.fGetCurrentMenu());
 		Assert.True(locked.fGetIsLocked());
 
+		UICamera.Click(map.fGetLevelNode(Act.Act1, Level.Level_2).gameObject);
+		EngineLoop.Step(1);
 		UICamera.Click(played.gameObject);
 		EngineLoop.Step(1);
 		Assert.Equal(eMenuID.LevelDetails, game.MenuFramework.fGetCurrentMenu());
@@ -85,7 +81,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenItsPathIsOpen()
+	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenGivesItsRewardAndItsPathIsOpen()
 	{
 		GameBoot.Start(300);
 		for (int level = 1; level <= 5; level++) Win("1_" + level, Medal.cBronze);
@@ -100,8 +96,13 @@ public class MapTests
 		for (int level = 1; level <= 3; level++) Win("1_" + level, Medal.cSilver);
 		map = PlayToMap();
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
+		uint gems = tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount();
 		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
 		EngineLoop.Step(200);
+		Assert.True(tRewardsOverlay.Exists);
+		EngineLoop.Step(200);
+		Assert.False(tRewardsOverlay.Exists);
+		Assert.Equal(gems + 10, tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);
 		tGame.Instance.fLoadScene("LevelMap");
 		EngineLoop.Step(60);
@@ -109,6 +110,22 @@ public class MapTests
 		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_7).fGetIsLocked());
 		Assert.Null(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void MedalsWonThisSessionGiveTheirRewardsWhenTheMapOpens()
+	{
+		GameBoot.Start(300);
+		uint gems = tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount();
+		Win("1_1", Medal.cSilver);
+		tGame.Instance.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		BuildMap();
+		Assert.True(tRewardsOverlay.Exists);
+		EngineLoop.Step(200);
+		Assert.False(tRewardsOverlay.Exists);
+		Assert.Equal(gems + 20, tGame.Instance.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.Empty(Debug.Errors);
 	}
 

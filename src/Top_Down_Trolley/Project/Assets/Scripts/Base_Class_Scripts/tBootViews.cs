@@ -1,4 +1,4 @@
-// The boot scene's views as the inspector wired them, no art: the menu framework, its panels and dialogs, each serialized view field a child object with its component.
+// The boot scene's views as the inspector wired them, no art: the menu framework, its panels and dialogs, each serialized view field a child object with its component; each panel a prefab its loader spawns from Resources.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +10,7 @@ public static class tBootViews
 	private const int cMaxDepth = 4;
 	private const float cLogoRollTime = 2.0f;
 	private const float cTransitionTime = 0.5f;
+	private const int cRewardGems = 10;
 
 	private static readonly Dictionary<string, Type> cViews = new Dictionary<string, Type>
 	{
@@ -40,12 +41,14 @@ public static class tBootViews
 
 	public static tMenuFramework fBuild(Transform parent)
 	{
+		fChild(parent, "InitialPlayerData", true).AddComponent<tInitialPlayerData>();
 		GameObject gameData = fChild(parent, "GameData", false);
 		fWire(gameData.AddComponent<tGameData>(), 0);
 		fWire(gameData.AddComponent<tTutorialData>(), 0);
 		DownloadTipsData tips = gameData.GetComponent<tGameData>().mDownloadTipsData;
 		fGet<List<string>>(tips, "mTipLocKeys").Add("Download_Tip");
 		fGet<List<string>>(tips, "mArtSpriteNames").Add("Download_Art");
+		fRewardEntries(gameData.GetComponent<tGameData>());
 		gameData.SetActive(true);
 
 		GameObject root = new GameObject("MenuFramework");
@@ -54,6 +57,9 @@ public static class tBootViews
 		root.transform.parent = parent;
 		tMenuFramework framework = root.AddComponent<tMenuFramework>();
 
+		GameObject prefabs = new GameObject("PanelPrefabs");
+		prefabs.SetActive(false);
+		UnityEngine.Object.DontDestroyOnLoad(prefabs);
 		List<GameObject> panels = new List<GameObject>();
 		foreach (eMenuID id in Enum.GetValues(typeof(eMenuID)))
 		{
@@ -61,7 +67,10 @@ public static class tBootViews
 			Type controller;
 			if (cPanels.TryGetValue(id, out controller))
 			{
-				fWire(fChild(loader.transform, id.ToString(), true).AddComponent(controller), 1);
+				GameObject prefab = fChild(prefabs.transform, id.ToString(), true);
+				fWire(prefab.AddComponent(controller), 1);
+				Resources.Add("Prefabs/Menus/" + id, prefab);
+				loader.AddComponent<panelLoader>().panelToSpawn = id.ToString();
 			}
 			panels.Add(loader);
 		}
@@ -91,25 +100,83 @@ public static class tBootViews
 		fMenuButton(title, "Store", framework, eMenuID.Shop);
 		GameObject interfaceMenu = fGet<GameObject>(framework, "interfaceMenu");
 		fMenuButton(interfaceMenu, "Settings", framework, eMenuID.HelpAndSupport);
+		tRewardsOverlay rewards = fChild(prefabs.transform, "MedalRewards", true).AddComponent<tRewardsOverlay>();
+		rewards._rewardPrefab = fChild(prefabs.transform, "GenericReward", true);
+		fWire(rewards._rewardPrefab.AddComponent<tGenericReward>(), 1);
+		fWire(rewards, 1);
+		fSet(interfaceMenu.GetComponent<tInterfaceMenu>(), "mMedalRewardsPrefab", rewards.gameObject);
+		fSocialViews(prefabs, framework, interfaceMenu);
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
-		fGet<UISlider>(root.GetComponentsInChildren<tSlotMachineController>(true)[0], "mLeverSlider").sliderValue = 0f;
+		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
+		slot.gameObject.AddComponent<AudioSource>();
+		fGet<UISlider>(slot, "mLeverSlider").sliderValue = 0f;
+		GameObject settings = prefabs.GetComponentsInChildren<tSettingsPanel>(true)[0].gameObject;
+		UISlider sfxSlider = fChild(settings.transform, "SoundFxSlider", true).AddComponent<UISlider>();
+		sfxSlider.gameObject.AddComponent<tSoundFxSlider>().slider = sfxSlider;
+		UISlider musicSlider = fChild(settings.transform, "MusicSlider", true).AddComponent<UISlider>();
+		musicSlider.gameObject.AddComponent<tBackgroundMusicSlider>().slider = musicSlider;
+		foreach (tProgressGateLabel label in prefabs.GetComponentsInChildren<tProgressGateLabel>(true))
+		{
+			fGet<GameObject>(label, "mUnlockedParticleEffect").AddComponent<ParticleSystem>();
+		}
 		foreach (tYesNoDialog dialog in root.GetComponentsInChildren<tYesNoDialog>(true))
 		{
 			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "Yes", dialog.gameObject, "fOnYes");
 			fButton(fGet<GameObject>(dialog, "mButtonContainer"), "No", dialog.gameObject, "fOnNo");
 		}
 
-		fLevelButtons(root, framework);
+		fLevelButtons(prefabs, framework);
 		root.SetActive(true);
 		return framework;
 	}
 
-	private static void fLevelButtons(GameObject root, tMenuFramework framework)
+	private static void fSocialViews(GameObject prefabs, tMenuFramework framework, GameObject interfaceMenu)
+	{
+		tFriendCheckbox friend = fChild(prefabs.transform, "FriendCheckbox", false).AddComponent<tFriendCheckbox>();
+		fWire(friend, 1);
+		UICheckbox checkbox = friend.GetComponentsInChildren<UICheckbox>(true)[0];
+		checkbox.gameObject.AddComponent<BoxCollider>();
+		checkbox.eventReceiver = friend.gameObject;
+		checkbox.functionName = "fOnActivate";
+		fSet(fGet<GameObject>(framework, "mMiniFriendSelector").GetComponent<tFriendSelector>(), "mPrefabFriendContainer", friend.gameObject);
+		UIButtonMessage invite = fGet<GameObject>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mInviteButton").AddComponent<UIButtonMessage>();
+		invite.target = interfaceMenu;
+		invite.functionName = "fInviteFriends";
+
+		tMessageCenter center = fChild(prefabs.transform, "MessageCenter", true).AddComponent<tMessageCenter>();
+		fSet(center, "mPrefabMessage", fChild(prefabs.transform, "MessageLabel", true));
+		fWire(fGet<GameObject>(center, "mPrefabMessage").AddComponent<tMessageLabel>(), 1);
+		fWire(center, 1);
+		Resources.Add("Prefabs/Menus/MessageCenter", center.gameObject);
+		GameObject loader = fChild(interfaceMenu.transform, "PanelLoader (MessageCenter)", false);
+		loader.AddComponent<panelLoader>().panelToSpawn = "MessageCenter";
+		GameObject messages = fChild(interfaceMenu.transform, "Messages", true);
+		fWire(messages.AddComponent<tMessageButton>(), 1);
+		messages.AddComponent<tToggleObjectButton>().enableObject = loader;
+		fChild(center.transform, "Close", true).AddComponent<tToggleObjectButton>().disableObject = loader;
+	}
+
+	private static void fRewardEntries(tGameData data)
+	{
+		for (tLevelStats.tActId act = tLevelStats.tActId.Act1; act < tLevelStats.tActId.Count; act++)
+		{
+			for (tLevelStats.tGroupId group = tLevelStats.tGroupId.Group_1; group < tLevelStats.tGroupId.Count; group++)
+			{
+				data.mGateData._gateEntries.Add(new GateData.GateEntry { _actId = act, _groupId = group, _reward = new RewardData { Gems = cRewardGems } });
+			}
+		}
+		foreach (tLevelStats.tMedal medal in new[] { tLevelStats.tMedal.cBronze, tLevelStats.tMedal.cSilver, tLevelStats.tMedal.cGold, tLevelStats.tMedal.cPlatinum })
+		{
+			data.mMedalData.MedalEntries.Add(new MedalEntry(medal) { _gemReward = cRewardGems, _rewardName_LocalizationKey = medal.ToString() });
+		}
+	}
+
+	private static void fLevelButtons(GameObject prefabs, tMenuFramework framework)
 	{
 		fMenuButton(fGet<GameObject>(framework, "hudPanel"), "Pause", framework, eMenuID.Pause);
-		GameObject pause = root.GetComponentsInChildren<tOnPauseScreen>(true)[0].gameObject;
-		GameObject fail = root.GetComponentsInChildren<tOnFailScreen>(true)[0].gameObject;
-		GameObject complete = root.GetComponentsInChildren<menuLevelComplete>(true)[0].gameObject;
+		GameObject pause = prefabs.GetComponentsInChildren<tOnPauseScreen>(true)[0].gameObject;
+		GameObject fail = prefabs.GetComponentsInChildren<tOnFailScreen>(true)[0].gameObject;
+		GameObject complete = prefabs.GetComponentsInChildren<menuLevelComplete>(true)[0].gameObject;
 		fButton(pause, "Resume", pause, "fUnpauseGame");
 		foreach (GameObject screen in new[] { pause, fail, complete })
 		{
