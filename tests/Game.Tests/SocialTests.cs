@@ -250,4 +250,26 @@ public class SocialTests : System.IDisposable
 		Assert.False(like.gameObject.activeSelf);
 		Assert.Empty(Debug.Errors);
 	}
+
+	[Fact]
+	public void FirstFacebookConnectPaysItsPrizeOnce()
+	{
+		tGame game = Boot();
+		tGameData.Instance.FacebookData.FirstTimeConnectReward.Gems = 40;
+		uint gems = game.Player.PlayerState.Inventory.fSTORE_GemCount();
+		Assert.False(FacebookData.HasFacebookPrizeBeenAwarded());
+		PlayLoggedIn(game);
+		Assert.Equal(gems + 40, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.True(FacebookData.HasFacebookPrizeBeenAwarded());
+
+		string path = Application.persistentDataPath;
+		tFacebook.fShutdown();
+		EngineLoop.Reset();
+		Application.persistentDataPath = path;
+		game = new GameObject("Game").AddComponent<tGame>();
+		EngineLoop.Step(300);
+		Assert.True(tFacebook.fIsSessionValid());
+		Assert.Equal(gems + 40, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.Empty(Debug.Errors);
+	}
 }

@@ -383,6 +383,9 @@ public class tPlayer
         FacebookProfile.OnProfileAcquired += fOnProfileAcquired;
         
         FacebookProfile.fPopulate("me", getFriends, getProfileImage);
+
+        if (tGameData.Instance.FacebookData != null)
+            tGameData.Instance.FacebookData.HandleConnection();
     }
 
     void  fOnProfileAcquired()
