@@ -258,7 +258,11 @@ public class SocialTests : System.IDisposable
 		tGameData.Instance.FacebookData.FirstTimeConnectReward.Gems = 40;
 		uint gems = game.Player.PlayerState.Inventory.fSTORE_GemCount();
 		Assert.False(FacebookData.HasFacebookPrizeBeenAwarded());
-		PlayLoggedIn(game);
+		FB.TestLogIn("400", "token", "New Player");
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(2);
+		UICamera.Click(GameObject.Find("Yes"));
+		EngineLoop.Step(60);
 		Assert.Equal(gems + 40, game.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.True(FacebookData.HasFacebookPrizeBeenAwarded());
 
