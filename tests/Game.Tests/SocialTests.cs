@@ -276,4 +276,49 @@ public class SocialTests : System.IDisposable
 		Assert.Equal(gems + 40, game.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.Empty(Debug.Errors);
 	}
+
+	// The score entry prefab the scene would hold: its ask-for-magic button sends to the label.
+	static GameObject ScorePrefab()
+	{
+		tScoreLabelBehaviour label = Wired<tScoreLabelBehaviour>(true);
+		UIButtonMessage button = Get<GameObject>(label, "mButtonContainer").AddComponent<UIButtonMessage>();
+		button.target = label.gameObject;
+		button.functionName = "fOnClick";
+		return label.gameObject;
+	}
+
+	[Fact]
+	public void TheLevelPopupRanksThePlayersScoreAmongFriendsAndAsksAFriendForMagic()
+	{
+		tGame game = Boot();
+		FriendProgress("301");
+		FB.TestFriends["301"] = "Fay Friend";
+		PlayLoggedIn(game);
+		Application.LoadLevel("1_1");
+		EngineLoop.Step(1);
+		game.Player.fLevelWin(5000, tLevelStats.tMedal.cNone, eScoreGoals.None);
+		game.fLoadScene("LevelMap");
+		EngineLoop.Step(60);
+		tLevelMapController map = MapScene.Build();
+		EngineLoop.Step(120);
+		UICamera.Click(map.fGetLevelNode(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_1).gameObject);
+		EngineLoop.Step(1);
+		tProfileLevelScoresBehaviour scores = Wired<tProfileLevelScoresBehaviour>(false);
+		Set(scores, "mPrefabHighScore", ScorePrefab());
+		Set(scores, "mPrefabNormalScore", ScorePrefab());
+		Set(scores, "mPrefabFriendInvite", null);
+		scores.transform.parent = game.MenuFramework.fGetCurrentMenuObject().transform;
+		scores.gameObject.SetActive(true);
+		EngineLoop.Step(1);
+
+		tScoreLabelBehaviour[] labels = scores.GetComponentsInChildren<tScoreLabelBehaviour>();
+		Assert.Equal(new[] { "1 Pat 5000", "2 Fay 4000" }, labels.Select(label => Get<UILabel>(label, "mLabelRank").text + " " + Get<UISysFontLabel>(label, "mLabelName").Text + " " + Get<UILabel>(label, "mLabelScore").text));
+		Assert.False(Get<GameObject>(labels[0], "mButtonContainer").activeSelf);
+		UICamera.Click(Get<GameObject>(labels[1], "mButtonContainer"));
+		var sent = Assert.Single(FB.SentAppRequests);
+		Assert.Equal(new[] { "301" }, sent["to"]);
+		Assert.Contains("MagicAsk", (string)sent["data"]);
+		Assert.True(Get<GameObject>(labels[1], "mBlacklistContainer").activeSelf);
+		Assert.Empty(Debug.Errors);
+	}
 }
