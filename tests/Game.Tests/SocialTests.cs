@@ -321,4 +321,25 @@ public class SocialTests : System.IDisposable
 		Assert.True(Get<GameObject>(labels[1], "mBlacklistContainer").activeSelf);
 		Assert.Empty(Debug.Errors);
 	}
+
+	[Fact]
+	public void LeaderboardsPanelsCloseButtonWaitsForItsTweenThenClosesTheMenu()
+	{
+		tGame game = Boot();
+		game.MenuFramework.ChangeTo(eMenuID.TempGameCenter);
+		tLeaderboardsPanel panel = Wired<tLeaderboardsPanel>(true);
+		panel.transform.parent = game.MenuFramework.fGetCurrentMenuObject().transform;
+		TweenScale tween = Get<GameObject>(panel, "mLeaderboardsPopupTween").AddComponent<TweenScale>();
+		tween.tweenGroup = 1;
+		tween.duration = 0.5f;
+		UIButtonMessage close = new GameObject("Close").AddComponent<UIButtonMessage>();
+		close.target = panel.gameObject;
+		close.functionName = "fExitLeaderboards";
+		UICamera.Click(close.gameObject);
+		EngineLoop.Step(2);
+		Assert.Equal(eMenuID.TempGameCenter, game.MenuFramework.fGetCurrentMenu());
+		EngineLoop.Step(60);
+		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentMenu());
+		Assert.Empty(Debug.Errors);
+	}
 }
