@@ -10,16 +10,6 @@ public class StoreTests
 	static tGame Boot()
 	{
 		tGame game = GameBoot.Start(300);
-		foreach (string name in new[] { "mPurchaseConfirm", "mPurchaseConfirmGems", "mPurchaseCongratsMenu", "mMagicOptionsDialog" })
-		{
-			FieldInfo field = typeof(tMenuFramework).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-			GameObject view = (GameObject)field.GetValue(game.MenuFramework), popup = new GameObject(name);
-			popup.SetActive(false);
-			popup.transform.parent = view.transform.parent;
-			view.transform.parent = popup.transform;
-			view.SetActive(true);
-			field.SetValue(game.MenuFramework, popup);
-		}
 		game.fSignIn();
 		EngineLoop.Step(2);
 		return game;

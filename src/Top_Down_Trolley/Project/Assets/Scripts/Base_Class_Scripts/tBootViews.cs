@@ -26,6 +26,12 @@ public static class tBootViews
 		{ "mFacebookLikeDialog", typeof(tYesNoDialog) }, { "mMagicOptionsDialog", typeof(tMiniLivesPurchaseMenu) }
 	};
 
+	// These close their popup by deactivating their parent: the popup holds them one level down.
+	private static readonly HashSet<Type> cClosesItsPopup = new HashSet<Type>
+	{
+		typeof(tMiniGemPurchase), typeof(tMiniBoostPurchaseMenu), typeof(tPurchaseCongratsMenu), typeof(tMiniLivesPurchaseMenu), typeof(tMiniKeyRingPurchase), typeof(tRestorePurchasesPanel)
+	};
+
 	private static readonly Dictionary<eMenuID, Type> cPanels = new Dictionary<eMenuID, Type>
 	{
 		{ eMenuID.ActGate, typeof(tProgressGateLabel) }, { eMenuID.SectionGate, typeof(tProgressGateLabel) },
@@ -80,7 +86,8 @@ public static class tBootViews
 		{
 			GameObject go = fChild(root.transform, view.Key, view.Key == "transitionMenu");
 			fSet(framework, view.Key, go);
-			fWire(go.AddComponent(view.Value), 1);
+			GameObject holder = cClosesItsPopup.Contains(view.Value) ? fChild(go.transform, view.Value.Name, true) : go;
+			fWire(holder.AddComponent(view.Value), 1);
 		}
 		fWire(framework, 0);
 
