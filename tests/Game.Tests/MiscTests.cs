@@ -103,9 +103,7 @@ public class MiscTests
 		EngineLoop.Step(60);
 		UICamera.Click(GameObject.Find("No"));
 		EngineLoop.Step(120);
-		GameObject music = new GameObject("ThemeMusic");
-		music.tag = "ThemeMusic";
-		music.AddComponent<tBackgroundMusic>();
+		GameObject music = GameObject.FindGameObjectWithTag("ThemeMusic");
 		game.MenuFramework.fSetInterfaceEnabled(true);
 		UICamera.Click(GameObject.Find("Settings"));
 		EngineLoop.Step(2);
@@ -124,7 +122,7 @@ public class MiscTests
 		AudioListener.volume = 1f;
 		Restart();
 		Assert.Equal(0.25f, AudioListener.volume);
-		Assert.Equal(0.5f, new GameObject("ThemeMusic").AddComponent<tBackgroundMusic>().audio.volume);
+		Assert.Equal(0.5f, GameObject.FindGameObjectWithTag("ThemeMusic").audio.volume);
 	}
 
 	static GameObject Child(string name, GameObject parent)

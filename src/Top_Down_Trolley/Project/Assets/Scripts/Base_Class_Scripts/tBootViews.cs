@@ -48,6 +48,9 @@ public static class tBootViews
 	public static tMenuFramework fBuild(Transform parent)
 	{
 		fChild(parent, "InitialPlayerData", true).AddComponent<tInitialPlayerData>();
+		GameObject music = fChild(parent, "ThemeMusic", true);
+		music.tag = "ThemeMusic";
+		music.AddComponent<tBackgroundMusic>();
 		GameObject gameData = fChild(parent, "GameData", false);
 		fWire(gameData.AddComponent<tGameData>(), 0);
 		fWire(gameData.AddComponent<tTutorialData>(), 0);
