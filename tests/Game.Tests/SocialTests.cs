@@ -207,6 +207,18 @@ public class SocialTests : System.IDisposable
 		tProfileBehaviour friend = Assert.Single(map.fGetLevelNode(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_3).ProfileGroupFriends.GetComponentsInChildren<tProfileBehaviour>());
 		Assert.Equal("Fay Friend", friend.Profile.FullName);
 		Assert.Equal("301", friend.renderer.material.mainTexture.name);
+
+		// A friends group on its own object, as the node's profile prefab holds it, with a picture button; the Profile panel.
+		tProfileGroupBehaviour group = Wired<tProfileGroupBehaviour>(true);
+		group.SetProfiles(new[] { friend.Profile });
+		friend = group.GetComponentInChildren<tProfileBehaviour>();
+		friend.gameObject.AddComponent<tProfileButtonBehaviour>();
+		tProfileLabelBehaviour label = Wired<tProfileLabelBehaviour>(true);
+		label.transform.parent = Get<GameObject[]>(game.MenuFramework, "MenuPanels").First(panel => panel.name == eMenuID.Profile.GetPanelLoaderName()).transform;
+		UICamera.Click(friend.gameObject);
+		Assert.Equal(eMenuID.Profile, game.MenuFramework.fGetCurrentMenu());
+		Assert.Equal("Fay", Get<UISysFontLabel>(label, "mLabelName").Text);
+		Assert.Equal("7000", Get<UILabel>(label, "mLabelScore").text);
 		Assert.Empty(Debug.Errors);
 	}
 
@@ -252,7 +264,7 @@ public class SocialTests : System.IDisposable
 	}
 
 	[Fact]
-	public void FirstFacebookConnectPaysItsPrizeOnce()
+	public void FirstFacebookConnectPaysItsPrizeAtOnceAndItIsKept()
 	{
 		tGame game = Boot();
 		tGameData.Instance.FacebookData.FirstTimeConnectReward.Gems = 40;
