@@ -44,10 +44,6 @@ public static class MapScene
 		GameObject profileUi = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profileGroupUi");
 		if (profileUi.GetComponent<tProfileGroupUi>() != null) return profileUi;
 		Set(profileUi.AddComponent<tProfileGroupUi>(), "mGroupPlayer", Group(profileUi), "mGroupFriends", Group(profileUi));
-		GameObject picture = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profilePicture");
-		picture.AddComponent<MeshRenderer>();
-		picture.AddComponent<TweenPosition>();
-		Set(picture.AddComponent<tProfileBehaviour>(), "mImageGameObject", picture);
 		GameObject lockedStructure = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_lockedStructure");
 		lockedStructure.SetActive(false);
 		lockedStructure.AddComponent<MeshRenderer>();
@@ -87,7 +83,7 @@ public static class MapScene
 
 	static tProfileGroupBehaviour Group(GameObject ui)
 	{
-		tProfileGroupBehaviour group = ui.AddComponent<tProfileGroupBehaviour>();
+		tProfileGroupBehaviour group = Child(ui, "Group").AddComponent<tProfileGroupBehaviour>();
 		foreach (string anchor in new[] { "mAnchorPosition", "mOffsetCollapsed", "mOffsetExpandedHorizontal", "mOffsetExpandedVertical" })
 			Set(group, anchor, ui.transform);
 		return group;

@@ -34,15 +34,18 @@ public class MiscTests
 	public void MenuMiniTutorialShowsOnceAndItsFlagIsKept()
 	{
 		GameBoot.Start(5);
-		PanelPrefab("MiniTutorialSlotMachine01");
 		tTutorialController controller = tGame.Instance.MenuFramework.TutorialController;
 		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
 		EngineLoop.Step(1);
-		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
+		tTutorialPanel panel = controller.GetComponentInChildren<tTutorialPanel>();
 		Assert.False(controller.fCurrentTutorialFinished());
+		EngineLoop.Step(90);
+		Assert.Equal(Localization.Localize("MiniTutorialSlotMachine01"), panel.GetComponentInChildren<UILabel>().text);
+		UICamera.Click(panel.OkButtonContainer.transform.Find("Ok").gameObject);
+		EngineLoop.Step(90);
+		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
 
 		Restart();
-		PanelPrefab("MiniTutorialSlotMachine01");
 		controller = tGame.Instance.MenuFramework.TutorialController;
 		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
 		EngineLoop.Step(1);

@@ -208,15 +208,9 @@ public class SocialTests : System.IDisposable
 		Assert.Equal("Fay Friend", friend.Profile.FullName);
 		Assert.Equal("301", friend.renderer.material.mainTexture.name);
 
-		// A friends group on its own object, as the node's profile prefab holds it, with a picture button; the Profile panel.
-		tProfileGroupBehaviour group = Wired<tProfileGroupBehaviour>(true);
-		group.SetProfiles(new[] { friend.Profile });
-		friend = group.GetComponentInChildren<tProfileBehaviour>();
-		friend.gameObject.AddComponent<tProfileButtonBehaviour>();
-		tProfileLabelBehaviour label = Wired<tProfileLabelBehaviour>(true);
-		label.transform.parent = Get<GameObject[]>(game.MenuFramework, "MenuPanels").First(panel => panel.name == eMenuID.Profile.GetPanelLoaderName()).transform;
 		UICamera.Click(friend.gameObject);
 		Assert.Equal(eMenuID.Profile, game.MenuFramework.fGetCurrentMenu());
+		tProfileLabelBehaviour label = game.MenuFramework.fGetCurrentMenuObject().GetComponentInChildren<tProfileLabelBehaviour>();
 		Assert.Equal("Fay", Get<UISysFontLabel>(label, "mLabelName").Text);
 		Assert.Equal("7000", Get<UILabel>(label, "mLabelScore").text);
 		Assert.Empty(Debug.Errors);
@@ -237,10 +231,6 @@ public class SocialTests : System.IDisposable
 	public void AfterAListedLevelTheMapAsksToRateTheAppThenNextTimeToLikeOnFacebookWhichPaysItsReward()
 	{
 		tGame game = Boot();
-		Get<List<RateAppData.LevelData>>(tGameData.Instance.RateAppData, "_levelData").Add(new RateAppData.LevelData { levelId = tLevelStats.tLevelId.Level_6 });
-		FacebookData facebook = tGameData.Instance.FacebookData;
-		facebook._facebookLikeReminderAtLevels.Add(new FacebookData.LevelData { levelId = tLevelStats.tLevelId.Level_6 });
-		facebook.FacebookLikeReward.Gems = 25;
 		uint gems = game.Player.PlayerState.Inventory.fSTORE_GemCount();
 
 		tYesNoDialog rate = MapAfterLevel1_6(game, "mRateAppDialog");
@@ -256,7 +246,7 @@ public class SocialTests : System.IDisposable
 		UICamera.Click(like.transform.Find("mButtonContainer/Yes").gameObject);
 		EngineLoop.Step(2);
 		Assert.False(like.gameObject.activeSelf);
-		Assert.Equal(gems + 25, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.Equal(gems + (uint)tGameData.Instance.FacebookData.FacebookLikeReward.Gems, game.Player.PlayerState.Inventory.fSTORE_GemCount());
 
 		MapAfterLevel1_6(game, "mFacebookLikeDialog");
 		Assert.False(like.gameObject.activeSelf);
@@ -267,15 +257,14 @@ public class SocialTests : System.IDisposable
 	public void FirstFacebookConnectPaysItsPrizeAtOnceAndItIsKept()
 	{
 		tGame game = Boot();
-		tGameData.Instance.FacebookData.FirstTimeConnectReward.Gems = 40;
-		uint gems = game.Player.PlayerState.Inventory.fSTORE_GemCount();
+		uint gems = game.Player.PlayerState.Inventory.fSTORE_GemCount() + (uint)tGameData.Instance.FacebookData.FirstTimeConnectReward.Gems;
 		Assert.False(FacebookData.HasFacebookPrizeBeenAwarded());
 		FB.TestLogIn("400", "token", "New Player");
 		UICamera.Click(GameObject.Find("Play"));
 		EngineLoop.Step(2);
 		UICamera.Click(GameObject.Find("Yes"));
 		EngineLoop.Step(60);
-		Assert.Equal(gems + 40, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.Equal(gems, game.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.True(FacebookData.HasFacebookPrizeBeenAwarded());
 
 		string path = Application.persistentDataPath;
@@ -285,18 +274,8 @@ public class SocialTests : System.IDisposable
 		game = new GameObject("Game").AddComponent<tGame>();
 		EngineLoop.Step(300);
 		Assert.True(tFacebook.fIsSessionValid());
-		Assert.Equal(gems + 40, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.Equal(gems, game.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.Empty(Debug.Errors);
-	}
-
-	// The score entry prefab the scene would hold: its ask-for-magic button sends to the label.
-	static GameObject ScorePrefab()
-	{
-		tScoreLabelBehaviour label = Wired<tScoreLabelBehaviour>(true);
-		UIButtonMessage button = Get<GameObject>(label, "mButtonContainer").AddComponent<UIButtonMessage>();
-		button.target = label.gameObject;
-		button.functionName = "fOnClick";
-		return label.gameObject;
 	}
 
 	[Fact]
@@ -315,15 +294,7 @@ public class SocialTests : System.IDisposable
 		EngineLoop.Step(120);
 		UICamera.Click(map.fGetLevelNode(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_1).gameObject);
 		EngineLoop.Step(1);
-		tProfileLevelScoresBehaviour scores = Wired<tProfileLevelScoresBehaviour>(false);
-		Set(scores, "mPrefabHighScore", ScorePrefab());
-		Set(scores, "mPrefabNormalScore", ScorePrefab());
-		Set(scores, "mPrefabFriendInvite", null);
-		scores.transform.parent = game.MenuFramework.fGetCurrentMenuObject().transform;
-		scores.gameObject.SetActive(true);
-		EngineLoop.Step(1);
-
-		tScoreLabelBehaviour[] labels = scores.GetComponentsInChildren<tScoreLabelBehaviour>();
+		tScoreLabelBehaviour[] labels = game.MenuFramework.fGetCurrentMenuObject().GetComponentsInChildren<tScoreLabelBehaviour>();
 		Assert.Equal(new[] { "1 Pat 5000", "2 Fay 4000" }, labels.Select(label => Get<UILabel>(label, "mLabelRank").text + " " + Get<UISysFontLabel>(label, "mLabelName").Text + " " + Get<UILabel>(label, "mLabelScore").text));
 		Assert.False(Get<GameObject>(labels[0], "mButtonContainer").activeSelf);
 		UICamera.Click(Get<GameObject>(labels[1], "mButtonContainer"));

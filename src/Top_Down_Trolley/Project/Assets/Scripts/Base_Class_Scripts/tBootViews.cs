@@ -42,8 +42,13 @@ public static class tBootViews
 		{ eMenuID.SceneMagicDepleted, typeof(tOnMagicDepletedScreen) }, { eMenuID.SceneWin, typeof(menuLevelComplete) },
 		{ eMenuID.Shop, typeof(tStorePanel) }, { eMenuID.SlotMachine, typeof(tSlotMachineController) },
 		{ eMenuID.SpinToken, typeof(tSpinToken) }, { eMenuID.UnderConstruction_Gate, typeof(UnderConstruction) },
-		{ eMenuID.UnderConstruction_Level, typeof(UnderConstruction) }, { eMenuID.HelpAndSupport, typeof(tSettingsPanel) }
+		{ eMenuID.UnderConstruction_Level, typeof(UnderConstruction) }, { eMenuID.HelpAndSupport, typeof(tSettingsPanel) },
+		{ eMenuID.Profile, typeof(tProfileLabelBehaviour) }
 	};
+
+	// The levels after which the map asks to rate the app, and next time to like the game on Facebook.
+	private static readonly tLevelStats.tLevelId[] cAskAfterLevels = { tLevelStats.tLevelId.Level_6, tLevelStats.tLevelId.Level_12 };
+	private static readonly string[] cMenuMiniTutorials = { "MiniTutorialSlotMachine01", "MiniTutorialSlotMachine02" };
 
 	public static tMenuFramework fBuild(Transform parent)
 	{
@@ -116,6 +121,8 @@ public static class tBootViews
 		fWire(rewards, 1);
 		fSet(interfaceMenu.GetComponent<tInterfaceMenu>(), "mMedalRewardsPrefab", rewards.gameObject);
 		fSocialViews(prefabs, framework, interfaceMenu);
+		fProfileViews(prefabs);
+		fMiniTutorials(prefabs, gameData.GetComponent<tTutorialData>());
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
 		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
 		slot.gameObject.AddComponent<AudioSource>();
@@ -166,8 +173,60 @@ public static class tBootViews
 		fChild(center.transform, "Close", true).AddComponent<tToggleObjectButton>().disableObject = loader;
 	}
 
+	private static void fProfileViews(GameObject prefabs)
+	{
+		tProfileLabelBehaviour profile = prefabs.GetComponentsInChildren<tProfileLabelBehaviour>(true)[0];
+		UIButtonMessage requestMagic = fGet<GameObject>(profile, "mButtonRequestMagic").AddComponent<UIButtonMessage>();
+		requestMagic.target = profile.gameObject;
+		requestMagic.functionName = "fRequestMagic";
+		fSet(profile, "mButtonCollider", requestMagic.gameObject.AddComponent<BoxCollider>());
+
+		GameObject picture = fChild(prefabs.transform, "pm_profilePicture", true);
+		picture.AddComponent<MeshRenderer>();
+		picture.AddComponent<BoxCollider>();
+		picture.AddComponent<TweenPosition>();
+		fSet(picture.AddComponent<tProfileBehaviour>(), "mImageGameObject", picture);
+		picture.AddComponent<tProfileButtonBehaviour>();
+		Resources.Add("Prefabs/ProgressionMap/pm_profilePicture", picture);
+
+		tScoreLabelBehaviour score = fChild(prefabs.transform, "ScoreLabel", true).AddComponent<tScoreLabelBehaviour>();
+		fWire(score, 1);
+		UIButtonMessage askMagic = fGet<GameObject>(score, "mButtonContainer").AddComponent<UIButtonMessage>();
+		askMagic.target = score.gameObject;
+		askMagic.functionName = "fOnClick";
+		tProfileLevelScoresBehaviour scores = fChild(prefabs.GetComponentsInChildren<tLevelPopupScreen>(true)[0].transform, "Scores", true).AddComponent<tProfileLevelScoresBehaviour>();
+		fSet(scores, "mPrefabHighScore", score.gameObject);
+		fSet(scores, "mPrefabNormalScore", score.gameObject);
+		fWire(scores, 2);
+		fSet(scores, "mPrefabFriendInvite", null);
+	}
+
+	private static void fMiniTutorials(GameObject prefabs, tTutorialData data)
+	{
+		data.mMiniTutorialResource = "Prefabs/Tutorials/MiniTutorial";
+		foreach (string name in cMenuMiniTutorials)
+		{
+			data.mMiniTutorialData.Add(new tTutorialData.tMiniTutorialData { mDialogName = name, mPortraitTexture = new Texture2D(2, 2) { name = "Portrait" }, mDialogLines = new List<string> { name } });
+		}
+		tTutorialPanel panel = fChild(prefabs.transform, "MiniTutorial", true).AddComponent<tTutorialPanel>();
+		panel.gameObject.AddComponent<UIPanel>();
+		fWire(panel, 1);
+		fButton(panel.OkButtonContainer.gameObject, "Ok", panel.gameObject, "fCloseTutorial");
+		TweenAlpha appear = panel.gameObject.AddComponent<TweenAlpha>();
+		appear.eventReceiver = panel.gameObject;
+		appear.callWhenFinished = "fTweenComplete";
+		Resources.Add(data.mMiniTutorialResource, panel.gameObject);
+	}
+
 	private static void fRewardEntries(tGameData data)
 	{
+		foreach (tLevelStats.tLevelId level in cAskAfterLevels)
+		{
+			fGet<List<RateAppData.LevelData>>(data.mRateAppData, "_levelData").Add(new RateAppData.LevelData { levelId = level });
+			data.mFacebookData._facebookLikeReminderAtLevels.Add(new FacebookData.LevelData { levelId = level });
+		}
+		data.mFacebookData._firstTimeConnectReward.Gems = cRewardGems;
+		data.mFacebookData._facebookLikeReward.Gems = cRewardGems;
 		for (tLevelStats.tActId act = tLevelStats.tActId.Act1; act < tLevelStats.tActId.Count; act++)
 		{
 			for (tLevelStats.tGroupId group = tLevelStats.tGroupId.Group_1; group < tLevelStats.tGroupId.Count; group++)
