@@ -1,24 +1,13 @@
-// Stand-in for the game's content server (where tPackageDownloader fetches the manifest's packages by RelativeUrl): an HttpListener on 127.0.0.1 serving files from a folder or from memory.
+// Stand-in for the game's content server (where tPackageDownloader fetches the manifest's packages by RelativeUrl): an HttpListener on 127.0.0.1 serving files from memory.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 
 public static class ContentServer
 {
-	// Serves the files of a folder; returns the base URL (the content location).
-	public static string Start(string folder)
-	{
-		return Start(path =>
-		{
-			string file = Path.Combine(folder, path);
-			return File.Exists(file) ? File.ReadAllBytes(file) : null;
-		});
-	}
-
-	// Serves the dictionary's entries (relative path -> bytes), which may be added to later under lock(files).
+	// Serves the dictionary's entries (relative path -> bytes), which may be added to later under lock(files); returns the base URL (the content location).
 	public static string Start(Dictionary<string, byte[]> files)
 	{
 		return Start(path =>

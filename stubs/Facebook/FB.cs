@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (FB, FBResult era): a sign-in service; nobody is logged in unless a test's own call logs a user in.
-// Test hooks: friends, their picture URLs and incoming app requests a test puts in, and a record of the app requests and feeds sent.
+// Test hooks: friends, their picture URLs and incoming app requests a test puts in, and a record of the app requests sent.
 using System;
 using System.Collections.Generic;
 using Facebook;
@@ -32,7 +32,6 @@ public static class FB
 	public static readonly Dictionary<string, string> TestPictureUrls = new Dictionary<string, string>();
 	public static readonly List<Dictionary<string, object>> TestIncomingRequests = new List<Dictionary<string, object>>();
 	public static readonly List<Dictionary<string, object>> SentAppRequests = new List<Dictionary<string, object>>();
-	public static readonly List<Dictionary<string, object>> SentFeeds = new List<Dictionary<string, object>>();
 	static string sUserName;
 	static int sNextId;
 
@@ -57,7 +56,6 @@ public static class FB
 		TestPictureUrls.Clear();
 		TestIncomingRequests.Clear();
 		SentAppRequests.Clear();
-		SentFeeds.Clear();
 	}
 
 	public static void Init(Action onInitComplete)
@@ -92,10 +90,7 @@ public static class FB
 
 	public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "", FacebookDelegate callback = null)
 	{
-		Dictionary<string, object> posted = IsLoggedIn ? new Dictionary<string, object> { { "id", NewId() } } : null;
-		if (posted != null)
-			SentFeeds.Add(new Dictionary<string, object>(posted) { { "name", linkName }, { "description", linkDescription }, { "picture", picture } });
-		Answer(callback, posted);
+		Answer(callback, IsLoggedIn ? new Dictionary<string, object> { { "id", NewId() } } : null);
 	}
 
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)

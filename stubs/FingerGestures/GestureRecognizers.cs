@@ -40,30 +40,6 @@ public class DragGestureRecognizer : GestureRecognizer
 	public event Action<DragGestureRecognizer> OnDragBegin;
 	public event Action<DragGestureRecognizer> OnDragMove;
 	public event Action<DragGestureRecognizer> OnDragEnd;
-
-	public void RaiseBegin(Vector2 position)
-	{
-		Position = position;
-		MoveDelta = Vector2.zero;
-		if (OnDragBegin != null)
-			OnDragBegin(this);
-	}
-
-	public void RaiseMove(Vector2 position)
-	{
-		MoveDelta = position - Position;
-		Position = position;
-		if (OnDragMove != null)
-			OnDragMove(this);
-	}
-
-	public void RaiseEnd(Vector2 position)
-	{
-		MoveDelta = position - Position;
-		Position = position;
-		if (OnDragEnd != null)
-			OnDragEnd(this);
-	}
 }
 
 public class SwipeGestureRecognizer : GestureRecognizer
@@ -95,24 +71,6 @@ public class PinchGestureRecognizer : GestureRecognizer
 	public event Action<PinchGestureRecognizer> OnPinchBegin;
 	public event Action<PinchGestureRecognizer> OnPinchMove;
 	public event Action<PinchGestureRecognizer> OnPinchEnd;
-
-	public void RaiseBegin()
-	{
-		if (OnPinchBegin != null)
-			OnPinchBegin(this);
-	}
-
-	public void RaiseMove()
-	{
-		if (OnPinchMove != null)
-			OnPinchMove(this);
-	}
-
-	public void RaiseEnd()
-	{
-		if (OnPinchEnd != null)
-			OnPinchEnd(this);
-	}
 }
 
 public class MousePinchGestureRecognizer : PinchGestureRecognizer

@@ -17,9 +17,6 @@ public class GameServer
 	readonly JsonObject mAccounts;
 	readonly Dictionary<string, string> mSessions = new Dictionary<string, string>();
 
-	// The content manifest (tContentManifest JSON) the server hands out; the game's shipped one unless set.
-	public string ContentManifest = ((TextAsset)Resources.Load("Tables/Manifest", typeof(TextAsset))).text;
-
 	// The one server of this machine: it keeps its accounts in the data folder of its first use.
 	public static GameServer Instance
 	{
@@ -123,9 +120,10 @@ public class GameServer
 		return new JsonObject { ["gems"] = (int)gems["count"], ["count"] = count }.ToJsonString();
 	}
 
+	// The content manifest (tContentManifest JSON) the server hands out: the game's shipped one.
 	public string Manifest()
 	{
-		return ContentManifest;
+		return ((TextAsset)Resources.Load("Tables/Manifest", typeof(TextAsset))).text;
 	}
 
 	// The player's and the given Facebook friends' synced progress: [{facebookId, save}], the player first.

@@ -5,21 +5,16 @@ namespace GooglePlayGames.BasicApi
 {
 	public class PlayGamesClientConfiguration
 	{
-		public bool IsSavedGamesEnabled { get; private set; }
-
 		public class Builder
 		{
-			bool mSavedGames;
-
 			public Builder EnableSavedGames()
 			{
-				mSavedGames = true;
 				return this;
 			}
 
 			public PlayGamesClientConfiguration Build()
 			{
-				return new PlayGamesClientConfiguration { IsSavedGamesEnabled = mSavedGames };
+				return new PlayGamesClientConfiguration();
 			}
 		}
 	}

@@ -1,7 +1,5 @@
-// Stand-in for NGUI 2.x's AnimationOrTween namespace: play direction and trigger enums.
+// Stand-in for NGUI 2.x's AnimationOrTween namespace: the play direction enum.
 namespace AnimationOrTween
 {
 	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
-
-	public enum Trigger { OnClick, OnHover, OnPress, OnHoverTrue, OnHoverFalse, OnPressTrue, OnPressFalse, OnActivate, OnActivateTrue, OnActivateFalse, OnDoubleClick }
 }

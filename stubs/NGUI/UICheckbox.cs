@@ -3,7 +3,6 @@ using UnityEngine;
 
 public class UICheckbox : MonoBehaviour
 {
-	public UISprite checkSprite;
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
 	[SerializeField] private bool mChecked = true;
@@ -15,7 +14,6 @@ public class UICheckbox : MonoBehaviour
 		{
 			bool was = mChecked;
 			mChecked = value;
-			if (checkSprite != null) checkSprite.alpha = value ? 1f : 0f;
 			if (was == value || string.IsNullOrEmpty(functionName)) return;
 			GameObject target = eventReceiver != null ? eventReceiver : gameObject;
 			target.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);

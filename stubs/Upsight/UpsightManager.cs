@@ -29,12 +29,6 @@ public class UpsightManager : MonoBehaviour
 		foreach (string placement in due) RaiseContentRequestFailed(placement, "no content");
 	}
 
-	public static void RaiseContentDismissed(string placement, string dismissType)
-	{
-		if (contentDismissedEvent != null)
-			contentDismissedEvent(placement, dismissType);
-	}
-
 	public static void RaiseContentRequestFailed(string placement, string error)
 	{
 		if (contentRequestFailedEvent != null)

@@ -7,17 +7,13 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static int ErrorCount { get; private set; }
-		public static int WarningCount { get; private set; }
 		public static readonly List<string> Errors = new List<string>();
-		public static event Action<LogType, string> Logged;
 
 		static void Write(LogType type, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();
 			if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) { ErrorCount++; Errors.Add(text); }
-			else if (type == LogType.Warning) WarningCount++;
 			Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-			if (Logged != null) Logged(type, text);
 		}
 
 		public static void Log(object message) { Write(LogType.Log, message); }
@@ -25,7 +21,7 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 
-		internal static void Reset() { ErrorCount = 0; WarningCount = 0; Errors.Clear(); }
+		internal static void Reset() { ErrorCount = 0; Errors.Clear(); }
 	}
 
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }

@@ -40,8 +40,6 @@ namespace UnityEngine
 			clickFrame = DriverFrame.Next;
 		}
 
-		public static void EndFrame() { clicked.Clear(); }
-
 		static bool Pressed(string text, string style)
 		{
 			if (clicked.Count == 0 || clickFrame != Time.frameCount) return false;

@@ -136,6 +136,5 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
 	}
 }

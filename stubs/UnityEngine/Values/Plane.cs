@@ -14,7 +14,6 @@ namespace UnityEngine
 		public float distance { get { return mDistance; } set { mDistance = value; } }
 
 		public float GetDistanceToPoint(Vector3 inPt) { return Vector3.Dot(mNormal, inPt) + mDistance; }
-		public bool GetSide(Vector3 inPt) { return GetDistanceToPoint(inPt) > 0f; }
 
 		public bool Raycast(Ray ray, out float enter)
 		{

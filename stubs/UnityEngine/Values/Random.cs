@@ -8,7 +8,6 @@ namespace UnityEngine
 		static int sSeed = Environment.TickCount;
 		static System.Random sRng = new System.Random(sSeed);
 
-		public static int seed { get { return sSeed; } set { sSeed = value; sRng = new System.Random(value); } }
 
 		public static float value { get { return (float)(sRng.Next(0, int.MaxValue) / (double)(int.MaxValue - 1)); } }
 
