@@ -11,7 +11,6 @@ public class tGameServer
 {
 	private const string cTitleAccountIdKey = "tGameServer.TitleAccountId";
 	private const string cPasswordKey = "tGameServer.Password";
-	private const string cNotSignedInKey = "Error_Request_NotSignedIn";
 
 	public event Action OnSoftSyncComplete = delegate { };
 	public event Action OnHardSyncComplete = delegate { };
