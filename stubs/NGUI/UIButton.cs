@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x's UIButton: enabled state and hover/default/disabled colours applied to its target widget.
+// Stand-in for NGUI 2.x's UIButton: enabled state and default/pressed/disabled colours applied to its target widget.
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
@@ -52,11 +52,6 @@ public class UIButton : MonoBehaviour
 		Init();
 		UIWidget w = tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null;
 		if (w != null) w.color = c;
-	}
-
-	void OnHover(bool isOver)
-	{
-		if (enabled && isEnabled) SetColor(isOver ? hover : defaultColor);
 	}
 
 	void OnPress(bool isDown)

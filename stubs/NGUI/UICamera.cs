@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x's UICamera: the touch state the game reads, and driver calls (Click/Press/Drag/Hover) that deliver NGUI's events.
+// Stand-in for NGUI 2.x's UICamera: the touch state the game reads, and driver calls (Click/Press/Drag) that deliver NGUI's events.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,11 +29,6 @@ public class UICamera : MonoBehaviour
 		Notify(go, "OnClick", null);
 	}
 
-	public static void Press(GameObject go, bool isDown)
-	{
-		Notify(go, "OnPress", isDown);
-	}
-
 	public static void Press(GameObject go, bool isDown, Vector2 position)
 	{
 		lastTouchPosition = position;
@@ -44,11 +39,6 @@ public class UICamera : MonoBehaviour
 	{
 		lastTouchPosition += delta;
 		Notify(go, "OnDrag", delta);
-	}
-
-	public static void Hover(GameObject go, bool isOver)
-	{
-		Notify(go, "OnHover", isOver);
 	}
 
 	static bool Reachable(GameObject go)

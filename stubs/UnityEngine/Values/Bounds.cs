@@ -24,12 +24,6 @@ namespace UnityEngine
 			return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z;
 		}
 
-		public bool Intersects(Bounds o)
-		{
-			Vector3 a = min, b = max, c = o.min, d = o.max;
-			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-		}
-
 		public bool IntersectRay(Ray ray)
 		{
 			float tmin = 0f, tmax = float.PositiveInfinity;
