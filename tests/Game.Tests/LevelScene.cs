@@ -118,39 +118,8 @@ public static class LevelScene
 		return go;
 	}
 
-	public static void Wire(Component component, int depth = 0)
+	public static void Wire(Component component)
 	{
-		for (Type type = component.GetType(); type != null && type.Assembly == typeof(tGame).Assembly; type = type.BaseType)
-		{
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || field.IsInitOnly || field.GetValue(component) != null)
-					continue;
-				field.SetValue(component, Make(component.transform, field.FieldType, field.Name, depth));
-			}
-		}
-	}
-
-	static object Make(Transform parent, Type type, string name, int depth)
-	{
-		if (type == typeof(string)) return string.Empty;
-		if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-		if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(tGame).Assembly && type.GetConstructor(Type.EmptyTypes) != null && depth <= 3)
-		{
-			object nested = Activator.CreateInstance(type);
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
-				f.SetValue(nested, f.GetValue(nested) ?? Make(parent, f.FieldType, f.Name, depth + 1));
-			return nested;
-		}
-		bool view = type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(MonoBehaviour) && type != typeof(Component) && type != typeof(Behaviour));
-		if (!view || depth > 3 || typeof(tGameBase).IsAssignableFrom(type) || typeof(tSceneScript).IsAssignableFrom(type)) return null;
-		GameObject go = Child(parent.gameObject, name);
-		if (type == typeof(GameObject)) return go;
-		if (type == typeof(Transform)) return go.transform;
-		if (type.Assembly == typeof(tGame).Assembly && !typeof(Collider).IsAssignableFrom(type)) go.AddComponent<SphereCollider>();
-		Component c = go.AddComponent(type);
-		if (type.Assembly == typeof(tGame).Assembly) Wire(c, depth + 1);
-		return c;
+		tBootViews.fWire(component, 0);
 	}
 }

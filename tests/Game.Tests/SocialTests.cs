@@ -72,7 +72,7 @@ public class SocialTests : System.IDisposable
 		GameObject go = new GameObject(typeof(T).Name);
 		go.SetActive(active);
 		T view = go.AddComponent<T>();
-		typeof(tBootViews).GetMethod("fWire", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { view, 1 });
+		tBootViews.fWire(view, 1);
 		return view;
 	}
 

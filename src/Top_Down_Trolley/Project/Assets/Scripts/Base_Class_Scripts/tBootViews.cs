@@ -279,7 +279,7 @@ public static class tBootViews
 		return go;
 	}
 
-	private static void fWire(Component component, int depth)
+	public static void fWire(Component component, int depth)
 	{
 		for (Type type = component.GetType(); type != null && type.Assembly == typeof(tBootViews).Assembly; type = type.BaseType)
 		{
