@@ -1,22 +1,11 @@
 // J5: enemies take the prince's hits and die; props react to him; the health rules.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class EnemyTests
 {
-	static void Set(object o, string field, object value)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(o, value); return; }
-		}
-		throw new MissingFieldException(o.GetType().Name, field);
-	}
-
 	static GameObject Child(GameObject parent, string name, params Type[] types)
 	{
 		var go = new GameObject(name, types);
@@ -50,10 +39,10 @@ public class EnemyTests
 		var sword = Child(go, "Sword").AddComponent<tSword>();
 		sword.swordHand = go;
 		var prince = go.AddComponent<tPrinceLogic>();
-		Set(prince, "mAttackRoot", root);
-		Set(prince, "mSword", sword);
-		Set(prince, "mRagdollAnimation", anim);
-		Set(prince, "mMagnetTrigger", Child(go, "Magnet").AddComponent<SphereCollider>());
+		LevelScene.Set(prince, "mAttackRoot", root);
+		LevelScene.Set(prince, "mSword", sword);
+		LevelScene.Set(prince, "mRagdollAnimation", anim);
+		LevelScene.Set(prince, "mMagnetTrigger", Child(go, "Magnet").AddComponent<SphereCollider>());
 		go.AddComponent<tPlayerController>().mPlayerRagdoll = ragdoll;
 		go.SetActive(true);
 		Child(go, "Collider", typeof(SphereCollider), typeof(PlayerCollider));
@@ -69,7 +58,7 @@ public class EnemyTests
 		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
 		go.SetActive(false);
 		var slime = go.AddComponent<tSlimeGruntLogic>();
-		foreach (var f in new[] { "mDetectVolumes", "mAttackVolumes", "mWeaponVolumes" }) Set(slime, f, new List<GameObject>());
+		foreach (var f in new[] { "mDetectVolumes", "mAttackVolumes", "mWeaponVolumes" }) LevelScene.Set(slime, f, new List<GameObject>());
 		go.SetActive(true);
 		int errors = Debug.ErrorCount;
 		prince.fEquipSword(true);
@@ -95,8 +84,8 @@ public class EnemyTests
 		crate.transform.position = new Vector3(2, 0, 0);
 		var intact = Child(crate, "intact");
 		var breakable = crate.AddComponent<tBreakable>();
-		Set(breakable, "mIntactState", intact);
-		Set(breakable, "mBrokenStatePrefab", broken);
+		LevelScene.Set(breakable, "mIntactState", intact);
+		LevelScene.Set(breakable, "mBrokenStatePrefab", broken);
 		crate.SetActive(true);
 		int errors = Debug.ErrorCount;
 		prince.fEquipSword(true);
@@ -167,7 +156,7 @@ public class EnemyTests
 		GameBoot.Start(2);
 		var go = new GameObject("knight", typeof(HealthMessages));
 		var health = go.AddComponent<tHealthLogic>();
-		Set(health, "mMortality", tHealthLogic.tMortality.cDemimortal);
+		LevelScene.Set(health, "mMortality", tHealthLogic.tMortality.cDemimortal);
 		go.SendMessage(tHealthLogic.cOnHurtMessage, new tHealthLogic.tHurtContext(null, 5));
 		Assert.Equal(1u, health.fGetHealth());
 		go.SendMessage(tHealthLogic.cOnHealMessage, new tHealthLogic.tHealContext(null, 5));

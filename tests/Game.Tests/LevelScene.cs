@@ -97,7 +97,7 @@ public static class LevelScene
 		target.SendMessage("OnTriggerEnter", by ?? tGame.Instance.Prince.collider);
 	}
 
-	static void Set(object target, string name, object value)
+	public static void Set(object target, string name, object value)
 	{
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 			if (t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(target, value); return; }

@@ -1,6 +1,5 @@
 // The LevelMap scene's objects as the scene holds them, no art: map scene, map camera, the level map with a node, button and path per level, and a progress gate per gate.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class MapScene
@@ -99,6 +98,6 @@ public static class MapScene
 	static void Set(object target, params object[] namesAndValues)
 	{
 		for (int i = 0; i < namesAndValues.Length; i += 2)
-			target.GetType().GetField((string)namesAndValues[i], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, namesAndValues[i + 1]);
+			LevelScene.Set(target, (string)namesAndValues[i], namesAndValues[i + 1]);
 	}
 }

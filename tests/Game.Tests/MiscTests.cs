@@ -14,11 +14,6 @@ public class MiscTests
 		EngineLoop.Step(5);
 	}
 
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	static tTutorialPanel PanelPrefab(string name)
 	{
 		GameObject prefab = (GameObject)Resources.Load("Prefabs/Tutorials/Panel (" + name + ")");
@@ -169,9 +164,9 @@ public class MiscTests
 		TweenAlpha fade = tickerLabel.gameObject.AddComponent<TweenAlpha>();
 		fade.eventReceiver = tickerObject;
 		fade.callWhenFinished = "fOnTweenComplete";
-		Set(ticker, "mUILabel", tickerLabel);
-		Set(ticker, "mTextTweenAlpha", fade);
-		Set(ticker, "mLocMessages", new List<string> { "Ticker_Gift", "Ticker_Spin" });
+		LevelScene.Set(ticker, "mUILabel", tickerLabel);
+		LevelScene.Set(ticker, "mTextTweenAlpha", fade);
+		LevelScene.Set(ticker, "mLocMessages", new List<string> { "Ticker_Gift", "Ticker_Spin" });
 		tickerObject.SetActive(true);
 		EngineLoop.Step(1);
 		Assert.Equal("Ticker_Gift", tickerLabel.text);

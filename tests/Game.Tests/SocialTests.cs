@@ -76,11 +76,6 @@ public class SocialTests : System.IDisposable
 		return view;
 	}
 
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	[Fact]
 	public void InviteButtonListsAndSearchesFriendsWithoutTheAppAndSendsTheInvite()
 	{
@@ -158,7 +153,7 @@ public class SocialTests : System.IDisposable
 		progress.fModifyScore(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_5, 1000, tLevelStats.tMedal.cBronze);
 		Assert.True(game.GateManager.fGateLocked());
 		game.LevelMapController = Wired<tLevelMapController>(false);
-		Set(game.LevelMapController, "mProgressGates", new tProgressGate[0]);
+		LevelScene.Set(game.LevelMapController, "mProgressGates", new tProgressGate[0]);
 
 		tMessageCenter center = OpenMessageCenter(game);
 		Assert.Equal(3, center.GetComponentsInChildren<tMessageLabel>().Count(label => label.Request.RequestType == eRequestType.GateKeyAnswer));
