@@ -1,5 +1,5 @@
 // Fetches the manifest's packages, dependencies first, from the content location (PlayerPrefs cContentUrlKey: a
-// 127.0.0.1 URL or a folder), checks each one's CRC32 and keeps it under persistentDataPath. Packages the manifest
+// 127.0.0.1 URL), checks each one's CRC32 and keeps it under persistentDataPath. Packages the manifest
 // does not name ship with the game. Work advances whenever a caller polls or iterates (once a frame).
 using System;
 using System.Collections.Generic;
@@ -170,23 +170,11 @@ namespace JalraRix.PackageDownloader.Downloaders
 				{
 					Debug.LogError("tPackageDownloader: no content location set (PlayerPrefs " + cContentUrlKey + ") for " + mCurrent.Name);
 				}
-				else if (location.StartsWith("http://") || location.StartsWith("https://"))
+				else
 				{
 					mFetch = new WWW(location.TrimEnd('/') + "/" + mCurrent.RelativeUrl.TrimStart('/'));
 					mFetchStart = Time.realtimeSinceStartup;
 					return;
-				}
-				else
-				{
-					string path = Path.Combine(location.Replace("file://", ""), mCurrent.RelativeUrl.TrimStart('/'));
-					if (File.Exists(path))
-					{
-						fKeep(mCurrent, File.ReadAllBytes(path));
-					}
-					else
-					{
-						Debug.LogError("tPackageDownloader: could not fetch " + path + ": no such file");
-					}
 				}
 				mBatchDone++;
 			}
@@ -211,7 +199,7 @@ namespace JalraRix.PackageDownloader.Downloaders
 			return Path.Combine(Application.persistentDataPath, "Packages", entry.Name + "_" + entry.Version);
 		}
 
-		// The manifest writes a CRC32 as Unity does, an unsigned decimal (0 or empty: not checked); hex is taken too.
+		// The manifest writes a CRC32 as Unity does, an unsigned decimal (0 or empty: not checked).
 		private static bool fCrcMatches(string expected, uint actual)
 		{
 			uint value;
@@ -219,12 +207,7 @@ namespace JalraRix.PackageDownloader.Downloaders
 			{
 				return true;
 			}
-			if (uint.TryParse(expected, NumberStyles.None, CultureInfo.InvariantCulture, out value))
-			{
-				return (value == 0) || (value == actual);
-			}
-			string hex = expected.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? expected.Substring(2) : expected;
-			return uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) && (value == actual);
+			return uint.TryParse(expected, NumberStyles.None, CultureInfo.InvariantCulture, out value) && ((value == 0) || (value == actual));
 		}
 
 		private static uint fCrc32(byte[] bytes)
