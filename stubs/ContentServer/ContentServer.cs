@@ -10,15 +10,6 @@ public static class ContentServer
 	// Serves the dictionary's entries (relative path -> bytes), which may be added to later under lock(files); returns the base URL (the content location).
 	public static string Start(Dictionary<string, byte[]> files)
 	{
-		return Start(path =>
-		{
-			byte[] found;
-			lock (files) return files.TryGetValue(path, out found) ? found : null;
-		});
-	}
-
-	static string Start(Func<string, byte[]> lookup)
-	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -26,17 +17,18 @@ public static class ContentServer
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/content/");
 		listener.Start();
-		Task.Run(() => Serve(listener, lookup));
+		Task.Run(() => Serve(listener, files));
 		return "http://127.0.0.1:" + port + "/content";
 	}
 
-	static async Task Serve(HttpListener listener, Func<string, byte[]> lookup)
+	static async Task Serve(HttpListener listener, Dictionary<string, byte[]> files)
 	{
 		while (listener.IsListening)
 		{
 			HttpListenerContext ctx = await listener.GetContextAsync();
 			string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath.Substring("/content/".Length));
-			byte[] body = path.Contains("..") ? null : lookup(path);
+			byte[] body;
+			lock (files) files.TryGetValue(path, out body);
 			ctx.Response.StatusCode = body == null ? 404 : 200;
 			ctx.Response.ContentType = "application/octet-stream";
 			body = body ?? new byte[0];
