@@ -89,7 +89,6 @@ public class StoreTests
 	{
 		tGame game = Boot();
 		tInventoryData inventory = game.Player.PlayerState.Inventory;
-		game.MenuFramework.fSetInterfaceEnabled(true);
 		inventory.fConsumeItem(tInventoryData.cMagicRefillId);
 		EngineLoop.Step(1);
 		Assert.Equal(4u, inventory.fSTORE_MagicRefillCount());

@@ -64,12 +64,6 @@ public class tRefillCounterIcon : MonoBehaviour
             return;
         }
 
-        if (!inventory.fSTORE_MagicRefillsCapped() && inventory.fSTORE_SecondsRemainingUntilMagicRefill() <= 0)
-        {
-            tGame.Instance.GameServer.PlayerData.fSetInventoryTimer(tInventoryData.cMagicRefillId, -1);
-            inventory.fAddItem(tInventoryData.cMagicRefillId, 1);
-        }
-
         if (fDoubleMagicPresent() &&
             !mDoubleSprite.activeSelf)
         {

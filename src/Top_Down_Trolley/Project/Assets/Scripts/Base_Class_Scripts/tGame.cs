@@ -122,6 +122,18 @@ public class tGame : tGameBase
 		if (mSignedIn)
 		{
 			MenuFramework.fSetInterfaceLifeTimer(TimeToNextLife);
+			fRefillMagicWhenDue();
+		}
+	}
+
+	// A spent magic refill comes back when its timer runs out, shown or not.
+	private void fRefillMagicWhenDue()
+	{
+		tInventoryData inventory = Player.PlayerState.Inventory;
+		if (!inventory.fSTORE_InfiniteMagicPresent() && !inventory.fSTORE_MagicRefillsCapped() && inventory.fSTORE_SecondsRemainingUntilMagicRefill() <= 0)
+		{
+			GameServer.PlayerData.fSetInventoryTimer(tInventoryData.cMagicRefillId, -1);
+			inventory.fAddItem(tInventoryData.cMagicRefillId, 1);
 		}
 	}
 
