@@ -108,6 +108,7 @@ public class tInterfaceMenu : MonoBehaviour
 		// Listen for shiny things to occur
 		tLevelMapController levelMap = (tLevelMapController)FindObjectOfType( typeof(tLevelMapController) );
 		if(levelMap != null){
+			levelMap.OnInitalized -= fOnLevelMapInitialized;
 			levelMap.OnInitalized += fOnLevelMapInitialized;
 		}
 	}
