@@ -64,6 +64,48 @@ public class StoreTests
 		Assert.Empty(Debug.Errors);
 	}
 
+	static string GemsAndSpins(tGame game)
+	{
+		tInventoryData inventory = game.Player.PlayerState.Inventory;
+		return "gem " + inventory.fSTORE_GemCount() + ", spin " + inventory.fGetItemCount(tInventoryData.cSpinTokenId);
+	}
+
+	// The server stand-in's save, taken in by a hard sync.
+	static string ServerGemsAndSpins(tGame game)
+	{
+		game.GameServer.fHardSyncGo();
+		game.GameServer.fFinalizeHardSync();
+		return GemsAndSpins(game);
+	}
+
+	[Fact]
+	public void GemsPickedUpBeforeAGemPurchaseAreStillThereLocallyAndInTheServersSave()
+	{
+		tGame game = Boot();
+		game.Player.PlayerState.Inventory.fAddOneGem();
+		game.Player.PlayerState.Inventory.fAddOneGem();
+		UICamera.Click(GameObject.Find("Store"));
+		EngineLoop.Step(1);
+
+		Buy("Spin Tokens");
+		Assert.Equal("gem 482, spin 4", GemsAndSpins(game));
+		Assert.Equal("gem 482, spin 4", ServerGemsAndSpins(game));
+	}
+
+	[Fact]
+	public void GemPurchaseAfterARefusedCashPurchaseGrantsItsItem()
+	{
+		tGame game = Boot();
+		UICamera.Click(GameObject.Find("Store"));
+		EngineLoop.Step(1);
+		Buy("Gem Pile");
+
+		Buy("Spin Tokens");
+		Assert.Equal("gem 480, spin 4", GemsAndSpins(game));
+		Assert.Equal("gem 480, spin 4", ServerGemsAndSpins(game));
+		Assert.Empty(Debug.Errors);
+	}
+
 	[Fact]
 	public void TooFewGemsForMagicRefillsOpensTheGemPurchase()
 	{

@@ -411,6 +411,9 @@ public class tInventoryData
 
     public void fSTORE_PurchaseOfferWithGems(iOffer selectedOffer, Action<tGameServer.tPurchaseResponseArgs> handler)
     {
+        // 0) The server charges its synced save: bring it what changed since the last sync.
+        tGame.Instance.GameServer.fSoftSyncGameSave();
+
         // 1) Deduct the gems from the inventory state locally, due to latency we don't want to transact
         // over the network to reduce the cost of a endless loop failure being too high.
         //
@@ -533,7 +536,7 @@ public class tInventoryData
         // Check purchase
         var waitingPurchase = (mWaitingPurchase.Count == 0) ? null : mWaitingPurchase.Peek();
 
-        if (args.Succeeded && waitingPurchase != null)
+        if (waitingPurchase != null)
         {
             mWaitingPurchase.Dequeue();
         }
