@@ -276,11 +276,10 @@ public class tGameServer
 	public void fProfileRequest(Action<tResponseArgs> onResponse)
 	{
 		string[] friendIds = tGame.Instance.Player.FacebookProfile.fGetFriends().Select(friend => friend.fGetId()).ToArray();
-		tResponseArgs failed = new tResponseArgs();
-		JsonNode reply = fReply(GameServer.Instance.Profiles(mToken, JSONSerializer.Serialize(friendIds)), failed);
+		JsonNode reply = fReply(GameServer.Instance.Profiles(mToken, JSONSerializer.Serialize(friendIds)), new tResponseArgs());
 		if (reply == null)
 		{
-			onResponse(failed);
+			onResponse(null);
 			return;
 		}
 		List<tPlayerData> players = reply.AsArray().Select(profile => fPlayerData((string)profile["facebookId"], JSONSerializer.Deserialize<tSyncObject>(profile["save"].ToJsonString()))).ToList();

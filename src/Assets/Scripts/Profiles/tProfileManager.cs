@@ -496,7 +496,7 @@ public class tProfileManager : MonoBehaviour
 	private void fReInitialize(tGameServer.tResponseArgs args)
 	{
 		fDestroy();
-		fInitialize(args as tGameServer.tProfileResponseArgs);
+		fInitialize((tGameServer.tProfileResponseArgs)args);
 		OnProfilesReinitialized();
 	}
 

@@ -102,11 +102,6 @@ public class tYesNoDialog : MonoBehaviour
     //===========================================
     // Private Methods
     //===========================================
-    void OnEnable( )
-    {
-        Result = null;
-    }
-
     void fOnYes(  )
     {
         Result = true;

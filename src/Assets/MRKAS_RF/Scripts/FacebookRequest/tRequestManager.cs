@@ -114,14 +114,13 @@ public class tRequestManager : iFriendSelectorNotify
 		}
 	}
 
-	public bool fValidate()
+	public void fValidate()
 	{
 		foreach (iRequest request in mRequests.Where(request => !request.fValidate()).ToList())
 		{
 			fRemove(request, null);
 		}
 		tGame.Instance.Player.fSave();
-		return true;
 	}
 
 	void iFriendSelectorNotify.fOnSend(IEnumerable<tProfile> profiles)
@@ -138,13 +137,7 @@ public class tRequestManager : iFriendSelectorNotify
 
 		tMenuFramework menu = tGame.Instance.MenuFramework;
 		menu.fShowMiniFacebookRequest(true);
-		tMiniFacebookRequest confirm = menu.fMiniFacebookRequest();
-		if (confirm == null)
-		{
-			send();
-			return;
-		}
-		confirm.fSetRecipients(send, requestType, recipients.Select(profile => profile.FullName).ToList());
+		menu.fMiniFacebookRequest().fSetRecipients(send, requestType, recipients.Select(profile => profile.FullName).ToList());
 	}
 
 	private void fShowSelector(eRequestType requestType, eFriendSearchType searchType, Func<tProfile, bool> validator, Func<string> data, Action<bool, string[]> onSent)

@@ -5,15 +5,11 @@ using UnityEngine;
 
 public class FacebookLoginProcess : NetworkProcess<FacebookLoginProcessParams> {
     private static int cFacebookLoginTimeoutInSeconds = 30;
+    private const string cLocKeyAskMessage = "Facebook_Login_Ask_Message";
 
     public FacebookLoginProcess() { }
 
     protected override IEnumerator InternalCoroutine() {
-        if ( Parameters == null ) {
-            Debug.LogWarning("Attempting to run without initializing");
-            yield break;
-        }
-
         if ( !tFacebook.fPlatformSupportsFacebook() ) {
             Parameters.Failure(null, FacebookLoginProcessParams.FailureType.UnsupportedPlatform);
             yield break;
@@ -24,21 +20,14 @@ public class FacebookLoginProcess : NetworkProcess<FacebookLoginProcessParams> {
             yield break;
         }
 
-        tMenuFramework menu = tGame.Instance != null ? tGame.Instance.MenuFramework : null;
+        tMenuFramework menu = tGame.Instance.MenuFramework;
         tYesNoDialog dialog = null;
 
         if ( Parameters.AskForLogin ) {
-            if ( menu == null ) {
-                Parameters.Failure(null, FacebookLoginProcessParams.FailureType.ShouldNotConnect);
-                yield break;
-            }
-
             menu.fShowFacebookFirstTimeDialog();
             dialog = menu.fGetYesNoDialog();
-
-            if ( dialog != null ) {
-                dialog.fSetButtonState(tYesNoDialog.ButtonState.Buttons);
-            }
+            dialog.fSetDescription(cLocKeyAskMessage, null, null);
+            dialog.fSetButtonState(tYesNoDialog.ButtonState.Buttons);
 
             while ( !menu.fFacebookFirstTimeDialogResult().HasValue ) {
                 yield return null;
@@ -85,7 +74,7 @@ public class FacebookLoginProcess : NetworkProcess<FacebookLoginProcessParams> {
             Parameters.Failure(dialog, failure.Value);
         }
 
-        if ( Parameters.AskForLogin && menu != null && !Parameters.KeepDialogOpen ) {
+        if ( Parameters.AskForLogin && !Parameters.KeepDialogOpen ) {
             menu.fHideFacebookFirstTimeDialog();
         }
     }
