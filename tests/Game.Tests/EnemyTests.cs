@@ -13,47 +13,17 @@ public class EnemyTests
 		return go;
 	}
 
-	// The plainest camera rig and prince a level holds: the prince attacks through his own attack root and volume.
+	// A level's prince, as its scene holds him.
 	static tPrinceLogic Prince()
 	{
-		var rig = new GameObject("Cameras");
-		rig.SetActive(false);
-		Child(rig, "Main", typeof(tCameraZoom), typeof(tTargetTransform)).AddComponent<tCamera>().mName = "Main";
-		rig.AddComponent<tCameraController>();
-		rig.SetActive(true);
-		var go = new GameObject("Prince", typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(Skeleton));
-		go.tag = "Player";
-		go.SetActive(false);
-		var root = Child(go, "AttackRoot", typeof(Rigidbody), typeof(SphereCollider), typeof(tColliderLogic));
-		Child(root, "AttackVolume", typeof(SphereCollider), typeof(tTriggerLogic));
-		go.AddComponent<tStatsInstance>();
-		go.AddComponent<tTriggerLogic>();
-		go.AddComponent<tCameraShot>();
-		var ragdoll = go.AddComponent<tRagdoll>();
-		ragdoll.ragdollRoot = go;
-		var anim = go.AddComponent<RagdollAnimation>();
-		anim.ragdollAnimation = go.AddComponent<Animation>();
-		anim.ragdollAnimation.AddClip(new AnimationClip { name = "attack" }, "attack");
-		anim.ragdoll = ragdoll;
-		anim.ragdollSkeleton = anim.kinematicSkeleton = go.GetComponent<Skeleton>();
-		var sword = Child(go, "Sword").AddComponent<tSword>();
-		sword.swordHand = go;
-		var prince = go.AddComponent<tPrinceLogic>();
-		LevelScene.Set(prince, "mAttackRoot", root);
-		LevelScene.Set(prince, "mSword", sword);
-		LevelScene.Set(prince, "mRagdollAnimation", anim);
-		LevelScene.Set(prince, "mMagnetTrigger", Child(go, "Magnet").AddComponent<SphereCollider>());
-		go.AddComponent<tPlayerController>().mPlayerRagdoll = ragdoll;
-		go.SetActive(true);
-		Child(go, "Collider", typeof(SphereCollider), typeof(PlayerCollider));
-		EngineLoop.Step(2);
-		return prince;
+		GameBoot.Start(200);
+		LevelScene.Load<tScene1_6>("1_6");
+		return tGame.Instance.Prince;
 	}
 
 	[Fact]
 	public void SlimeHitThreeTimesByTheSpinningPrinceDies()
 	{
-		GameBoot.Start(2);
 		var prince = Prince();
 		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
 		go.SetActive(false);
@@ -73,7 +43,6 @@ public class EnemyTests
 	[Fact]
 	public void BreakableStruckByTheSpinningPrinceBreaksIntoItsShards()
 	{
-		GameBoot.Start(2);
 		var prince = Prince();
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
@@ -103,7 +72,6 @@ public class EnemyTests
 	[Fact]
 	public void BounceSurfaceLaunchesThePrinceAlongItsUp()
 	{
-		GameBoot.Start(2);
 		var prince = Prince();
 		var pad = new GameObject("pad", typeof(BoxCollider)).AddComponent<tBounceSurface>();
 		pad.transform.rotation = Quaternion.Euler(0, 0, -90);
@@ -117,7 +85,6 @@ public class EnemyTests
 	[Fact]
 	public void SlimeLeverPullsOnlyOnceTheSpinningPrinceHasPoppedItsSlime()
 	{
-		GameBoot.Start(2);
 		var prince = Prince();
 		var slime = new GameObject("leverSlime", typeof(SphereCollider)).AddComponent<tSlimeTemp>();
 		slime.mEnabled = true;

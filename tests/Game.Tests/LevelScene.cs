@@ -41,6 +41,9 @@ public static class LevelScene
 		attack.AddComponent<Rigidbody>();
 		attack.AddComponent<SphereCollider>();
 		attack.AddComponent<tColliderLogic>();
+		GameObject volume = Child(attack, "AttackVolume");
+		volume.AddComponent<SphereCollider>().isTrigger = true;
+		volume.AddComponent<tTriggerLogic>();
 		tSword sword = Pickup<tSword>("sword");
 		sword.transform.parent = prince.transform;
 		sword.swordHand = Child(prince, "hand_R");
@@ -51,9 +54,12 @@ public static class LevelScene
 		tPrinceLogic logic = prince.AddComponent<tPrinceLogic>();
 		Set(logic, "mAttackRoot", attack);
 		Set(logic, "mBoneZPlane", pelvis);
+		Set(logic, "mMagnetTrigger", Child(prince, "Magnet").AddComponent<SphereCollider>());
 		RagdollAnimation animation = Child(prince, "RagdollAnimation").AddComponent<RagdollAnimation>();
 		animation.ragdoll = controller.mPlayerRagdoll;
 		animation.ragdollAnimation = prince.GetComponent<Animation>();
+		animation.ragdollAnimation.AddClip(new AnimationClip { name = "attack" }, "attack");
+		animation.ragdollSkeleton = animation.kinematicSkeleton = prince.AddComponent<Skeleton>();
 		Set(logic, "mRagdollAnimation", animation);
 		Set(logic, "mSword", sword);
 		Set(logic, "mGrabHand", Child(prince, "grab_hand").AddComponent<Rigidbody>());

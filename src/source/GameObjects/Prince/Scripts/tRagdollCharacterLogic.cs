@@ -1,9 +1,8 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/* Base of the ragdoll characters (prince, knight): names of the fall/rest/pick states, the bone held on the z plane, the ground test,
- * the ragdoll's velocity and the touch pick area. Its own machine falls until grounded and rests until airborne; subclasses may build their own. */
+/* Base of the ragdoll characters (prince, knight): names of the fall/rest/pick states and their events, the bone held on the z plane,
+ * the ground test, the ragdoll's velocity and the touch pick area. Subclasses build their own state machine. */
 public class tRagdollCharacterLogic : tCharacterLogic
 {
 	protected const string		cOnFallStateEvent = "OnFall";
@@ -16,9 +15,9 @@ public class tRagdollCharacterLogic : tCharacterLogic
 	[SerializeField]
 	private GameObject			mBoneZPlane;
 	[SerializeField]
-	private float				mPickRadius = 3.0f;
+	private float				mPickRadius;
 	[SerializeField]
-	private float				mGroundedDistance = 0.5f;
+	private float				mGroundedDistance;
 
 	protected GameObject		BoneZPlane
 	{
@@ -41,16 +40,6 @@ public class tRagdollCharacterLogic : tCharacterLogic
 		get { return GetComponentsInChildren<tInputTrigger>(); }
 	}
 
-	protected override void Awake()
-	{
-		if( mBoneZPlane == null )
-		{
-			mBoneZPlane = gameObject;
-		}
-
-		base.Awake();
-	}
-
 	protected bool fComputeIsGrounded()
 	{
 		RaycastHit hit;
@@ -70,44 +59,6 @@ public class tRagdollCharacterLogic : tCharacterLogic
 			{
 				body.velocity = velocity;
 			}
-		}
-	}
-
-	protected override void fAssembleStateMachine()
-	{
-		base.fAssembleStateMachine();
-
-		tStateMachine2 sm = fGetStateMachine();
-
-		tState2 fallState = new tState2();
-		fallState.DevelopName = cFallStateDevelopmentName;
-		fallState.OnFixedUpdateHandlers += fOnFixedUpdateFall;
-		sm.fAddState( fallState );
-
-		tState2 restState = new tState2();
-		restState.DevelopName = cRestStateDevelopmentName;
-		restState.OnFixedUpdateHandlers += fOnFixedUpdateRest;
-		sm.fAddState( restState );
-
-		fallState.fAddTransition( new tTransition2( restState, cOnRestStateEvent ) );
-		restState.fAddTransition( new tTransition2( fallState, cOnFallStateEvent ) );
-
-		sm.fSetCurrentState( fallState );
-	}
-
-	private void fOnFixedUpdateFall( object sender, EventArgs args )
-	{
-		if( fComputeIsGrounded() )
-		{
-			fGetStateMachine().fOnStateEvent( cOnRestStateEvent );
-		}
-	}
-
-	private void fOnFixedUpdateRest( object sender, EventArgs args )
-	{
-		if( !fComputeIsGrounded() )
-		{
-			fGetStateMachine().fOnStateEvent( cOnFallStateEvent );
 		}
 	}
 }
