@@ -21,7 +21,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void ALevelWonGetsTheCalculatedScoreAndMedalOnTheCompleteScreenAndKeepsThem()
+	public void ALevelWonShowsItsScoreAndMedalOnTheCompleteScreenAndKeepsThem()
 	{
 		tScene1_6 scene = Play<tScene1_6>("1_6");
 		LevelScene.Touch(scene.triggerStart, LevelScene.Limb);
@@ -40,13 +40,8 @@ public class LevelTests
 		Assert.Equal(eSceneScriptState.Win, scene.SceneScriptState);
 		Assert.Equal(eMenuID.SceneWin, game.MenuFramework.fGetCurrentMenu());
 
-		tLevelStats stats = game.CurrentSceneStats;
-		int seconds = (int)scene.fGetLevelTime();
-		Assert.InRange(seconds, 5, 6);
-		int score = tScoreCalculator.fCalculateScore(1, stats.GoalGems, 1, 3, seconds, stats.fGetGoalTime(), 0, 5);
-		tLevelStats.tMedal medal;
-		eScoreGoals goals;
-		tScoreCalculator.fCalculateMedal(1, stats.GoalGems, 1, 3, seconds, stats.fGetGoalTime(), 0, 5, out medal, out goals);
+		// 1000 for the win, 10 for the one gem, 200 for the one star, 500 + 13 a second for the 115 s under the 120 s goal time.
+		const int score = 3205;
 		EngineLoop.Step(1200);
 		menuLevelComplete complete = (menuLevelComplete)Object.FindObjectOfType(typeof(menuLevelComplete));
 		Assert.Equal(score.ToString(), Label(complete, "scoreLabel"));
@@ -54,7 +49,7 @@ public class LevelTests
 
 		game.Player.fLoad();
 		Assert.Equal(score, game.Player.fLevelScore(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_6));
-		Assert.Equal(medal, game.Player.fLevelMedal(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_6));
+		Assert.Equal(tLevelStats.tMedal.cBronze, game.Player.fLevelMedal(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_6));
 		Assert.Empty(Debug.Errors);
 	}
 

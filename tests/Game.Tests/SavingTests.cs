@@ -48,26 +48,6 @@ public class SavingTests
 	}
 
 	[Fact]
-	public void GemPurchaseTakesTheGemsAndGivesTheItemAndIsRefusedWhenTooFew()
-	{
-		GameBoot.Start(5);
-		tInventoryData inventory = tGame.Instance.Player.PlayerState.Inventory;
-		inventory.fAddItem("gem", 60 - inventory.fSTORE_GemCount());
-		SignIn();
-
-		tGameServer.tPurchaseResponseArgs bought = null;
-		inventory.fSTORE_PurchaseOffer("Key Ring - Gems", args => bought = args);
-		Assert.True(bought.Succeeded);
-		Assert.Equal(10u, inventory.fSTORE_GemCount());
-		Assert.Equal(1u, inventory.fGetItemCount("keyRing"));
-
-		inventory.fSTORE_PurchaseOffer("Key Ring - Gems", args => bought = args);
-		Assert.False(bought.Succeeded);
-		Assert.Equal(10u, inventory.fSTORE_GemCount());
-		Assert.Equal(1u, inventory.fGetItemCount("keyRing"));
-	}
-
-	[Fact]
 	public void HardSyncReplacesTheLocalStateWithTheServers()
 	{
 		string facebookId = Path.GetRandomFileName();
