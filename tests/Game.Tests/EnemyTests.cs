@@ -41,6 +41,26 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void FallingKnightHurtsTheSlimeItLandsOn()
+	{
+		GameBoot.Start(2);
+		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
+		go.SetActive(false);
+		var slime = go.AddComponent<tSlimeGruntLogic>();
+		foreach (var f in new[] { "mDetectVolumes", "mAttackVolumes", "mWeaponVolumes" }) LevelScene.Set(slime, f, new List<GameObject>());
+		go.SetActive(true);
+		var knight = new GameObject("knight", typeof(Rigidbody));
+		knight.SetActive(false);
+		LevelScene.Set(knight.AddComponent<tKnightLogic>(), "mBoneZPlane", knight);
+		knight.SetActive(true);
+		uint health = go.GetComponent<tHealthLogic>().fGetHealth();
+		EngineLoop.Step(2);
+		knight.SendMessage("OnTriggerEnter", slime.collider);
+		Assert.True(go.GetComponent<tHealthLogic>().fGetHealth() < health);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
 	public void BreakableStruckByTheSpinningPrinceBreaksIntoItsShards()
 	{
 		var prince = Prince();

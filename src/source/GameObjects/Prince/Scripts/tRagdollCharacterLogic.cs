@@ -1,8 +1,9 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /* Base of the ragdoll characters (prince, knight): names of the fall/rest/pick states and their events, the bone held on the z plane,
- * the ground test, the ragdoll's velocity and the touch pick area. Subclasses build their own state machine. */
+ * the ground test, the ragdoll's velocity and the touch pick area. Its own machine falls until grounded and rests until airborne; the prince builds its own. */
 public class tRagdollCharacterLogic : tCharacterLogic
 {
 	protected const string		cOnFallStateEvent = "OnFall";
@@ -59,6 +60,44 @@ public class tRagdollCharacterLogic : tCharacterLogic
 			{
 				body.velocity = velocity;
 			}
+		}
+	}
+
+	protected override void fAssembleStateMachine()
+	{
+		base.fAssembleStateMachine();
+
+		tStateMachine2 sm = fGetStateMachine();
+
+		tState2 fallState = new tState2();
+		fallState.DevelopName = cFallStateDevelopmentName;
+		fallState.OnFixedUpdateHandlers += fOnFixedUpdateFall;
+		sm.fAddState( fallState );
+
+		tState2 restState = new tState2();
+		restState.DevelopName = cRestStateDevelopmentName;
+		restState.OnFixedUpdateHandlers += fOnFixedUpdateRest;
+		sm.fAddState( restState );
+
+		fallState.fAddTransition( new tTransition2( restState, cOnRestStateEvent ) );
+		restState.fAddTransition( new tTransition2( fallState, cOnFallStateEvent ) );
+
+		sm.fSetCurrentState( fallState );
+	}
+
+	private void fOnFixedUpdateFall( object sender, EventArgs args )
+	{
+		if( fComputeIsGrounded() )
+		{
+			fGetStateMachine().fOnStateEvent( cOnRestStateEvent );
+		}
+	}
+
+	private void fOnFixedUpdateRest( object sender, EventArgs args )
+	{
+		if( !fComputeIsGrounded() )
+		{
+			fGetStateMachine().fOnStateEvent( cOnFallStateEvent );
 		}
 	}
 }
