@@ -21,15 +21,22 @@ public class EnemyTests
 		return tGame.Instance.Prince;
 	}
 
-	[Fact]
-	public void SlimeHitThreeTimesByTheSpinningPrinceDies()
+	// A slime grunt as a level holds it.
+	static tSlimeGruntLogic Slime()
 	{
-		var prince = Prince();
 		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
 		go.SetActive(false);
 		var slime = go.AddComponent<tSlimeGruntLogic>();
 		foreach (var f in new[] { "mDetectVolumes", "mAttackVolumes", "mWeaponVolumes" }) LevelScene.Set(slime, f, new List<GameObject>());
 		go.SetActive(true);
+		return slime;
+	}
+
+	[Fact]
+	public void SlimeHitThreeTimesByTheSpinningPrinceDies()
+	{
+		var prince = Prince();
+		var slime = Slime();
 		int errors = Debug.ErrorCount;
 		prince.fEquipSword(true);
 		EngineLoop.Step(5);
@@ -44,19 +51,15 @@ public class EnemyTests
 	public void FallingKnightHurtsTheSlimeItLandsOn()
 	{
 		GameBoot.Start(2);
-		var go = new GameObject("slime", typeof(MeshRenderer), typeof(tHealthLogic));
-		go.SetActive(false);
-		var slime = go.AddComponent<tSlimeGruntLogic>();
-		foreach (var f in new[] { "mDetectVolumes", "mAttackVolumes", "mWeaponVolumes" }) LevelScene.Set(slime, f, new List<GameObject>());
-		go.SetActive(true);
+		var slime = Slime();
 		var knight = new GameObject("knight", typeof(Rigidbody));
 		knight.SetActive(false);
 		LevelScene.Set(knight.AddComponent<tKnightLogic>(), "mBoneZPlane", knight);
 		knight.SetActive(true);
-		uint health = go.GetComponent<tHealthLogic>().fGetHealth();
+		uint health = slime.GetComponent<tHealthLogic>().fGetHealth();
 		EngineLoop.Step(2);
 		knight.SendMessage("OnTriggerEnter", slime.collider);
-		Assert.True(go.GetComponent<tHealthLogic>().fGetHealth() < health);
+		Assert.True(slime.GetComponent<tHealthLogic>().fGetHealth() < health);
 		Assert.Empty(Debug.Errors);
 	}
 
