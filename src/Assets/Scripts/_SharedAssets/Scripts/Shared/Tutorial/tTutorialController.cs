@@ -91,6 +91,7 @@ public class tTutorialController : MonoBehaviour
             else
             {
                 Destroy( mCurrentTutorial.gameObject );
+                mCurrentTutorial = null;
                 mFadeOut = false;
                 mCurrentFadeTime = mFadeTime;
                 if( mSpawnTutorial )
