@@ -6,7 +6,7 @@ public static class MapScene
 {
 	public static tLevelMapController Build()
 	{
-		GameObject profileUi = Prefabs();
+		GameObject profileUi = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profileGroupUi");
 
 		GameObject root = new GameObject("MapSelectRoot");
 		root.SetActive(false);
@@ -38,21 +38,6 @@ public static class MapScene
 		return controller;
 	}
 
-	static GameObject Prefabs()
-	{
-		GameObject profileUi = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profileGroupUi");
-		if (profileUi.GetComponent<tProfileGroupUi>() != null) return profileUi;
-		Set(profileUi.AddComponent<tProfileGroupUi>(), "mGroupPlayer", Group(profileUi), "mGroupFriends", Group(profileUi));
-		GameObject lockedStructure = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_lockedStructure");
-		lockedStructure.SetActive(false);
-		lockedStructure.AddComponent<MeshRenderer>();
-		lockedStructure.AddComponent<Animation>();
-		Set(lockedStructure.AddComponent<tTimedShaderOpacityFade>(), "mChildrenToFade", new GameObject[0]);
-		Set(lockedStructure.AddComponent<tLockedStructure>(), "mKey", lockedStructure);
-		lockedStructure.SetActive(true);
-		return profileUi;
-	}
-
 	static tLevelNode Node(GameObject map, GameObject profileUi, tLevelStats stats)
 	{
 		GameObject go = Child(map, stats.fGetLoadName());
@@ -78,14 +63,6 @@ public static class MapScene
 		Set(path, "mPathNodes", new List<tPathNode> { pathNode }, "mStructuresToLoad", structures, "mCloudsToFade", new List<tTimedShaderOpacityFade>());
 		Set(node, "mNextLevelPath", path);
 		return node;
-	}
-
-	static tProfileGroupBehaviour Group(GameObject ui)
-	{
-		tProfileGroupBehaviour group = Child(ui, "Group").AddComponent<tProfileGroupBehaviour>();
-		foreach (string anchor in new[] { "mAnchorPosition", "mOffsetCollapsed", "mOffsetExpandedHorizontal", "mOffsetExpandedVertical" })
-			Set(group, anchor, ui.transform);
-		return group;
 	}
 
 	static GameObject Child(GameObject parent, string name)

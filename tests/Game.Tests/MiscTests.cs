@@ -14,17 +14,6 @@ public class MiscTests
 		EngineLoop.Step(5);
 	}
 
-	static tTutorialPanel PanelPrefab(string name)
-	{
-		GameObject prefab = (GameObject)Resources.Load("Prefabs/Tutorials/Panel (" + name + ")");
-		if (prefab.GetComponent<tTutorialPanel>() == null)
-		{
-			prefab.AddComponent<UIPanel>();
-			prefab.AddComponent<tTutorialPanel>().DialogLines = new List<string> { name };
-		}
-		return prefab.GetComponent<tTutorialPanel>();
-	}
-
 	[Fact]
 	public void MenuMiniTutorialShowsOnceAndItsFlagIsKept()
 	{
@@ -33,12 +22,13 @@ public class MiscTests
 		controller.fShowTutorial("MiniTutorialSlotMachine01", true);
 		EngineLoop.Step(1);
 		tTutorialPanel panel = controller.GetComponentInChildren<tTutorialPanel>();
-		Assert.False(controller.fCurrentTutorialFinished());
 		EngineLoop.Step(90);
 		Assert.Equal(Localization.Localize("MiniTutorialSlotMachine01"), panel.GetComponentInChildren<UILabel>().text);
+		Assert.False(controller.fCurrentTutorialFinished());
 		UICamera.Click(panel.OkButtonContainer.transform.Find("Ok").gameObject);
 		EngineLoop.Step(90);
 		Assert.Null(controller.GetComponentInChildren<tTutorialPanel>());
+		Assert.Empty(Debug.Errors);
 
 		Restart();
 		controller = tGame.Instance.MenuFramework.TutorialController;
@@ -63,7 +53,6 @@ public class MiscTests
 	{
 		GameBoot.Start(200);
 		LevelScene.Load<tScene1_6>("1_6");
-		PanelPrefab("TutorialJump");
 		tTutorialController controller = tGame.Instance.MenuFramework.TutorialController;
 		GameObject button = new GameObject("JumpButton");
 		button.AddComponent<tTutorialObject>();
@@ -74,13 +63,14 @@ public class MiscTests
 		sequenceObject.SetActive(false);
 		tTutorialSequence sequence = sequenceObject.AddComponent<tTutorialSequence>();
 		sequence._uiRootsNames = new tTutorialSequence.UIRootsNames[0];
-		TutorialEvent(sequenceObject, "Event01", tTutorialEvent.eventType.Tap, "TutorialJump", "JumpButton");
+		TutorialEvent(sequenceObject, "Event01", tTutorialEvent.eventType.Tap, "TutorialGems", "JumpButton");
 		TutorialEvent(sequenceObject, "Event02", tTutorialEvent.eventType.Trigger, "", "LedgeTrigger");
 
 		sequenceObject.SetActive(true);
 		EngineLoop.Step(1);
-		Assert.NotNull(controller.GetComponentInChildren<tTutorialPanel>());
+		tTutorialPanel panel = controller.GetComponentInChildren<tTutorialPanel>();
 		EngineLoop.Step(150);
+		Assert.Equal(Localization.Localize("TutorialGems"), panel.GetComponentInChildren<UILabel>().text);
 		Assert.True(buttonCollider.enabled);
 		UICamera.Click(button);
 		Assert.False(buttonCollider.enabled);

@@ -164,4 +164,20 @@ public class StoreTests
 		EngineLoop.FrameTime = 1f / 60f;
 		Assert.Equal(1f, prince.fGetStatValue(tScalingStat.tStatType.cStat_MagneticPull));
 	}
+
+	[Fact]
+	public void PowerUpBoughtAtItsSpawnerInALevelSpawnsThere()
+	{
+		tGame game = Boot();
+		EngineLoop.Step(120);
+		tScene1_9 scene = LevelScene.Load<tScene1_9>("1_9");
+		scene.StarterKing.gameObject.AddComponent<BoxCollider>();
+		EngineLoop.Step(60);
+		UICamera.Click(scene.StarterKing.gameObject);
+		EngineLoop.Step(1);
+		Assert.Equal(490u, game.Player.PlayerState.Inventory.fSTORE_GemCount());
+		Assert.NotNull(scene.StarterKing.GetComponentInChildren<tPowerUp>());
+		Assert.False(scene.StarterKing.collider.enabled);
+		Assert.Empty(Debug.Errors);
+	}
 }

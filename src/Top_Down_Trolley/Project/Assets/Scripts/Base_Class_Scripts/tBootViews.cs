@@ -49,6 +49,21 @@ public static class tBootViews
 	// The levels after which the map asks to rate the app, and next time to like the game on Facebook.
 	private static readonly tLevelStats.tLevelId[] cAskAfterLevels = { tLevelStats.tLevelId.Level_6, tLevelStats.tLevelId.Level_12 };
 	private static readonly string[] cMenuMiniTutorials = { "MiniTutorialSlotMachine01", "MiniTutorialSlotMachine02" };
+	// The tutorials the levels show by name, each a panel "Prefabs/Tutorials/Panel (<name>)" whose one line is its name.
+	private static readonly string[] cLevelTutorials =
+	{
+		"OpeningCutScene", "TutorialGems", "MiniTutorialStars", "MiniTutorialSidneyIntro", "MiniTutorialQueenTease03", "MiniTutorialQueenTease04",
+		"MiniTutorialQueenInstructions01", "MiniTutorialKingTease01", "MiniTutorialKingTease02", "MiniTutorialKingTease03", "MiniTutorialKingTease04",
+		"MiniTutorialKingTease05", "MiniTutorialKingUnlocked", "MiniTutorialKingChallenge", "MiniTutorialWorkshop01", "MiniTutorialWorkshop02",
+		"MiniTutorialCannon", "MiniTutorialFlyingMachine02", "Act1EndCutScene", "MiniTutorialActOneOutro01", "MiniTutorialActOneOutro02",
+		"MiniTutorialPrincessKidnap01", "MiniTutorialPrincessKidnap02", "MiniTutorialKnightTalk01", "MiniTutorialKnightTalk03", "MiniTutorialKingAttack",
+		"Act2EndCutScene", "MiniTutorialCathedralHint01", "MiniTutorialCathedralHint02", "MiniTutorialCathedralDialogue01", "MiniTutorialCathedralDialogue02",
+		"MiniTutorialActThreeOpening01", "MiniTutorialGalleryPicture01", "MiniTutorialGalleryPicture02", "MiniTutorialGalleryPicture03", "Act3EndCutScene",
+		"MiniTutorialActThreeOutro01", "MiniTutorialActThreeOutro02", "MiniTutorialActThreeOutro03", "MiniTutorialActThreeOutro04",
+		"MiniTutorialActThreeOutro05", "MiniTutorialActThreeOutro06", "MiniTutorialActThreeOutro07"
+	};
+	// How long a tutorial panel shows its line before it moves on by itself, the game's own text life (tTutorialEvent).
+	private const float cTutorialShowtime = 3.0f;
 
 	public static tMenuFramework fBuild(Transform parent)
 	{
@@ -123,6 +138,7 @@ public static class tBootViews
 		fSocialViews(prefabs, framework, interfaceMenu);
 		fProfileViews(prefabs);
 		fMiniTutorials(prefabs, gameData.GetComponent<tTutorialData>());
+		fNamedPrefabs(prefabs);
 		fGet<UISprite>(interfaceMenu.GetComponent<tInterfaceMenu>(), "mSpinSprite").gameObject.AddComponent<Animation>();
 		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
 		slot.gameObject.AddComponent<AudioSource>();
@@ -208,14 +224,58 @@ public static class tBootViews
 		{
 			data.mMiniTutorialData.Add(new tTutorialData.tMiniTutorialData { mDialogName = name, mPortraitTexture = new Texture2D(2, 2) { name = "Portrait" }, mDialogLines = new List<string> { name } });
 		}
-		tTutorialPanel panel = fChild(prefabs.transform, "MiniTutorial", true).AddComponent<tTutorialPanel>();
+		fTutorialPanel(prefabs, "MiniTutorial", data.mMiniTutorialResource);
+		foreach (string name in cLevelTutorials)
+		{
+			fTutorialPanel(prefabs, name, "Prefabs/Tutorials/Panel (" + name + ")").DialogLines.Add(name);
+		}
+	}
+
+	private static tTutorialPanel fTutorialPanel(GameObject prefabs, string name, string path)
+	{
+		tTutorialPanel panel = fChild(prefabs.transform, name, true).AddComponent<tTutorialPanel>();
 		panel.gameObject.AddComponent<UIPanel>();
+		fSet(panel, "mTutorialShowtime", cTutorialShowtime);
 		fWire(panel, 1);
 		fButton(panel.OkButtonContainer.gameObject, "Ok", panel.gameObject, "fCloseTutorial");
 		TweenAlpha appear = panel.gameObject.AddComponent<TweenAlpha>();
 		appear.eventReceiver = panel.gameObject;
 		appear.callWhenFinished = "fTweenComplete";
-		Resources.Add(data.mMiniTutorialResource, panel.gameObject);
+		Resources.Add(path, panel.gameObject);
+		return panel;
+	}
+
+	// The prefabs the map and the levels load by name: the profile group over a level node, the locked and the unlocked structure, the power-up a spawner sells.
+	private static void fNamedPrefabs(GameObject prefabs)
+	{
+		GameObject profileGroup = fChild(prefabs.transform, "pm_profileGroupUi", true);
+		fWire(profileGroup.AddComponent<tProfileGroupUi>(), 1);
+		Resources.Add("Prefabs/ProgressionMap/pm_profileGroupUi", profileGroup);
+		foreach (string name in new[] { "pm_structure", "pm_lockedStructure" })
+		{
+			GameObject structure = fChild(prefabs.transform, name, true);
+			structure.AddComponent<MeshRenderer>();
+			tTimedShaderOpacityFade fade = structure.AddComponent<tTimedShaderOpacityFade>();
+			fSet(fade, "mFadeOut", name == "pm_lockedStructure");
+			fWire(fade, 1);
+			Resources.Add("Prefabs/ProgressionMap/" + name, structure);
+		}
+		tLockedStructure locked = ((GameObject)Resources.Load("Prefabs/ProgressionMap/pm_lockedStructure")).AddComponent<tLockedStructure>();
+		fWire(locked, 1);
+		fGet<GameObject>(locked, "mKey").AddComponent<Animation>();
+
+		tPowerUp powerUp = fChild(prefabs.transform, "powerup_pf", true).AddComponent<tPowerUp>();
+		powerUp.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		fWire(powerUp, 1);
+		string[] loaders = { "mSwordPowerUp", "mFlyingMachinePowerUp", "mKingPowerUp", "mQueenPowerUp" };
+		for (int i = 0; i < loaders.Length; i++)
+		{
+			tPowerUpLoader loader = fGet<tPowerUpLoader>(powerUp, loaders[i]);
+			loader.mPowerUp = (tPowerUp.PowerUp)i;
+			loader.gameObject.AddComponent<Animation>();
+			loader.gameObject.SetActive(false);
+		}
+		Resources.Add("Prefabs/powerup_pf", powerUp.gameObject);
 	}
 
 	private static void fRewardEntries(tGameData data)
