@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x's UICamera: the touch state the game reads, and driver calls (Click/Press/Drag) that deliver NGUI's events.
+// Stand-in for NGUI 2.x's UICamera: the touch state the game reads (a press leaves lastHit on the pressed object's collider), and driver calls (Click/Press/Drag) that deliver NGUI's events.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -32,6 +32,7 @@ public class UICamera : MonoBehaviour
 	public static void Press(GameObject go, bool isDown, Vector2 position)
 	{
 		lastTouchPosition = position;
+		lastHit = new RaycastHit { collider = Reachable(go) ? go.collider : null };
 		Notify(go, "OnPress", isDown);
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x's UISlider: keeps sliderValue (0..1), moves its thumb, and reports changes to its receiver.
+// Stand-in for NGUI 2.x's UISlider: keeps sliderValue (0..1), follows a drag along its width, moves its thumb, and reports changes to its receiver.
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
@@ -27,5 +27,10 @@ public class UISlider : MonoBehaviour
 			GameObject target = eventReceiver != null ? eventReceiver : gameObject;
 			target.SendMessage(functionName, v, SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (enabled) sliderValue += delta.x / fullSize.x;
 	}
 }

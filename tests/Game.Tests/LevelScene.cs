@@ -63,7 +63,9 @@ public static class LevelScene
 		Set(scene, "mCheckForGoldMedal", tGame.Instance.CurrentSceneStats != null);
 		Wire(scene);
 		Wire(Root(roots, "DemoInGameGUI").AddComponent<tDemoInGameGUI>());
-		Wire(Root(roots, "BoostMenu").AddComponent<tBoostMenuController>());
+		tBoostMenuController boostMenu = Root(roots, "BoostMenu").AddComponent<tBoostMenuController>();
+		Wire(boostMenu);
+		tBootViews.fBoostMenuButtons(boostMenu);
 		GameObject hud = Root(roots, "InGamePanel");
 		hud.AddComponent<UIPanel>();
 		tInGameScreen screen = hud.AddComponent<tInGameScreen>();

@@ -74,7 +74,7 @@ public class MapTests
 		Assert.Equal("5000", Label(popup, "mScore"));
 		Assert.Equal("100", Label(popup, "mGemLabel"));
 		Assert.Equal("02:00", Label(popup, "mTimeLabel"));
-		popup.GetComponentInChildren<tLevelPopupScreen>().SendMessage("fCheckStartLevel");
+		UICamera.Click(popup.GetComponentInChildren<tLevelPopupScreen>().transform.Find("Play").gameObject);
 		EngineLoop.Step(100);
 		Assert.Equal("1_1", Application.loadedLevelName);
 		Assert.Empty(Debug.Errors);
@@ -151,7 +151,7 @@ public class MapTests
 		uint gems = inventory.fSTORE_GemCount();
 		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
 		EngineLoop.Step(200);
-		tGame.Instance.MenuFramework.fGetCurrentMenuObject().GetComponentInChildren<tProgressGateLabel>().SendMessage("fOnTryPurchase");
+		UICamera.Click(tGame.Instance.MenuFramework.fGetCurrentMenuObject().GetComponentInChildren<tProgressGateLabel>().transform.Find("Buy").gameObject);
 		Assert.Equal(gems - 50, inventory.fSTORE_GemCount());
 		Assert.Equal(0u, inventory.fGetItemCount("keyRing"));
 		Assert.Equal(Level.Level_6, tGame.Instance.Player.LevelId);

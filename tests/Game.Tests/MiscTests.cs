@@ -111,8 +111,8 @@ public class MiscTests
 		Assert.Contains(game.fGetClientVersion(), shown);
 		Assert.Contains("User ID: " + game.GameServer.fGetTitleAccountIdUnsigned(), shown);
 
-		sfxSlider.sliderValue = 0.25f;
-		musicSlider.sliderValue = 0.5f;
+		UICamera.Drag(sfxSlider.gameObject, new Vector2(-150, 0));
+		UICamera.Drag(musicSlider.gameObject, new Vector2(-100, 0));
 		Assert.Equal(0.25f, AudioListener.volume);
 		Assert.Equal(0.5f, music.audio.volume);
 		Assert.Empty(Debug.Errors);
@@ -157,21 +157,12 @@ public class MiscTests
 		Assert.True(completed);
 		Assert.False(tRewardsOverlay.Exists);
 
-		GameObject tickerObject = new GameObject("Ticker");
-		tickerObject.SetActive(false);
-		tTickerController ticker = tickerObject.AddComponent<tTickerController>();
-		UILabel tickerLabel = Widget<UILabel>("Label", tickerObject);
-		TweenAlpha fade = tickerLabel.gameObject.AddComponent<TweenAlpha>();
-		fade.eventReceiver = tickerObject;
-		fade.callWhenFinished = "fOnTweenComplete";
-		LevelScene.Set(ticker, "mUILabel", tickerLabel);
-		LevelScene.Set(ticker, "mTextTweenAlpha", fade);
-		LevelScene.Set(ticker, "mLocMessages", new List<string> { "Ticker_Gift", "Ticker_Spin" });
-		tickerObject.SetActive(true);
+		tGame.Instance.MenuFramework.fSetInterfaceEnabled(true);
 		EngineLoop.Step(1);
-		Assert.Equal("Ticker_Gift", tickerLabel.text);
+		UILabel tickerLabel = menu.GetComponentInChildren<tTickerController>().GetComponentInChildren<UILabel>();
+		Assert.Equal(Localization.Localize("Ticker_Gift"), tickerLabel.text);
 		EngineLoop.Step(360);
-		Assert.Equal("Ticker_Spin", tickerLabel.text);
+		Assert.Equal(Localization.Localize("Ticker_Spin"), tickerLabel.text);
 		Assert.Empty(Debug.Errors);
 	}
 

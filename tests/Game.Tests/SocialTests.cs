@@ -94,8 +94,8 @@ public class SocialTests : System.IDisposable
 		Assert.Equal(new[] { "Alan Jones", "Alice Smith" }, listed.Select(entry => entry.Profile.FullName));
 
 		UICamera.Click(listed[1].GetComponentInChildren<UICheckbox>().gameObject);
-		selector.SendMessage("fSendToFriends");
-		View(game, "mMiniFacebookRequest").SendMessage("fSend");
+		UICamera.Click(selector.transform.Find("Send").gameObject);
+		UICamera.Click(View(game, "mMiniFacebookRequest").transform.Find("Send").gameObject);
 		var sent = Assert.Single(FB.SentAppRequests);
 		Assert.Equal(new[] { "201" }, sent["to"]);
 		Assert.Contains("\"Invite\"", (string)sent["data"]);
@@ -128,8 +128,7 @@ public class SocialTests : System.IDisposable
 		Assert.Equal(eRequestType.GateKeyAsk, label.Request.RequestType);
 		Assert.Equal("201", label.Request.FacebookRequest.SenderId);
 
-		center.SendMessage("fCheckAll");
-		center.SendMessage("fAccept");
+		UICamera.Click(center.transform.Find("mContainerActiveOnMessages/Accept").gameObject);
 		var sent = Assert.Single(FB.SentAppRequests);
 		Assert.Equal(new[] { "201" }, sent["to"]);
 		var answer = (Dictionary<string, object>)MiniJSON.Json.Deserialize((string)sent["data"]);
@@ -157,8 +156,7 @@ public class SocialTests : System.IDisposable
 
 		tMessageCenter center = OpenMessageCenter(game);
 		Assert.Equal(3, center.GetComponentsInChildren<tMessageLabel>().Count(label => label.Request.RequestType == eRequestType.GateKeyAnswer));
-		center.SendMessage("fCheckAll");
-		center.SendMessage("fAccept");
+		UICamera.Click(center.transform.Find("mContainerActiveOnMessages/Accept").gameObject);
 		Assert.Equal(tLevelStats.tGroupId.Group_2, game.Player.GroupId);
 		Assert.Equal(0u, game.Player.PlayerState.Inventory.fGetItemCount("key"));
 		Assert.Empty(FB.TestIncomingRequests);

@@ -28,7 +28,7 @@ public class StoreTests
 	static void Buy(string offerId)
 	{
 		UICamera.Click(Offers().First(b => b.Offer.OfferId == offerId).gameObject);
-		Shown<tMiniBoostPurchaseMenu>().SendMessage("fTryPurchase");
+		UICamera.Click(Shown<tMiniBoostPurchaseMenu>().transform.Find("mButtonGO/Buy").gameObject);
 		EngineLoop.Step(1);
 	}
 
@@ -71,8 +71,8 @@ public class StoreTests
 		tInventoryData inventory = game.Player.PlayerState.Inventory;
 		inventory.fConsumeAllItems(tInventoryData.cGemId, string.Empty);
 		game.MenuFramework.fShowMagicOptionsDialog(game.gameObject, eMiniLivesMode.Map, eMagicOptionsMode.Standard);
-		Shown<tMiniLivesPurchaseMenu>().SendMessage("fPurchaseMagic");
-		Shown<tMiniBoostPurchaseMenu>().SendMessage("fTryPurchase");
+		UICamera.Click(Shown<tMiniLivesPurchaseMenu>().transform.Find("Buy").gameObject);
+		UICamera.Click(Shown<tMiniBoostPurchaseMenu>().transform.Find("mButtonGO/Buy").gameObject);
 		EngineLoop.Step(1);
 
 		Assert.Equal(eMenuID.Shop, game.MenuFramework.fGetCurrentPopup());
@@ -80,7 +80,7 @@ public class StoreTests
 		Assert.Equal(5u, inventory.fSTORE_MagicRefillCount());
 		Assert.Empty(Debug.Errors);
 
-		Shown<tStorePanel>().SendMessage("fExitShop");
+		UICamera.Click(Shown<tStorePanel>().transform.Find("Close").gameObject);
 		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentPopup());
 	}
 
@@ -120,7 +120,8 @@ public class StoreTests
 		Assert.Equal(eMenuID.SlotMachine, game.MenuFramework.fGetCurrentMenu());
 		UISlider lever = game.MenuFramework.GetComponentInChildren<tSlotMachineController>().GetComponentsInChildren<UISlider>(true)[0];
 		Assert.Equal(before["spin"], (int)inventory.fGetItemCount("spin"));
-		lever.sliderValue = 1f;
+		UICamera.Press(lever.gameObject, true, Vector2.zero);
+		UICamera.Drag(lever.gameObject, new Vector2(200, 0));
 		EngineLoop.Step(600);
 
 		Dictionary<string, int> after = game.GameServer.PlayerData.fInventoryItems().ToDictionary(item => item.Key, item => item.Value.count);
@@ -152,7 +153,7 @@ public class StoreTests
 		Assert.Equal(490u, game.Player.PlayerState.Inventory.fSTORE_GemCount());
 		Assert.True(offered[0].IsHighlighted);
 		EngineLoop.Step(60);
-		menu.SendMessage("fCloseBoostMenu");
+		UICamera.Click(menu.transform.Find("mCloseButton/Close").gameObject);
 		EngineLoop.Step(60);
 		tStatsInstance prince = game.Prince.GetComponent<tStatsInstance>();
 		Assert.Equal(0u, game.Player.PlayerState.Inventory.fGetItemCount(tInventoryData.cBoostGemMagnetId));

@@ -35,6 +35,7 @@ public static class tBootViews
 	private static readonly Dictionary<eMenuID, Type> cPanels = new Dictionary<eMenuID, Type>
 	{
 		{ eMenuID.ActGate, typeof(tProgressGateLabel) }, { eMenuID.SectionGate, typeof(tProgressGateLabel) },
+		{ eMenuID.ZCoinDescription, typeof(tZCoinDescriptionLabel) }, { eMenuID.LevelLocked, typeof(UIPanel) }, { eMenuID.GateLocked, typeof(UIPanel) },
 		{ eMenuID.BoostUnlock, typeof(tBoostUnlockMenu) }, { eMenuID.BoostsDesc, typeof(tBoostLockedMenu) },
 		{ eMenuID.Level, typeof(tBoostMenuController) }, { eMenuID.LevelDetails, typeof(tLevelPopupScreen) },
 		{ eMenuID.NotEnoughGems, typeof(tMiniGemPurchase) }, { eMenuID.Pause, typeof(tOnPauseScreen) },
@@ -45,6 +46,14 @@ public static class tBootViews
 		{ eMenuID.UnderConstruction_Level, typeof(UnderConstruction) }, { eMenuID.HelpAndSupport, typeof(tSettingsPanel) },
 		{ eMenuID.Profile, typeof(tProfileLabelBehaviour) }
 	};
+
+	// The panels opened in place of the current menu, each closed by a button back to no menu.
+	private static readonly eMenuID[] cClosedToNone =
+	{
+		eMenuID.LevelDetails, eMenuID.ActGate, eMenuID.SectionGate, eMenuID.LevelLocked, eMenuID.GateLocked, eMenuID.ZCoinDescription,
+		eMenuID.UnderConstruction_Gate, eMenuID.UnderConstruction_Level, eMenuID.Profile, eMenuID.SpinToken
+	};
+	private static readonly string[] cTickerMessages = { "Ticker_Gift", "Ticker_Spin" };
 
 	// The levels after which the map asks to rate the app, and next time to like the game on Facebook.
 	private static readonly tLevelStats.tLevelId[] cAskAfterLevels = { tLevelStats.tLevelId.Level_6, tLevelStats.tLevelId.Level_12 };
@@ -143,6 +152,13 @@ public static class tBootViews
 		}
 
 		fLevelButtons(prefabs, framework);
+		fDialogButtons(framework);
+		fMapButtons(prefabs, framework, interfaceMenu);
+		fStoreButtons(root, prefabs);
+		fSettingsButtons(prefabs);
+		fLevelPanelButtons(prefabs);
+		fSocialButtons(framework, prefabs);
+		fSlotMachineButtons(prefabs);
 		root.SetActive(true);
 		return framework;
 	}
@@ -254,6 +270,127 @@ public static class tBootViews
 		fChild(pause.transform, "Quit", true).AddComponent<tLoadMapButton>();
 		fChild(fail.transform, "Quit", true).AddComponent<tLoadMapButton>();
 		fButton(complete, "Next", complete, "fEndLevel");
+	}
+
+	private static void fDialogButtons(tMenuFramework framework)
+	{
+		GameObject info = fGet<GameObject>(framework, "mInfoDialog");
+		fButton(fGet<GameObject>(info.GetComponent<tYesNoDialog>(), "mButtonContainer"), "Close", info, "fOnClose");
+		fButtons(fGet<GameObject>(framework, "mErrorDialog").GetComponent<tErrorDialog>(), "Ok", "fOnDismiss");
+	}
+
+	private static void fMapButtons(GameObject prefabs, tMenuFramework framework, GameObject interfaceMenu)
+	{
+		tInterfaceMenu menu = interfaceMenu.GetComponent<tInterfaceMenu>();
+		fButtons(menu, "Gems", "fGemOnClick", "Shop", "fShopOnClick");
+		fButton(fGet<GameObject>(menu, "mBackButton"), "Back", interfaceMenu, "fReturnToTitle");
+		fButton(fGet<UIButton>(menu, "mSpinButton").gameObject, "Spin", interfaceMenu, "fTransitionToSlotMachine");
+		tRefillCounterIcon refill = fGet<tRefillCounterIcon>(menu, "mRefillCounterIcon");
+		fButton(refill.gameObject, "Refill", interfaceMenu, "fMagicRefillOnClick");
+		fButton(fGet<GameObject>(refill, "mPlusContainer"), "Plus", refill.gameObject, "fMagicRefillOnClick");
+		tTickerController ticker = fGet<GameObject>(menu, "mTickerContainer").AddComponent<tTickerController>();
+		fWire(ticker, 2);
+		fGet<List<string>>(ticker, "mLocMessages").AddRange(cTickerMessages);
+		TweenAlpha fade = fGet<TweenAlpha>(ticker, "mTextTweenAlpha");
+		fade.eventReceiver = ticker.gameObject;
+		fade.callWhenFinished = "fOnTweenComplete";
+		fButtons(prefabs.GetComponentsInChildren<tLevelPopupScreen>(true)[0], "Play", "fCheckStartLevel", "Challenges", "fToggleChallenges", "Connect", "fConnectToFacebook");
+		foreach (tProgressGateLabel gate in prefabs.GetComponentsInChildren<tProgressGateLabel>(true))
+		{
+			fButtons(gate, "Buy", "fOnTryPurchase", "AskFriends", "fOnAskFriends");
+		}
+		foreach (eMenuID id in cClosedToNone)
+		{
+			GameObject panel = prefabs.transform.Find(id.ToString()).gameObject;
+			fMenuButton(panel, "Close", framework, eMenuID.None);
+			panel.transform.Find("Close").GetComponent<tButtonMenuChange>().enablePopupMenu = false;
+		}
+	}
+
+	private static void fStoreButtons(GameObject root, GameObject prefabs)
+	{
+		foreach (tMiniBoostPurchaseMenu confirm in root.GetComponentsInChildren<tMiniBoostPurchaseMenu>(true))
+		{
+			fButton(fGet<GameObject>(confirm, "mButtonGO"), "Buy", confirm.gameObject, "fTryPurchase");
+			fButton(fGet<UIButton>(confirm, "mButtonExit").gameObject, "Exit", confirm.gameObject, "fCloseMenu");
+		}
+		fButtons(prefabs.GetComponentsInChildren<tMiniGemPurchase>(true)[0], "Buy", "fPurchaseGems", "Close", "fCancelPurchase");
+		foreach (tMiniLivesPurchaseMenu lives in root.GetComponentsInChildren<tMiniLivesPurchaseMenu>(true))
+		{
+			fButtons(lives, "Buy", "fPurchaseMagic", "AskFriends", "fRequestMagic", "Close", "fCancelPurchase");
+			fButton(fGet<GameObject>(lives, "mPlayContainer"), "PlayAnyway", lives.gameObject, "fPlayAnyway");
+		}
+		fButtons(root.GetComponentsInChildren<tMiniKeyRingPurchase>(true)[0], "Buy", "fOnPurchase", "Close", "fOnCancel");
+		fButtons(root.GetComponentsInChildren<tPurchaseCongratsMenu>(true)[0], "Close", "fCloseMenu");
+		fButtons(prefabs.GetComponentsInChildren<tStorePanel>(true)[0], "Close", "fExitShop");
+		tRestorePurchasesPanel restore = root.GetComponentsInChildren<tRestorePurchasesPanel>(true)[0];
+		fButton(fGet<GameObject>(restore, "mYesButton"), "Restore", restore.gameObject, "fOnRestorePurchasesClick");
+		fButton(fGet<GameObject>(restore, "mNoButton"), "Cancel", restore.gameObject, "fOnDismiss");
+		fButton(fGet<GameObject>(restore, "mOkButton"), "Ok", restore.gameObject, "fOnDismiss");
+	}
+
+	private static void fSettingsButtons(GameObject prefabs)
+	{
+		tSettingsPanel settings = prefabs.GetComponentsInChildren<tSettingsPanel>(true)[0];
+		fButton(fGet<UIButton>(settings, "mFacebookButton").gameObject, "Toggle", settings.gameObject, "fOnFacebookToggle");
+		fSet(settings, "mFacebookConnect_LocKey", "Settings_FacebookConnect");
+		fSet(settings, "mFacebookDisconnect_LocKey", "Settings_FacebookDisconnect");
+		fButtons(settings, "RestorePurchases", "fOnRestorePurchasesClick", "ResetProgress", "fOnResetProgressClick", "English", "fOnEnglishClick");
+		Localization.instance.languages = new[] { (TextAsset)Resources.Load("English", typeof(TextAsset)) };
+		fChild(settings.transform, "Close", true).AddComponent<tButtonPopupClose>();
+	}
+
+	private static void fLevelPanelButtons(GameObject prefabs)
+	{
+		fButtons(prefabs.GetComponentsInChildren<tBoostUnlockMenu>(true)[0], "Close", "fCloseBoostUnlocked");
+		fButtons(prefabs.GetComponentsInChildren<tBoostLockedMenu>(true)[0], "Close", "fCloseBoostLocked");
+		fButtons(prefabs.GetComponentsInChildren<tPowerUpUnlockMenu>(true)[0], "Close", "fClosePowerUpUnlock");
+		tOnMagicDepletedScreen depleted = prefabs.GetComponentsInChildren<tOnMagicDepletedScreen>(true)[0];
+		fButtons(depleted, "UseRefill", "fUseRefill", "AskFriends", "fRequestMagic");
+		depleted.transform.Find("UseRefill").gameObject.AddComponent<tButtonPopupClose>();
+		menuLevelComplete complete = prefabs.GetComponentsInChildren<menuLevelComplete>(true)[0];
+		fButton(fGet<UIButton>(complete, "mSkipAllButton").gameObject, "Skip", complete.gameObject, "fSkipTally");
+		fButton(fGet<UIButton>(complete, "mFacebookButton").gameObject, "Connect", complete.gameObject, "fConnectToFacebook");
+		fButtons(complete, "Challenges", "fToggleChallengeSelect");
+		fBoostMenuButtons(prefabs.GetComponentsInChildren<tBoostMenuController>(true)[0]);
+	}
+
+	// The boost menu's buttons, for the panel here and for the one a level's scene holds.
+	public static void fBoostMenuButtons(tBoostMenuController menu)
+	{
+		fButton(fGet<GameObject>(menu, "mCloseButton"), "Close", menu.gameObject, "fCloseBoostMenu");
+		fButtons(menu, "Info", "fShowInfo");
+	}
+
+	private static void fSocialButtons(tMenuFramework framework, GameObject prefabs)
+	{
+		fButtons(fGet<GameObject>(framework, "mMiniFriendSelector").GetComponent<tFriendSelector>(), "Send", "fSendToFriends", "Close", "fClose");
+		fButtons(fGet<GameObject>(framework, "mMiniFacebookRequest").GetComponent<tMiniFacebookRequest>(), "Send", "fSend", "Cancel", "fCancel");
+		tMessageCenter center = prefabs.GetComponentsInChildren<tMessageCenter>(true)[0];
+		tToggleGroup group = fGet<tToggleGroup>(center, "mButtonGroup");
+		fButton(fGet<GameObject>(group, "mFirstObject"), "CheckAll", center.gameObject, "fCheckAll");
+		fButton(fGet<GameObject>(group, "mSecondObject"), "UncheckAll", center.gameObject, "fUncheckAll");
+		fButton(fGet<GameObject>(center, "mContainerActiveOnMessages"), "Accept", center.gameObject, "fAccept");
+	}
+
+	private static void fSlotMachineButtons(GameObject prefabs)
+	{
+		tSlotMachineController slot = prefabs.GetComponentsInChildren<tSlotMachineController>(true)[0];
+		UIButtonMessage lever = fGet<UISlider>(slot, "mLeverSlider").gameObject.AddComponent<UIButtonMessage>();
+		lever.target = slot.gameObject;
+		lever.functionName = "fLeverPressed";
+		lever.trigger = UIButtonMessage.Trigger.OnPress;
+		fButton(fGet<UIButton>(slot, "mCloseButton").gameObject, "Close", slot.gameObject, "fExitSlotMachine");
+		fSet(prefabs.GetComponentsInChildren<tSpinToken>(true)[0], "mLocKey", "SpinToken_NextSpin");
+	}
+
+	// Buttons on a view, given as name then handler, each calling that handler of the view.
+	private static void fButtons(Component view, params string[] namesAndHandlers)
+	{
+		for (int i = 0; i < namesAndHandlers.Length; i += 2)
+		{
+			fButton(view.gameObject, namesAndHandlers[i], view.gameObject, namesAndHandlers[i + 1]);
+		}
 	}
 
 	private static void fButton(GameObject parent, string name, GameObject target, string function)
