@@ -7,6 +7,7 @@ public class MiscTests
 {
 	static void Restart()
 	{
+		Assert.Empty(Debug.Errors);
 		string dataPath = Application.persistentDataPath;
 		EngineLoop.Reset();
 		Application.persistentDataPath = dataPath;
