@@ -3,10 +3,23 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 
 public static class ContentServer
 {
+	// The game's packages it serves (name, which is also the relative URL -> bytes), which the game server's manifest lists.
+	public static readonly Dictionary<string, byte[]> Packages = new Dictionary<string, byte[]>();
+
+	// Serves a blank placeholder package for each name (no art: only the name's bytes); returns the base URL (the content location).
+	public static string Start(IEnumerable<string> names)
+	{
+		lock (Packages)
+			foreach (string name in names)
+				Packages[name] = Encoding.UTF8.GetBytes(name);
+		return Start(Packages);
+	}
+
 	// Serves the dictionary's entries (relative path -> bytes), which may be added to later under lock(files); returns the base URL (the content location).
 	public static string Start(Dictionary<string, byte[]> files)
 	{

@@ -120,10 +120,26 @@ public class GameServer
 		return new JsonObject { ["gems"] = (int)gems["count"], ["count"] = count }.ToJsonString();
 	}
 
-	// The content manifest (tContentManifest JSON) the server hands out: the game's shipped one.
+	// The content manifest (tContentManifest JSON) the server hands out: each package the content server serves, version 1,
+	// with the CRC32 of its bytes.
 	public string Manifest()
 	{
-		return ((TextAsset)Resources.Load("Tables/Manifest", typeof(TextAsset))).text;
+		JsonArray assets = new JsonArray();
+		lock (ContentServer.Packages)
+			foreach (KeyValuePair<string, byte[]> package in ContentServer.Packages)
+				assets.Add(new JsonObject { ["name"] = package.Key, ["url"] = package.Key, ["version"] = 1, ["dependencies"] = new JsonArray(), ["crC32"] = Crc32(package.Value).ToString() });
+		return new JsonObject { ["manifestVersion"] = 1, ["assetBundles"] = assets }.ToJsonString();
+	}
+
+	static uint Crc32(byte[] data)
+	{
+		uint crc = 0xFFFFFFFF;
+		foreach (byte b in data)
+		{
+			crc ^= b;
+			for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+		}
+		return ~crc;
 	}
 
 	// The player's and the given Facebook friends' synced progress: [{facebookId, save}], the player first.

@@ -1,87 +1,94 @@
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using JalraRix.PackageDownloader.Downloaders;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class DownloadTests
 {
-	static string Crc32(byte[] data)
+	// The title's Play, then No to Facebook: once signed in, the start's download process shows the download dialog, which
+	// has the game server's manifest by then.
+	static tGame PlayAndDecline()
 	{
-		uint crc = 0xFFFFFFFF;
-		foreach (byte b in data)
+		tGame game = GameBoot.Start(300);
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(60);
+		UICamera.Click(GameObject.Find("No"));
+		for (int i = 0; i < 60 && !game.MenuFramework.fIsShowingDownloadDialog(); i++) EngineLoop.Step(1);
+		Assert.True(game.MenuFramework.fIsShowingDownloadDialog());
+		return game;
+	}
+
+	static string[] KeptPackages()
+	{
+		return Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Packages")).Select(Path.GetFileName).OrderBy(name => name).ToArray();
+	}
+
+	[Fact]
+	public void AfterPlayTheDownloadDialogShowsItsProgressAndKeepsTheFirstLevelsPackagesWhichTheNextStartHas()
+	{
+		tGame game = PlayAndDecline();
+		tDownloadDialog dialog = game.MenuFramework.GetComponentInChildren<tDownloadDialog>();
+		UISlider progress = dialog.GetComponentInChildren<UISlider>();
+		UILabel stats = dialog.GetComponentsInChildren<UILabel>().First(label => label.name == "mStatsText");
+		GameBoot.StepUntilDownloaded();
+
+		Assert.False(game.MenuFramework.fIsShowingDownloadDialog());
+		Assert.True(progress.sliderValue > 0);
+		Assert.EndsWith(" / 15", stats.text);
+		string[] kept = Enumerable.Range(1, 15).Select(level => "1_" + level + "_1").OrderBy(name => name).ToArray();
+		Assert.Equal(kept, KeptPackages());
+		Assert.False(game.PackageDownloader.fIsPrefetched("2_1"));
+
+		string folder = Application.persistentDataPath;
+		EngineLoop.Reset();
+		Application.persistentDataPath = folder;
+		game = new GameObject("Game").AddComponent<tGame>();
+		EngineLoop.Step(2);
+		Assert.Null(game.GetComponent<PackageDownloaderProcess>());
+		Assert.False(game.MenuFramework.fIsShowingDownloadDialog());
+		Assert.Equal(kept, KeptPackages());
+		Assert.Empty(Debug.Errors);
+	}
+
+	// What the content server serves for a package changes after the manifest was answered, until the download ends.
+	static tGame DownloadWhileServing(string package, byte[] bytes)
+	{
+		tGame game = PlayAndDecline();
+		byte[] published;
+		lock (ContentServer.Packages)
 		{
-			crc ^= b;
-			for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			published = ContentServer.Packages[package];
+			if (bytes == null) ContentServer.Packages.Remove(package);
+			else ContentServer.Packages[package] = bytes;
 		}
-		return (~crc).ToString();
-	}
-
-	// The fetches are real HTTP requests: give them real time between frames.
-	static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 1500 && !done(); i++) { EngineLoop.Step(1); Thread.Sleep(2); }
-	}
-
-	static tContentAsset Asset(string name, byte[] data, string crc, params string[] dependencies)
-	{
-		return new tContentAsset { name = name, url = "bundles/" + name, version = 1, crC32 = crc, dependencies = new List<string>(dependencies) };
-	}
-
-	static tGame BootWithContent(Dictionary<string, byte[]> files, params tContentAsset[] assets)
-	{
-		tGame game = GameBoot.Start(1);
-		PlayerPrefs.SetString(tPackageDownloader.cContentUrlKey, ContentServer.Start(files));
-		game.GameServer.PlayerData.fSetManifest(new tContentManifest { assetBundles = new List<tContentAsset>(assets) });
+		try
+		{
+			GameBoot.StepUntilDownloaded();
+		}
+		finally
+		{
+			lock (ContentServer.Packages) ContentServer.Packages[package] = published;
+		}
 		return game;
 	}
 
 	[Fact]
-	public void LoadingALevelFetchesItsPackageAndDependencyThenLoadsIt()
+	public void APackageWhoseCrcDoesNotMatchTheManifestIsRefused()
 	{
-		byte[] level = { 1, 2, 3 }, shared = { 4, 5 };
-		var files = new Dictionary<string, byte[]> { { "bundles/1_1", level }, { "bundles/shared", shared } };
-		tGame game = BootWithContent(files, Asset("1_1", level, Crc32(level), "shared"), Asset("shared", shared, Crc32(shared)));
-		Assert.False(game.PackageDownloader.fIsPrefetched("1_1"));
+		tGame game = DownloadWhileServing("1_15", new byte[] { 1, 2, 3 });
 
-		game.fLoadScene("1_1");
-		StepUntil(() => Application.loadedLevelName == "1_1");
-
-		Assert.Equal("1_1", Application.loadedLevelName);
-		Assert.True(game.PackageDownloader.fIsPrefetched("1_1"));
-		Assert.True(game.PackageDownloader.fIsPrefetched("shared"));
-		float progress;
-		Assert.False(game.PackageDownloader.fBusyFetching(out progress));
-		Assert.Equal(1f, progress);
+		Assert.False(game.PackageDownloader.fIsPrefetched("1_15"));
+		Assert.True(game.PackageDownloader.fIsPrefetched("1_14"));
+		Assert.Contains(Debug.Errors, error => error.Contains("refused 1_15"));
 	}
 
 	[Fact]
-	public void APackageWhoseCrcDoesNotMatchIsRefused()
+	public void TheDownloadDialogGivesUpWithANetworkErrorWhenAFetchFails()
 	{
-		byte[] level = { 1, 2, 3 };
-		tGame game = BootWithContent(new Dictionary<string, byte[]> { { "bundles/1_2", level } }, Asset("1_2", level, "12345"));
-
-		iDownloadHandle handle = game.PackageDownloader.fLoadPackageListAndDependenciesHandle(new[] { "1_2" }, false);
-		StepUntil(() => { float p; game.PackageDownloader.fBusyFetching(out p); return handle.IsDone; });
-
-		Assert.True(handle.IsDone);
-		Assert.True(handle.TimedOut);
-		Assert.False(game.PackageDownloader.fIsPrefetched("1_2"));
-		Assert.NotEmpty(Debug.Errors);
-	}
-
-	[Fact]
-	public void TheDownloadDialogShowsProgressAndGivesUpWithANetworkErrorWhenAFetchFails()
-	{
-		tGame game = BootWithContent(new Dictionary<string, byte[]>(), Asset("1_3", new byte[] { 7 }, "0"));
-
-		Assert.True(game.MenuFramework.fShowDownloadDialog(new[] { "1_3" }, false));
-		Assert.True(game.MenuFramework.fIsShowingDownloadDialog());
-		StepUntil(() => !game.MenuFramework.fIsShowingDownloadDialog());
+		tGame game = DownloadWhileServing("1_15", null);
 
 		Assert.False(game.MenuFramework.fIsShowingDownloadDialog());
 		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
-		Assert.False(game.PackageDownloader.fIsPrefetched("1_3"));
+		Assert.False(game.PackageDownloader.fIsPrefetched("1_15"));
 	}
 }

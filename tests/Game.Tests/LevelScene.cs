@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 public static class LevelScene
@@ -14,7 +15,12 @@ public static class LevelScene
 
 	public static T Build<T>(string sceneName) where T : tSceneScript
 	{
-		for (int i = 0; i < 300 && Application.loadedLevelName != sceneName; i++) EngineLoop.Step(1);
+		// The level's package may be fetched over real HTTP first: real time between frames.
+		for (int i = 0; i < 300 && Application.loadedLevelName != sceneName; i++)
+		{
+			EngineLoop.Step(1);
+			Thread.Sleep(1);
+		}
 
 		var roots = new List<GameObject>();
 		GameObject cameras = Root(roots, "Cameras");

@@ -31,6 +31,7 @@ public class MapTests
 		UICamera.Click(GameObject.Find("Play"));
 		EngineLoop.Step(60);
 		if (game.MenuFramework.fIsShowingFacebookFirstTimeDialog()) UICamera.Click(GameObject.Find("No"));
+		GameBoot.StepUntilDownloaded();
 		EngineLoop.Step(120);
 		Assert.Equal("LevelMap", Application.loadedLevelName);
 		return BuildMap();

@@ -61,6 +61,7 @@ public class SocialTests : System.IDisposable
 		UICamera.Click(GameObject.Find("Play"));
 		EngineLoop.Step(2);
 		UICamera.Click(GameObject.Find("Yes"));
+		GameBoot.StepUntilDownloaded();
 		EngineLoop.Step(60);
 		Assert.True(game.fSignedIn());
 		return game;

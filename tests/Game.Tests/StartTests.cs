@@ -30,6 +30,7 @@ public class StartTests
 		Assert.True(game.MenuFramework.fIsShowingFacebookFirstTimeDialog());
 
 		UICamera.Click(GameObject.Find("No"));
+		GameBoot.StepUntilDownloaded();
 		EngineLoop.Step(120);
 		Assert.True(game.fSignedIn());
 		Assert.Equal(500u, game.Player.PlayerState.Inventory.fSTORE_GemCount());

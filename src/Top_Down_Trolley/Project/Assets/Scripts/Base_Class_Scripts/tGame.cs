@@ -100,7 +100,6 @@ public class tGame : tGameBase
 		PackageDownloader = new tPackageDownloader();
 		GameServer = new tGameServer();
 		GameServer.fInitialize();
-		PackageDownloader.fSetManifest(GameServer.PlayerData.fGetDownloaderManifest());
 		RequestManager = new tRequestManager();
 
 		fBuildViews();
@@ -110,6 +109,7 @@ public class tGame : tGameBase
 		ProfileManager = gameObject.AddComponent<tProfileManager>();
 		GateManager = gameObject.AddComponent<tGateManager>();
 
+		StartCoroutine(NetworkProcess.CreateProcess<PackageDownloaderProcess>(gameObject).RunCoroutine());
 		StartCoroutine(fShowTitle());
 	}
 
