@@ -107,19 +107,30 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void TooFewGemsForMagicRefillsOpensTheGemPurchase()
+	public void MagicRefillsBoughtAtTheMapsRefillIconAreGrantedAndTooFewGemsForMoreOpensTheGemPurchase()
 	{
 		tGame game = Boot();
 		tInventoryData inventory = game.Player.PlayerState.Inventory;
+		inventory.fConsumeItem(tInventoryData.cMagicRefillId);
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		UICamera.Click(GameObject.Find("Refill"));
+		UICamera.Click(Shown<tMiniLivesPurchaseMenu>().transform.Find("Buy").gameObject);
+		UICamera.Click(Shown<tMiniBoostPurchaseMenu>().transform.Find("mButtonGO/Buy").gameObject);
+		EngineLoop.Step(1);
+		Assert.Equal(470u, inventory.fSTORE_GemCount());
+		Assert.Equal(5u, inventory.fSTORE_MagicRefillCount());
+		UICamera.Click(Shown<tPurchaseCongratsMenu>().transform.Find("Close").gameObject);
+		Assert.Null(Shown<tMiniLivesPurchaseMenu>());
+		Assert.Empty(Debug.Errors);
+
 		inventory.fConsumeAllItems(tInventoryData.cGemId, string.Empty);
-		game.MenuFramework.fShowMagicOptionsDialog(game.gameObject, eMiniLivesMode.Map, eMagicOptionsMode.Standard);
+		UICamera.Click(GameObject.Find("Refill"));
 		UICamera.Click(Shown<tMiniLivesPurchaseMenu>().transform.Find("Buy").gameObject);
 		UICamera.Click(Shown<tMiniBoostPurchaseMenu>().transform.Find("mButtonGO/Buy").gameObject);
 		EngineLoop.Step(1);
 
 		Assert.Equal(eMenuID.Shop, game.MenuFramework.fGetCurrentPopup());
 		Assert.Equal(new[] { "Gem Pile" }, Offers().Select(b => b.Offer.OfferId));
-		Assert.Equal(5u, inventory.fSTORE_MagicRefillCount());
 		Assert.Empty(Debug.Errors);
 
 		UICamera.Click(Shown<tStorePanel>().transform.Find("Close").gameObject);

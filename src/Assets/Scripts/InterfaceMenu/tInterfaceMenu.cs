@@ -469,6 +469,11 @@ public class tInterfaceMenu : MonoBehaviour
         tGame.Instance.MenuFramework.fShowMagicOptionsDialog(gameObject, eMiniLivesMode.Map, eMagicOptionsMode.Standard);
 	}
 
+	// The magic options it opened tell it a purchase is done: on the map there is nothing to resume.
+	void fPurchaseLivesComplete()
+	{
+	}
+
 	void fGemOnClick()
 	{
         if (!tGame.Instance.fInternetReachableAndAuthenticated())

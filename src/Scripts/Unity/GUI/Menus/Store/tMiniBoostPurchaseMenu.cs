@@ -87,6 +87,11 @@ public class tMiniBoostPurchaseMenu : MonoBehaviour
 		mNameLabel.font = mDropShadowLabel.font = tGameData.Instance.GetCurrentLanguageFont();
 		mDescriptionLabel.font = tGameData.Instance.GetCurrentLanguageFont();
 
+		//the last purchase left the spinner up in place of the price tag and the exit
+		mSpinner.gameObject.SetActive(false);
+		mButtonGO.SetActive(true);
+		fShowExitButton(true);
+
 		if (inventory.fSTORE_IsOfferCapped(offerToDisplay))
 		{
 			//hide the price tag
