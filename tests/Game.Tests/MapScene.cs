@@ -4,6 +4,9 @@ using UnityEngine;
 
 public static class MapScene
 {
+	// The map's ground, which a player drags to pan the map camera.
+	const int cGroundLayer = 8;
+
 	public static tLevelMapController Build()
 	{
 		GameObject profileUi = (GameObject)Resources.Load("Prefabs/ProgressionMap/pm_profileGroupUi");
@@ -16,6 +19,9 @@ public static class MapScene
 		cameraControl.myCamera.AddComponent<Camera>();
 
 		GameObject map = Child(root, "LevelMap");
+		map.AddComponent<BoxCollider>();
+		map.layer = cGroundLayer;
+		Set(cameraControl, "mDragLayers", (LayerMask)(1 << cGroundLayer));
 		tLevelMapController controller = map.AddComponent<tLevelMapController>();
 		Set(controller, "mLevelReticle", Child(map, "Reticle"));
 		List<tLevelNode> nodes = new List<tLevelNode>();

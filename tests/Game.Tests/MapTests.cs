@@ -62,6 +62,17 @@ public class MapTests
 		Assert.False(played.transform.Find("mBronzeMedal").renderer.enabled);
 		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_2).fGetIsLocked());
 
+		Transform mapCamera = Object.FindObjectOfType<tCameraControl>().transform;
+		Vector3 before = mapCamera.position;
+		UICamera.Press(map.gameObject, true, Vector2.zero);
+		Input.SetMouseButton(0, true);
+		EngineLoop.Step(1);
+		Input.mousePosition = new Vector3(-200, 0, 0);
+		EngineLoop.Step(1);
+		Input.SetMouseButton(0, false);
+		UICamera.Press(map.gameObject, false, Vector2.zero);
+		Assert.True(mapCamera.position.x > before.x);
+
 		UICamera.Click(locked.gameObject);
 		Assert.Equal(eMenuID.LevelLocked, game.MenuFramework.fGetCurrentMenu());
 		Assert.True(locked.fGetIsLocked());
