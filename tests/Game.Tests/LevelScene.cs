@@ -74,6 +74,7 @@ public static class LevelScene
 		T scene = Root(roots, "SceneScript").AddComponent<T>();
 		Set(scene, "mCheckForGoldMedal", tGame.Instance.CurrentSceneStats != null);
 		Wire(scene);
+		foreach (tHintArrow arrow in scene.GetComponentsInChildren<tHintArrow>(true)) arrow.gameObject.AddComponent<SphereCollider>();
 		Wire(Root(roots, "DemoInGameGUI").AddComponent<tDemoInGameGUI>());
 		tBoostMenuController boostMenu = Root(roots, "BoostMenu").AddComponent<tBoostMenuController>();
 		Wire(boostMenu);
