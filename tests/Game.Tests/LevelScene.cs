@@ -86,8 +86,14 @@ public static class LevelScene
 		screen.mWidgets.mProgressMeterSlider.gameObject.AddComponent<UIPanel>();
 		foreach (tZCoinIndicator indicator in hud.GetComponentsInChildren<tZCoinIndicator>(true)) indicator.gameObject.AddComponent<AudioSource>();
 		Wire(hud.AddComponent<StarController>());
+		GameObject powerUpIndicator = Child(hud, "PowerUpIndicator");
+		powerUpIndicator.AddComponent<AudioSource>();
+		Wire(powerUpIndicator.AddComponent<tPowerUpIndicator>());
 		Wire(Root(roots, "StarFinder").AddComponent<tStarFinderController>());
-		Wire(Root(roots, "RoyalAbilities").AddComponent<tRoyalAbilityController>());
+		tRoyalAbilityController abilities = Root(roots, "RoyalAbilities").AddComponent<tRoyalAbilityController>();
+		foreach (string duration in new[] { "mSwordAbilityDuration", "mPlushkinAbilityDuration", "mQueenAbilityDuration", "mKingAbilityDuration" })
+			Set(abilities, duration, 10f);
+		Wire(abilities);
 
 		foreach (GameObject go in roots) go.SetActive(true);
 		for (int i = 0; i < 100 && tGame.Instance.Loading; i++) EngineLoop.Step(1);

@@ -220,7 +220,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void PowerUpBoughtAtItsSpawnerInALevelSpawnsThere()
+	public void PowerUpBoughtAtItsSpawnerInALevelSpawnsThereAndArmsThePrinceWhoTouchesIt()
 	{
 		tGame game = Boot();
 		EngineLoop.Step(120);
@@ -230,8 +230,12 @@ public class StoreTests
 		UICamera.Click(scene.StarterKing.gameObject);
 		EngineLoop.Step(1);
 		Assert.Equal(490u, game.Player.PlayerState.Inventory.fSTORE_GemCount());
-		Assert.NotNull(scene.StarterKing.GetComponentInChildren<tPowerUp>());
+		tPowerUp powerUp = scene.StarterKing.GetComponentInChildren<tPowerUp>();
 		Assert.False(scene.StarterKing.collider.enabled);
+
+		LevelScene.Touch(powerUp);
+		EngineLoop.Step(1);
+		Assert.True(game.Prince.fSwordEquipped());
 		Assert.Empty(Debug.Errors);
 	}
 }
