@@ -93,6 +93,25 @@ public class MapTests
 	}
 
 	[Fact]
+	public void BackOnTheMapReturnsToTheTitleWhosePlayOpensTheMapAgain()
+	{
+		GameBoot.Start(300);
+		Win("1_1", Medal.cSilver);
+		PlayToMap();
+		tGame game = tGame.Instance;
+		UICamera.Click(GameObject.Find("mBackButton/Back"));
+		EngineLoop.Step(120);
+		Assert.Equal(tLevelTable.cTitleMenuSceneName, Application.loadedLevelName);
+		Assert.True(game.MenuFramework.fGetTitleEnabled());
+		Assert.False(game.MenuFramework.fGetInterfaceEnabled());
+
+		UICamera.Click(GameObject.Find("Play"));
+		EngineLoop.Step(120);
+		Assert.Equal("LevelMap", Application.loadedLevelName);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
 	public void AGateBlocksTheNextGroupUntilItsSilverMedalsAreMetThenGivesItsRewardAndItsPathIsOpen()
 	{
 		GameBoot.Start(300);

@@ -168,12 +168,12 @@ public class SocialTests : System.IDisposable
 	public void LeaderboardsButtonWithoutGameCenterSignInShowsConnectToUse()
 	{
 		tGame game = Boot();
-		tLeaderboardsButton button = Wired<tLeaderboardsButton>(false);
-		button.gameObject.SetActive(true);
-		UICamera.Click(button.gameObject);
+		UICamera.Click(GameObject.Find("Leaderboards"));
 		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
 		UILabel text = Get<UILabel>(View(game, "mInfoDialog").GetComponent<tYesNoDialog>(), "mDescText");
 		Assert.Equal(Localization.Localize("LeaderboardsGoogleButton_ConnectToUse"), text.text);
+		UICamera.Click(GameObject.Find("mInfoDialog/mButtonContainer/Close"));
+		Assert.False(game.MenuFramework.fIsShowingInfoDialog());
 		Assert.Empty(Debug.Errors);
 	}
 
@@ -300,22 +300,17 @@ public class SocialTests : System.IDisposable
 	}
 
 	[Fact]
-	public void LeaderboardsPanelsCloseButtonWaitsForItsTweenThenClosesTheMenu()
+	public void GameCenterPanelOpensFromTheMapAndItsCloseReturnsToNoMenu()
 	{
 		tGame game = Boot();
-		game.MenuFramework.ChangeTo(eMenuID.TempGameCenter);
-		tLeaderboardsPanel panel = Wired<tLeaderboardsPanel>(true);
-		panel.transform.parent = game.MenuFramework.fGetCurrentMenuObject().transform;
-		TweenScale tween = Get<GameObject>(panel, "mLeaderboardsPopupTween").AddComponent<TweenScale>();
-		tween.tweenGroup = 1;
-		tween.duration = 0.5f;
-		UIButtonMessage close = new GameObject("Close").AddComponent<UIButtonMessage>();
-		close.target = panel.gameObject;
-		close.functionName = "fExitLeaderboards";
-		UICamera.Click(close.gameObject);
-		EngineLoop.Step(2);
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		UICamera.Click(GameObject.Find("GameCenter"));
 		Assert.Equal(eMenuID.TempGameCenter, game.MenuFramework.fGetCurrentMenu());
-		EngineLoop.Step(60);
+		GameObject panel = game.MenuFramework.fGetCurrentMenuObject().GetComponentInChildren<tLeaderboardsPanel>().gameObject;
+		UICamera.Click(panel.transform.Find("Achievements").gameObject);
+		Assert.False(tGameCenter.fIsUserAuthenticated());
+		UICamera.Click(panel.transform.Find("Close").gameObject);
+		EngineLoop.Step(2);
 		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentMenu());
 		Assert.Empty(Debug.Errors);
 	}

@@ -220,6 +220,29 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void BoostUnlockedBeforeALevelIsGiftedAndTheLevelPlaysOnOnceTheBoostMenuCloses()
+	{
+		tGame game = Boot();
+		EngineLoop.Step(120);
+		game.GameServer.fLevelProgressScoreModify(2, 1000, (int)tLevelStats.tMedal.cBronze);
+		game.Player.fLoad();
+		LevelScene.Load<tScene1_6>("1_6");
+		EngineLoop.Step(60);
+		Assert.True(game.fGetScenePaused());
+		UICamera.Click(Shown<tBoostUnlockMenu>().transform.Find("Close").gameObject);
+		Assert.Equal(1u, game.Player.PlayerState.Inventory.fGetItemCount(tInventoryData.cBoostGemMagnetId));
+
+		tBoostMenuController menu = Shown<tBoostMenuController>();
+		UICamera.Click(menu.transform.Find("Info").gameObject);
+		UICamera.Click(Shown<tBoostLockedMenu>().transform.Find("Close").gameObject);
+		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentMenu());
+		UICamera.Click(menu.transform.Find("mCloseButton/Close").gameObject);
+		EngineLoop.Step(120);
+		Assert.False(game.fGetScenePaused());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
 	public void PowerUpBoughtAtItsSpawnerInALevelSpawnsThereAndArmsThePrinceWhoTouchesIt()
 	{
 		tGame game = Boot();

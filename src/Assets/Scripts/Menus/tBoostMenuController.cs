@@ -399,6 +399,7 @@ public class tBoostMenuController : MonoBehaviour
 	
 	private void fCloseBoostMenu()
 	{
+		StopAllCoroutines();
 		tBoostMenuOfferButton[] children = mGrid.transform.GetComponentsInChildren<tBoostMenuOfferButton>(true);
 		
 		foreach(tBoostMenuOfferButton component in children)

@@ -44,14 +44,14 @@ public static class tBootViews
 		{ eMenuID.Shop, typeof(tStorePanel) }, { eMenuID.SlotMachine, typeof(tSlotMachineController) },
 		{ eMenuID.SpinToken, typeof(tSpinToken) }, { eMenuID.UnderConstruction_Gate, typeof(UnderConstruction) },
 		{ eMenuID.UnderConstruction_Level, typeof(UnderConstruction) }, { eMenuID.HelpAndSupport, typeof(tSettingsPanel) },
-		{ eMenuID.Profile, typeof(tProfileLabelBehaviour) }
+		{ eMenuID.Profile, typeof(tProfileLabelBehaviour) }, { eMenuID.TempGameCenter, typeof(tLeaderboardsPanel) }
 	};
 
 	// The panels opened in place of the current menu, each closed by a button back to no menu.
 	private static readonly eMenuID[] cClosedToNone =
 	{
 		eMenuID.LevelDetails, eMenuID.ActGate, eMenuID.SectionGate, eMenuID.LevelLocked, eMenuID.GateLocked, eMenuID.ZCoinDescription,
-		eMenuID.UnderConstruction_Gate, eMenuID.UnderConstruction_Level, eMenuID.Profile, eMenuID.SpinToken
+		eMenuID.UnderConstruction_Gate, eMenuID.UnderConstruction_Level, eMenuID.Profile, eMenuID.SpinToken, eMenuID.BoostsDesc
 	};
 	private static readonly string[] cTickerMessages = { "Ticker_Gift", "Ticker_Spin" };
 
@@ -175,6 +175,7 @@ public static class tBootViews
 		fLevelPanelButtons(prefabs);
 		fSocialButtons(framework, prefabs);
 		fSlotMachineButtons(prefabs);
+		fGameCenterButtons(prefabs, framework, title, interfaceMenu);
 		root.SetActive(true);
 		return framework;
 	}
@@ -403,7 +404,6 @@ public static class tBootViews
 	private static void fLevelPanelButtons(GameObject prefabs)
 	{
 		fButtons(prefabs.GetComponentsInChildren<tBoostUnlockMenu>(true)[0], "Close", "fCloseBoostUnlocked");
-		fButtons(prefabs.GetComponentsInChildren<tBoostLockedMenu>(true)[0], "Close", "fCloseBoostLocked");
 		fButtons(prefabs.GetComponentsInChildren<tPowerUpUnlockMenu>(true)[0], "Close", "fClosePowerUpUnlock");
 		tOnMagicDepletedScreen depleted = prefabs.GetComponentsInChildren<tOnMagicDepletedScreen>(true)[0];
 		fButtons(depleted, "UseRefill", "fUseRefill", "AskFriends", "fRequestMagic");
@@ -442,6 +442,17 @@ public static class tBootViews
 		lever.trigger = UIButtonMessage.Trigger.OnPress;
 		fButton(fGet<UIButton>(slot, "mCloseButton").gameObject, "Close", slot.gameObject, "fExitSlotMachine");
 		fSet(prefabs.GetComponentsInChildren<tSpinToken>(true)[0], "mLocKey", "SpinToken_NextSpin");
+	}
+
+	// Game Center: the title's leaderboards button, and the map's button to the Game Center panel with its achievements and close.
+	private static void fGameCenterButtons(GameObject prefabs, tMenuFramework framework, GameObject title, GameObject interfaceMenu)
+	{
+		fWire(fChild(title.transform, "Leaderboards", true).AddComponent<tLeaderboardsButton>(), 1);
+		fMenuButton(interfaceMenu, "GameCenter", framework, eMenuID.TempGameCenter);
+		interfaceMenu.transform.Find("GameCenter").GetComponent<tButtonMenuChange>().enablePopupMenu = false;
+		tLeaderboardsPanel panel = prefabs.GetComponentsInChildren<tLeaderboardsPanel>(true)[0];
+		fChild(panel.transform, "Achievements", true).AddComponent<tButtonGameCenterConnect>();
+		fButtons(panel, "Close", "fExitLeaderboards");
 	}
 
 	// Buttons on a view, given as name then handler, each calling that handler of the view.

@@ -156,6 +156,17 @@ public class tGame : tGameBase
 		}
 	}
 
+	// Back at the title scene (the map's back, a soft reset): the title menu shows again, as at the start.
+	private void OnLevelWasLoaded(int level)
+	{
+		if (Application.loadedLevelName == tLevelTable.cTitleMenuSceneName)
+		{
+			MenuFramework.fSetInterfaceEnabled(false);
+			MenuFramework.fSetTitleEnabled(true);
+			fSetLoadFinished();
+		}
+	}
+
 	private IEnumerator fShowTitle()
 	{
 		fLog("Start: company logo roll");
