@@ -121,6 +121,7 @@ public class MapTests
 		UICamera.Click(map.GetComponentInChildren<tProgressGate>().gameObject);
 		EngineLoop.Step(200);
 		Assert.Equal(eMenuID.SectionGate, tGame.Instance.MenuFramework.fGetCurrentMenu());
+		Assert.Equal("Win 3 silver medals to open the gate", Label(tGame.Instance.MenuFramework.fGetCurrentMenuObject(), "mMedalRequirementsDescription"));
 		Assert.Equal(Level.Level_5, tGame.Instance.Player.LevelId);
 		Assert.NotNull(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
 

@@ -359,6 +359,10 @@ public static class tBootViews
 		foreach (tProgressGateLabel gate in prefabs.GetComponentsInChildren<tProgressGateLabel>(true))
 		{
 			fButtons(gate, "Buy", "fOnTryPurchase", "AskFriends", "fOnAskFriends");
+			foreach (string medal in new[] { "Bronze", "Silver", "Gold", "Platinum" })
+			{
+				fSet(gate, "mMedal" + medal + "LocKey", "Gate_Requirement_" + medal);
+			}
 		}
 		foreach (eMenuID id in cClosedToNone)
 		{
