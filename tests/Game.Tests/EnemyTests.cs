@@ -118,14 +118,14 @@ public class EnemyTests
 		int pulls = 0;
 		lever.OnLeverPull += (s, e) => pulls++;
 		EngineLoop.Step(1);
-		lever.OnPress(true);
+		UICamera.Press(lever.gameObject, true, Vector2.zero);
 		slime.SendMessage("OnTriggerEnter", prince.GetComponentInChildren<PlayerCollider>().collider);
-		lever.OnPress(true);
+		UICamera.Press(lever.gameObject, true, Vector2.zero);
 		Assert.Equal(0, pulls);
 		prince.fEquipSword(true);
 		slime.SendMessage("OnTriggerEnter", prince.GetComponentInChildren<PlayerCollider>().collider);
-		lever.OnPress(true);
-		lever.OnPress(true);
+		UICamera.Press(lever.gameObject, true, Vector2.zero);
+		UICamera.Press(lever.gameObject, true, Vector2.zero);
 		EngineLoop.Step(1);
 		Assert.Equal(1, pulls);
 		Assert.False(lever.collider.enabled);

@@ -160,7 +160,8 @@ public class StoreTests
 		tInventoryData inventory = game.Player.PlayerState.Inventory;
 		inventory.fConsumeItem(tInventoryData.cMagicRefillId);
 		Dictionary<string, int> before = game.GameServer.PlayerData.fInventoryItems().ToDictionary(item => item.Key, item => item.Value.count);
-		game.MenuFramework.fSceneTransition("SlotMachine");
+		game.MenuFramework.fSetInterfaceEnabled(true);
+		UICamera.Click(GameObject.Find("Spin"));
 		for (int i = 0; i < 100 && Application.loadedLevelName != "SlotMachine"; i++) EngineLoop.Step(1);
 
 		tSlotMachine machine = new GameObject("SlotMachine").AddComponent<tSlotMachine>();
