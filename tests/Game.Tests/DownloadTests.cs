@@ -40,6 +40,7 @@ public class DownloadTests
 		Assert.False(game.PackageDownloader.fIsPrefetched("2_1"));
 
 		string folder = Application.persistentDataPath;
+		Assert.Empty(Debug.Errors);
 		EngineLoop.Reset();
 		Application.persistentDataPath = folder;
 		game = new GameObject("Game").AddComponent<tGame>();

@@ -18,6 +18,7 @@ public class MapTests
 	static tGame Restart()
 	{
 		string path = Application.persistentDataPath;
+		Assert.Empty(Debug.Errors);
 		EngineLoop.Reset();
 		Application.persistentDataPath = path;
 		tGame game = new GameObject("Game").AddComponent<tGame>();

@@ -7,6 +7,7 @@ public class SavingTests
 {
 	static void Restart(string folder)
 	{
+		Assert.Empty(Debug.Errors);
 		EngineLoop.Reset();
 		Application.persistentDataPath = folder;
 		new GameObject("Game").AddComponent<tGame>();

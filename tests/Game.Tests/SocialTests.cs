@@ -263,6 +263,7 @@ public class SocialTests : System.IDisposable
 
 		string path = Application.persistentDataPath;
 		tFacebook.fShutdown();
+		Assert.Empty(Debug.Errors);
 		EngineLoop.Reset();
 		Application.persistentDataPath = path;
 		game = new GameObject("Game").AddComponent<tGame>();
