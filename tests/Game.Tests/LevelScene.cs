@@ -7,6 +7,9 @@ using UnityEngine;
 
 public static class LevelScene
 {
+	// What the scenes' named objects hold for their scripts: the animated characters and props, the royals' power-up spawners.
+	static readonly Dictionary<string, Type> cHeld = new Dictionary<string, Type> { { "SidneySlime", typeof(Animation) }, { "DemoQueen", typeof(Animation) }, { "mChest", typeof(Animation) }, { "KingAbility", typeof(tPowerUpSpawner) }, { "PlushkinAbility", typeof(tPowerUpSpawner) }, { "KingPower", typeof(tPowerUpSpawner) } };
+
 	public static T Load<T>(string sceneName) where T : tSceneScript
 	{
 		tGame.Instance.fLoadScene(sceneName);
@@ -64,7 +67,7 @@ public static class LevelScene
 		RagdollAnimation animation = Child(prince, "RagdollAnimation").AddComponent<RagdollAnimation>();
 		animation.ragdoll = controller.mPlayerRagdoll;
 		animation.ragdollAnimation = prince.GetComponent<Animation>();
-		animation.ragdollAnimation.AddClip(new AnimationClip { name = "attack" }, "attack");
+		foreach (string clip in new[] { "attack", "PrincePerilousEmpoweredAnnotated" }) animation.ragdollAnimation.AddClip(new AnimationClip { name = clip }, clip);
 		animation.ragdollSkeleton = animation.kinematicSkeleton = prince.AddComponent<Skeleton>();
 		Set(logic, "mRagdollAnimation", animation);
 		Set(logic, "mSword", sword);
@@ -75,6 +78,20 @@ public static class LevelScene
 		Set(scene, "mCheckForGoldMedal", tGame.Instance.CurrentSceneStats != null);
 		Wire(scene);
 		foreach (tHintArrow arrow in scene.GetComponentsInChildren<tHintArrow>(true)) arrow.gameObject.AddComponent<SphereCollider>();
+		// A path holds its nodes; a grab node its collider and the body it holds the prince to (a chain link, its hinge); a world award is a prefab, not a live object.
+		foreach (tPath path in scene.GetComponentsInChildren<tPath>(true))
+			for (int i = 0; i < 2; i++) Child(path.gameObject, "Node" + i).transform.localPosition = Vector3.right * i;
+		foreach (tGrabController grab in scene.GetComponentsInChildren<tGrabController>(true))
+		{
+			grab.gameObject.AddComponent<BoxCollider>();
+			Set(grab, "mAttachPrinceTo", grab.gameObject.AddComponent<Rigidbody>());
+			if (grab is tChainController) grab.gameObject.AddComponent<HingeJoint>();
+		}
+		foreach (Transform held in scene.GetComponentsInChildren<Transform>(true))
+			if (cHeld.TryGetValue(held.name, out Type type)) Wire(held.gameObject.AddComponent(type));
+		GameObject prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		foreach (tWorldAward award in scene.GetComponentsInChildren<tWorldAward>(true)) award.transform.parent = prefabs.transform;
 		Wire(Root(roots, "DemoInGameGUI").AddComponent<tDemoInGameGUI>());
 		tBoostMenuController boostMenu = Root(roots, "BoostMenu").AddComponent<tBoostMenuController>();
 		Wire(boostMenu);
