@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Quamebex;
 using UnityEngine;
 using Xunit;
 
@@ -117,6 +119,32 @@ public class LevelTests
 		for (int i = 0; i < 300 && Application.loadedLevelName != "LevelMap"; i++) EngineLoop.Step(1);
 		Assert.Equal("LevelMap", Application.loadedLevelName);
 		Assert.True(scene == null);
+	}
+
+	// Every level of the table whose scene script exists (and the tutorial level before them) builds from a signed-in start and runs
+	// its first frames without an error; the new player's route runs further: 1_0 to Sidney's taunt, 1_1 past its start trigger and opening tutorial to the ring's path.
+	[Fact]
+	public void EveryLevelWithAScriptBuildsAsItsSceneHoldsItAndRunsWithoutErrors()
+	{
+		tGame game = GameBoot.Start(300);
+		game.fSignIn();
+		EngineLoop.Step(2);
+		List<tLevelStats> table = tXmlSerializer.fXmlDeserializeType<List<tLevelStats>>(tLevelTable.cResourcePath);
+		foreach (string level in table.Select(stats => stats.fGetLoadName()).Prepend(tLevelTable.cTutorialSceneName))
+		{
+			System.Type script = typeof(tSceneScript).Assembly.GetType("tScene" + level);
+			if (script == null) continue;
+			object scene = typeof(LevelScene).GetMethod("Load").MakeGenericMethod(script).Invoke(null, new object[] { level });
+			EngineLoop.Step(level == tLevelTable.cTutorialSceneName ? 120 : 5);
+			if (scene is tScene1_1 first)
+			{
+				LevelScene.Touch(first.triggerStart, LevelScene.Limb);
+				EngineLoop.Step(200);
+				Click(game.MenuFramework.TutorialController, "Ok");
+				EngineLoop.Step(400);
+			}
+			Assert.True(Debug.Errors.Count == 0, level + ": " + string.Join("\n", Debug.Errors));
+		}
 	}
 
 	[Fact]
