@@ -367,8 +367,7 @@ public static class tBootViews
 		foreach (eMenuID id in cClosedToNone)
 		{
 			GameObject panel = prefabs.transform.Find(id.ToString()).gameObject;
-			fMenuButton(panel, "Close", framework, eMenuID.None);
-			panel.transform.Find("Close").GetComponent<tButtonMenuChange>().enablePopupMenu = false;
+			fMenuButton(panel, "Close", framework, eMenuID.None).enablePopupMenu = false;
 		}
 	}
 
@@ -452,8 +451,7 @@ public static class tBootViews
 	private static void fGameCenterButtons(GameObject prefabs, tMenuFramework framework, GameObject title, GameObject interfaceMenu)
 	{
 		fWire(fChild(title.transform, "Leaderboards", true).AddComponent<tLeaderboardsButton>(), 1);
-		fMenuButton(interfaceMenu, "GameCenter", framework, eMenuID.TempGameCenter);
-		interfaceMenu.transform.Find("GameCenter").GetComponent<tButtonMenuChange>().enablePopupMenu = false;
+		fMenuButton(interfaceMenu, "GameCenter", framework, eMenuID.TempGameCenter).enablePopupMenu = false;
 		tLeaderboardsPanel panel = prefabs.GetComponentsInChildren<tLeaderboardsPanel>(true)[0];
 		fChild(panel.transform, "Achievements", true).AddComponent<tButtonGameCenterConnect>();
 		fButtons(panel, "Close", "fExitLeaderboards");
@@ -475,12 +473,13 @@ public static class tBootViews
 		message.functionName = function;
 	}
 
-	private static void fMenuButton(GameObject parent, string name, tMenuFramework framework, eMenuID id)
+	private static tButtonMenuChange fMenuButton(GameObject parent, string name, tMenuFramework framework, eMenuID id)
 	{
 		tButtonMenuChange button = fChild(parent.transform, name, true).AddComponent<tButtonMenuChange>();
 		button.menuFramework = framework;
 		button.nextMenuID = id;
 		button.enablePopupMenu = true;
+		return button;
 	}
 
 	private static GameObject fChild(Transform parent, string name, bool active)
