@@ -122,7 +122,8 @@ public class LevelTests
 	}
 
 	// Every level of the table whose scene script exists (and the tutorial level before them) builds from a signed-in start and runs
-	// its first frames without an error; the new player's route runs further: 1_0 to Sidney's taunt, 1_1 past its start trigger and opening tutorial to the ring's path.
+	// its first frames without an error; the new player's route runs further: 1_0 to Sidney's taunt, 1_1 past its start trigger and its opening tutorial, which pauses
+	// the level with its line until Ok, to the ring's path.
 	[Fact]
 	public void EveryLevelWithAScriptBuildsAsItsSceneHoldsItAndRunsWithoutErrors()
 	{
@@ -140,8 +141,14 @@ public class LevelTests
 			{
 				LevelScene.Touch(first.triggerStart, LevelScene.Limb);
 				EngineLoop.Step(200);
+				tTutorialPanel opening = game.MenuFramework.TutorialController.GetComponentInChildren<tTutorialPanel>();
+				Assert.Equal(Localization.Localize("OpeningCutScene"), opening.GetComponentInChildren<UILabel>().text);
+				Assert.True(game.fGetScenePaused());
 				Click(game.MenuFramework.TutorialController, "Ok");
-				EngineLoop.Step(400);
+				EngineLoop.Step(90);
+				Assert.False(game.fGetScenePaused());
+				Assert.True(game.Player.fGetFlag("OpeningCutScene"));
+				EngineLoop.Step(310);
 			}
 			Assert.True(Debug.Errors.Count == 0, level + ": " + string.Join("\n", Debug.Errors));
 		}

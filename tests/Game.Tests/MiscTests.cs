@@ -40,23 +40,6 @@ public class MiscTests
 		Assert.Empty(Debug.Errors);
 	}
 
-	[Fact]
-	public void FirstLevelsOpeningTutorialPausesTheLevelUntilOkIsPressed()
-	{
-		GameBoot.Start(200);
-		LevelScene.Load<tScene1_1>("1_1");
-		EngineLoop.Step(200);
-		tTutorialPanel panel = tGame.Instance.MenuFramework.TutorialController.GetComponentInChildren<tTutorialPanel>();
-		Assert.Equal(Localization.Localize("OpeningCutScene"), panel.GetComponentInChildren<UILabel>().text);
-		Assert.True(tGame.Instance.fGetScenePaused());
-
-		UICamera.Click(panel.OkButtonContainer.transform.Find("Ok").gameObject);
-		EngineLoop.Step(90);
-		Assert.False(tGame.Instance.fGetScenePaused());
-		Assert.True(tGame.Instance.Player.fGetFlag("OpeningCutScene"));
-		Assert.Empty(Debug.Errors);
-	}
-
 	static void TutorialEvent(GameObject sequence, string name, tTutorialEvent.eventType type, string text, string prompt)
 	{
 		tTutorialEvent tutorialEvent = Widget<tTutorialEvent>(name, sequence);
