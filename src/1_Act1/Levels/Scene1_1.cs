@@ -36,6 +36,8 @@ public class tScene1_1 : tSceneScript
 	
 	private bool mGemCollected = false;
 	
+	private bool mRingTriggered = false;
+	
 	// Glove tutorial variables
 	private bool mShowGloveTutorial = false;
 	private bool mPlayTweenGlove = false;
@@ -189,10 +191,16 @@ public class tScene1_1 : tSceneScript
 	
 	private IEnumerator fTriggerRing ()
 	{	
+		if (mRingTriggered) {
+			yield break;
+		}
+		mRingTriggered = true;
 		GameObject princeGameObject = mPlayerController.gameObject;
 		GameObject EmpowerFX = Instantiate(RingDespawnFX, princeGameObject.transform.FindChild("bind_pelvis").position, Quaternion.identity) as GameObject;
 		EmpowerFX.transform.parent = princeGameObject.transform.FindChild("bind_pelvis");
-		RingStartTrigger.gameObject.SetActive(false);
+		if (RingStartTrigger != null) {
+			RingStartTrigger.gameObject.SetActive(false);
+		}
 		
 		tGame gameInstance = tGame.Instance;
 		
