@@ -17,6 +17,7 @@ public class tTutorialCustom_MonsterDeathCounter : MonoBehaviour
 		{
 			gameObject.SendMessageUpwards("Complete", SendMessageOptions.DontRequireReceiver);
 			Destroy ( this );
+			enabled = false;
 		}
 	}
 
