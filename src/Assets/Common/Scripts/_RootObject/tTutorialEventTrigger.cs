@@ -3,11 +3,13 @@ using UnityEngine;
 public class tTutorialEventTrigger : MonoBehaviour 
 {
 	public tTutorialEvent _masterEvent;
+	private bool _completed;
 	
 	public void OnTriggerStay(Collider otherObject) 
 	{
-		if( _masterEvent != null && otherObject.gameObject == tGame.Instance.Prince.gameObject )
+		if( !_completed && _masterEvent != null && otherObject.gameObject == tGame.Instance.Prince.gameObject )
 		{
+			_completed = true;
 			_masterEvent.Complete();
 		}
 	}
