@@ -33,6 +33,7 @@ public class tChainController : tGrabController
 				{
 					mUpstreamLink.fPassControl(princeLogic, 1f, mMomentum);
 					fDisconnectWithoutDisable();
+					return;
 				}else
 				{
 					mAttachPoint.y = 0f;
@@ -43,6 +44,7 @@ public class tChainController : tGrabController
 				{
 					mDownstreamLink.fPassControl(princeLogic, 0f, mMomentum);
 					fDisconnectWithoutDisable();
+					return;
 				}else
 				{
 					mAttachPoint.y = -mLinkLength;
