@@ -67,9 +67,9 @@ public class tFollowTransformXY : tComponent
             transform.position = position;
 
             // set the position and rotation goals
-            position = mFollowXform.position;
+            position = mFollowXform.position + mOffset;
             position.z = mPositionSpring.pIdeal.z;
-            mPositionSpring.pIdeal = position + mOffset;
+            mPositionSpring.pIdeal = position;
 
             // apply the rotation
             transform.localRotation = Quaternion.Euler(mRotationSpring.pCurrent);
