@@ -380,6 +380,7 @@ public class tDemoInGameGUI : tDemoGUI {
 					Vector3 screenPos = thisArrow.fGetScreenPosition();
 					Rect arrowRect = new Rect(0f, 0f, Screen.height * 0.1f, Screen.height * 0.1f);
 					Vector2 pivot = new Vector2(0f, 0f);
+					Matrix4x4 savedMatrix = GUI.matrix;
 					GUIUtility.RotateAroundPivot(thisArrow.mRotation, pivot);
 					if(thisArrow.ArrowMove) {
 						arrowRect.center = new Vector2(screenPos.x, screenPos.y + arrowOffset);
@@ -393,6 +394,7 @@ public class tDemoInGameGUI : tDemoGUI {
 					else {
 							GUI.DrawTexture(arrowRect, hintArrowTexture);
 						}
+					GUI.matrix = savedMatrix;
 				}
 				}
 			}
