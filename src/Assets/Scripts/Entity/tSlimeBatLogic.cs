@@ -63,7 +63,7 @@ public class tSlimeBatLogic : tSlimeCharacterLogic {
     }
 
     public void fFollowPath(tPath pathToFollow) {
-        if(mPathToFollow != null) {
+        if(pathToFollow != null) {
             StopAllCoroutines();
             StartCoroutine(fSlimeBatFollowPath(pathToFollow));                
         }
@@ -226,13 +226,14 @@ public class tSlimeBatLogic : tSlimeCharacterLogic {
         // then go into flight mode
         if(bAlive && !mLoopOnPath && !mDestroyAtEndOfPath) {
             iInitialY = transform.position.y;
+            mFollowPath = false;
             StartCoroutine(fSlimeBatFlight());
         }
 	}
 
     private IEnumerator fSlimeBatFlight() {
         float newX;
-        float newY = 0.0f;
+        float newY = iInitialY;
         
         float time = 0.5f;
         bool upward = true;
