@@ -13,7 +13,7 @@ public class tSword : tPickUp
         }
         else
         {
-            transform.parent = gameObject.transform;
+            transform.parent = null;
         }
     }
 
