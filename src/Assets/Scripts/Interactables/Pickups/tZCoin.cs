@@ -66,7 +66,7 @@ public class tZCoin : tPickUp {
 			tutorial.transform.parent = zcoinPanel.FindChild("Tutorial (SpawnPoint)").transform;
 			
 			tutorial.transform.localScale = new Vector3(1f, 1f, 1f);
-			tutorial.transform.position = new Vector3(0.0f, 0.0f, 0.0f);
+			tutorial.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 			tGame.Instance.MenuFramework.gameObject.BroadcastMessage("CustomZCoinTutorialActivate");
 		}
 		
