@@ -24,6 +24,7 @@ public class tButtonMenuChange : MonoBehaviour
     private TweenScale[] mScaleTweeners; //TweenScale components
     private float mTargetTweenDuration; //The time the UITween will take to complete
     private bool mBeginWaitToChange; //Begin waiting to change
+    private float mWaitStart; //When the wait for the UITween began
 
     #region Unity Inspector Functions
     public void OnClick()
@@ -59,6 +60,7 @@ public class tButtonMenuChange : MonoBehaviour
             mPositionTweeners = mTargetTween.GetComponents<TweenPosition>();
             mScaleTweeners = mTargetTween.GetComponents<TweenScale>();
             //Set Tween Timer
+            mWaitStart = Time.realtimeSinceStartup;
             foreach (TweenPosition pt in mPositionTweeners)
             {
                 if (pt.tweenGroup == gameObject.GetComponent<UIButtonTween>().tweenGroup)
@@ -111,15 +113,11 @@ public class tButtonMenuChange : MonoBehaviour
         //Begin countdown to change menus when we're supposed to wait for a UITween from a UIButtonTween component.
         if (mBeginWaitToChange)
         {
-            if (mTargetTweenDuration > 0)
-            {
-                mTargetTweenDuration -= Time.fixedDeltaTime;
-            }
-            else
+            if (Time.realtimeSinceStartup >= mWaitStart + mTargetTweenDuration)
             {
                 mBeginWaitToChange = false;
                 mTargetTweenDuration = 0;
-                menuFramework.ChangeTo(nextMenuID);
+                fBeginMenuChange();
             }
         }
     }
