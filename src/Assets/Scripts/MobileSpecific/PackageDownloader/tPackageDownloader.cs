@@ -151,7 +151,14 @@ namespace JalraRix.PackageDownloader.Downloaders
 				}
 				else
 				{
-					fKeep(mCurrent, mFetch.bytes);
+					try
+					{
+						fKeep(mCurrent, mFetch.bytes);
+					}
+					catch (Exception ex)
+					{
+						Debug.LogError("tPackageDownloader: could not keep " + mCurrent.Name + ": " + ex.Message);
+					}
 				}
 				mFetch = null;
 				mBatchDone++;
