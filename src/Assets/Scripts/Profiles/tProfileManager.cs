@@ -133,7 +133,7 @@ public class tProfileManager : MonoBehaviour
 			for (int i = 0; i < scoresToAdd; i++)
 			{
 				levelScores.Add(0);
-				fLevelFindOrCreateFriendList(mLevelsToAllScores, levelIndex).Add(Player);
+				fLevelFindOrCreateFriendList(mLevelsToAllScores, levelScores.Count - 1).Add(Player);
 			}
 		}
 
