@@ -151,7 +151,7 @@ public class tProgressGate : MonoBehaviour
 	
 	private bool fIsUnderConstruction()
 	{
-		if (mActId >= tLevelStats.tActId.Act3)
+		if (mActId > tLevelStats.tActId.Act3)
 			return true;
 		
 		if (mActId == tLevelStats.tActId.Act3 && mGroupId == tLevelStats.tGroupId.Group_3)
