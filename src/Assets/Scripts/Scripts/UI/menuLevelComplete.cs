@@ -780,7 +780,7 @@ public class menuLevelComplete : MonoBehaviour
 			}
 		}
 		
-		if( zCoinsCollected == 5 )
+		if( mZCoinCollection && zCoinsCollected == 5 )
 		{
 			fAwardZCoinBonus();
 		}
