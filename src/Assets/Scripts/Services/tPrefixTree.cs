@@ -125,6 +125,7 @@ namespace Services {
         public void fClear() {
             if (mRoot.HasChildren) {
                 mRoot = new tPrefixTreeNode();
+                mData.Clear();
             }
         }
 
