@@ -189,7 +189,7 @@ public class tSlotMachineController : MonoBehaviour
 		StartCoroutine(fWaitForReward());
 
 		uint numTokensInInventory = inventoryData.fGetItemCount("spin");
-		inventoryData.fExchangeItem("spin", numTokensInInventory, mReward.InventoryItemId, mReward.Count);
+		inventoryData.fExchangeItem("spin", Math.Min(numTokensInInventory, 1u), mReward.InventoryItemId, mReward.Count);
 
 		// Provide Analytics for Boosts gained
 		tAnalytics.fFireEvent(tAnalytics.eEventType.BoostGained, new tAnalytics.tStep(mReward.InventoryItemId), tAnalytics.fCreateTags("cost", 0, "source", "spin", "count", mReward.Count));
