@@ -69,7 +69,7 @@ public class tBuffInstance
 	
 	public void fDeactivate()
 	{
-		if( mBuffDef.ChangeType != tBuff.tChangeType.cChangeType_Value )
+		if( mBuffDef.ChangeType != tBuff.tChangeType.cChangeType_Value && mTarget != null )
 		{
 			mStatsInstance.fUpdateStatValue( mBuffDef.StatType, mBuffDef.ChangeType, -mBuffDef.Value );
 		}
@@ -103,6 +103,11 @@ public class tBuffInstance
 	
 	private bool fInternalUpdateWithTickRate()
 	{
+		if( mTarget == null )
+		{
+			return true;
+		}
+		
 		if( mElapsedTickTime > mBuffDef.TickRate )
 		{
 			mElapsedTickTime = 0.0f;
