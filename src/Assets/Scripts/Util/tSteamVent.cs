@@ -88,6 +88,14 @@ public class tSteamVent : tComponent {
 		{
 			StopAllCoroutines();
 			mEnabled = false;
+			mVenting = false;
+			if(mParticleSystem != null)
+			{
+				foreach(ParticleSystem particle in mParticleSystem)
+				{
+					particle.enableEmission = false;
+				}
+			}
 		}
 	}
 	
