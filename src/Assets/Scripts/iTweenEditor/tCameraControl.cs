@@ -126,6 +126,7 @@ public class tCameraControl : MonoBehaviour
 			}
 			
 			if (pinchAmmount != 0.0f) mZoom = Mathf.Clamp((mZoom - pinchAmmount * 0.05f), mZoomMin, mZoomMax);
+			pinchAmmount = 0.0f;
 		}
 		else
 		{
@@ -216,6 +217,7 @@ public class tCameraControl : MonoBehaviour
 	private void fCameraLookAt(Vector3 targetPosition)
 	{
 		mStartTime = Time.time;
+		StopAllCoroutines();
 		StartCoroutine(fStartCameraMoving(targetPosition));
 	}
 
