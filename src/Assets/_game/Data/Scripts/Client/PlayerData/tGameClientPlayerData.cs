@@ -1237,6 +1237,7 @@ public class tGameClientPlayerData
                 if (!mSavedGamesHelper.fSaveDataExists(filename))
                 {
                     tGame.fLog("Second file didn't exist.");
+                    fLoadLocal(titleAccountId);
                     return;
                 }
 
@@ -1276,7 +1277,17 @@ public class tGameClientPlayerData
                 }
             }
 
-            byte[] realJsonBytes = Convert.FromBase64String(realJson);
+            byte[] realJsonBytes;
+            try
+            {
+                realJsonBytes = Convert.FromBase64String(realJson);
+            }
+            catch (FormatException)
+            {
+                mSaveFileFound = false;
+                fLoadLocal(titleAccountId);
+                return;
+            }
             realJson = Encoding.UTF8.GetString(realJsonBytes);
             
             mGameState = JSONSerializer.Deserialize<tGameState>(realJson);
@@ -1329,6 +1340,7 @@ public class tGameClientPlayerData
                     reader.Read(jsonBytes, 0, jsonLength);
 
                     realJson = Encoding.UTF8.GetString(jsonBytes);
+                    Convert.FromBase64String(realJson);
 
                     mSaveFileFound = true;
                 }
@@ -1389,7 +1401,16 @@ public class tGameClientPlayerData
             }
         }
 
-        byte[] realJsonBytes = Convert.FromBase64String(realJson);
+        byte[] realJsonBytes;
+        try
+        {
+            realJsonBytes = Convert.FromBase64String(realJson);
+        }
+        catch (FormatException)
+        {
+            mSaveFileFound = false;
+            return;
+        }
         realJson = Encoding.UTF8.GetString(realJsonBytes);
 
         mGameState = JSONSerializer.Deserialize<tGameState>(realJson);
@@ -1472,9 +1493,16 @@ public class tGameClientPlayerData
 
         using (FileStream fs = File.OpenRead(filePath))
         {
-            BinaryReader reader = new BinaryReader(fs);
-            reader.ReadInt32();
-            count = reader.ReadInt32();
+            try
+            {
+                BinaryReader reader = new BinaryReader(fs);
+                reader.ReadInt32();
+                count = reader.ReadInt32();
+            }
+            catch (EndOfStreamException)
+            {
+                return -1;
+            }
         }
 
         return count;
