@@ -76,7 +76,7 @@ public class tAmbientAudioTrigger : tComponent
 		
         PlayerCollider playerCollider = other.gameObject.GetComponent<PlayerCollider>();
 		
-        if(playerCollider != null && mIsPlaying == false && mPlayGlobally == false) {
+        if(mEnabled && playerCollider != null && mIsPlaying == false && mPlayGlobally == false) {
 
             tDynamicObject dynamicObject = playerCollider.PlayerController.GetComponentInChildren<tDynamicObject>();
 
