@@ -204,8 +204,9 @@ public class tGateManager : MonoBehaviour
 		
 		// Unlock next act.
 		tPlayer player = tGame.Instance.Player;
-		tLevelStats.tActId actId = player.ActId;
-		tLevelStats.tGroupId groupId = player.GroupId;
+		tLevelStats lastUnlocked = tGame.Instance.LevelTable.fGetLastUnlocked();
+		tLevelStats.tActId actId = lastUnlocked.ActId;
+		tLevelStats.tGroupId groupId = lastUnlocked.GroupId;
 		tGame.Instance.Player.fGateUnlock( actId, groupId );
 		tGateDef gateDef = mGateTable.fTryGet( actId, groupId );
 		
