@@ -21,7 +21,7 @@ public class tCameraPan : tComponent {
 		base.Awake();
 		
 		mPositionSpring = new tInternalSpring(transform.position, transform.position,  mPositionSpringForce, mPositionDamperForce, false);
-		mRotationSpring = new tInternalSpring(transform.position, transform.position,  mRotationSpringForce, mRotationDamperForce, false);
+		mRotationSpring = new tInternalSpring(transform.forward, transform.forward,  mRotationSpringForce, mRotationDamperForce, false);
 	}
 	
 	protected override void Start () {
