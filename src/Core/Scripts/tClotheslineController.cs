@@ -80,7 +80,8 @@ public class tClotheslineController : tGrabController
 		mTouchSpring.pCurrent = pos;
 		mPositionSpring.pCurrent = pos;
 
-		mAimVisualization.Show( true );
+		if ( mAimVisualization != null )
+			mAimVisualization.Show( true );
 	}
 	
 	public override void fOnDragEnd(tPrinceLogic princeLogic)
@@ -121,7 +122,8 @@ public class tClotheslineController : tGrabController
 				
 				fAttemptRelease( princeLogic );
 		
-				mAimVisualization.Show( false );
+				if ( mAimVisualization != null )
+					mAimVisualization.Show( false );
 			}
 			else
 			{
