@@ -100,8 +100,11 @@ public class tRoyalAbilityController : MonoBehaviour {
 
     public void fDeactivateQueenAbility()
     {
-        mQueenAbilityOrigin = new Vector3(mQueenGrabPoint.position.x+0.4f, mQueenGrabPoint.position.y+0.45f, -1f);
-        Instantiate(mFxAbilitySpawn, mQueenAbilityOrigin, Quaternion.Euler(0, 0, 0));
+        if (mQueenGrabPoint != null)
+        {
+            mQueenAbilityOrigin = new Vector3(mQueenGrabPoint.position.x+0.4f, mQueenGrabPoint.position.y+0.45f, -1f);
+            Instantiate(mFxAbilitySpawn, mQueenAbilityOrigin, Quaternion.Euler(0, 0, 0));
+        }
 
         fEndQueenBubble();
     }
@@ -296,6 +299,7 @@ public class tRoyalAbilityController : MonoBehaviour {
             mPlushkinAbilityInstance = Instantiate( mPlushkinAbilityPrefab, abilityPosition, Quaternion.Euler(0, 180, 0) ) as GameObject;                 
         }
 
+        GameObject lPlushkinInstance = mPlushkinAbilityInstance;
         tGrabController lGrabController = mPlushkinAbilityInstance.GetComponentInChildren<tGrabController>();
         if (lGrabController != null)
         {
@@ -340,7 +344,7 @@ public class tRoyalAbilityController : MonoBehaviour {
             yield return null;
         }
 
-        mPlushkinAbilityActive = false;
+        if (iPlushkinOrder == PlushkinNo) { mPlushkinAbilityActive = false; }
 
         Instantiate(mFxAbilitySpawn, abilityPosition, Quaternion.Euler(0, 0, 0));
         if (mPlushkinAbilityGrabbed)
@@ -348,13 +352,13 @@ public class tRoyalAbilityController : MonoBehaviour {
             mPrinceLogic.fMakeFall();
         }
 
-        mPlushkinAbilityInstance.SetActive(false);
+        lPlushkinInstance.SetActive(false);
         AudioSource.PlayClipAtPoint(mSfxAbilityReclaim, abilityPosition, 1f);
 
-        if (mPlushkinAbilityInstance != null)
+        if (lPlushkinInstance != null)
         {
-            Destroy(mPlushkinAbilityInstance.gameObject);
-            mPlushkinAbilityInstance = null;
+            Destroy(lPlushkinInstance.gameObject);
+            if (mPlushkinAbilityInstance == lPlushkinInstance) { mPlushkinAbilityInstance = null; }
         }
         nMessenger.tMessenger<tAbility.eType, bool>.fInvoke("abilityActive", tAbility.eType.Plushkin, true);
         
@@ -411,7 +415,7 @@ public class tRoyalAbilityController : MonoBehaviour {
             yield return null;
         }
 
-        mPlushkinAbilityActive = false;
+        if (iPlushkinOrder == PlushkinNo) { mPlushkinAbilityActive = false; }
 
         mFlyingMachineGroup.fHideMachines(false);
         if (iPlushkinOrder == PlushkinNo)
@@ -459,6 +463,7 @@ public class tRoyalAbilityController : MonoBehaviour {
             princeGameObject.transform.position = Vector3.Lerp(initialPrincePosition, abilityPosition, (lerp / lerpDuration));
             lerp += Time.deltaTime;
             yield return null;
+            if (mQueenAbilityInstance == null) yield break;
         }
         princeGameObject.transform.position = abilityPosition;
 
@@ -501,6 +506,7 @@ public class tRoyalAbilityController : MonoBehaviour {
                     mQueenVelocity = mQueenAbilityInstance.rigidbody.velocity;                 
                     yield return null;
                 }
+        if (mQueenAbilityInstance == null) yield break;
         mQueenAbilityOrigin = new Vector3(mQueenGrabPoint.position.x+0.4f, mQueenGrabPoint.position.y+0.45f, -1f);
         Instantiate(mFxAbilitySpawn, mQueenAbilityOrigin, Quaternion.Euler(0, 0, 0));
         fEndQueenBubble();
