@@ -140,7 +140,7 @@ public static class tFacebookHelper
 			tokenPairs[tokenPairList[0]] = tokenPairList[1];
 		}
 
-		if (tokenPairs.Count == 0)
+		if (!tokenPairs.ContainsKey(cTokenTargetUrl) || !tokenPairs.ContainsKey(cTokenAccessToken))
 		{
 			return tFacebookUrl.Empty;
 		}
@@ -149,6 +149,10 @@ public static class tFacebookHelper
 		string[] targetUrlSplit = targetUrl.Split(new string[]{ cTokenTypeIdSeparator }, StringSplitOptions.RemoveEmptyEntries);
 
 		string[] requestUrlSplit = targetUrlSplit[0].Split(new string[]{ cTokenRequestIds }, StringSplitOptions.RemoveEmptyEntries);
+		if (targetUrlSplit.Length < 2 || requestUrlSplit.Length < 2)
+		{
+			return tFacebookUrl.Empty;
+		}
 		string[] requestIds = requestUrlSplit[1].Split(new string[] { cTokenPercent }, StringSplitOptions.RemoveEmptyEntries);
 
 		string appId		= firstSplit[0];
