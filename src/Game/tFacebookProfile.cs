@@ -94,6 +94,7 @@ public class tFacebookProfile
 									if (!string.IsNullOrEmpty(result.Error))
 									{
 										Debug.LogError("tFacebookProfile.fPopulate - " + result.Error);
+										Populating = false;
 										return;
 									}
 
