@@ -35,6 +35,9 @@ public class tRagdoll : tDynamicObject
 
         foreach ( Rigidbody r in rigidList )
         {
+            if ( r == mRoot )
+                continue;
+
             mRagdollLimbs.Add( r );
             mCachedXformList.Add( r.gameObject.transform );
         }
