@@ -35,8 +35,8 @@ public class tRewardTable
                 return tReward.Empty;
             }
 
-            // Randomize between 1 and the weight total -1 
-            int lNodeSelect = UnityEngine.Random.Range(1, lNodeTotal);
+            // Randomize between 1 and the weight total
+            int lNodeSelect = UnityEngine.Random.Range(1, lNodeTotal + 1);
 
             // Look through the nodes, subtracting their weights
             tRewardNode lSelectedNode = null;
