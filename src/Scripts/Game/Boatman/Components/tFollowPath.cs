@@ -49,6 +49,7 @@ public class tFollowPath : tComponent
 
     public void FollowPathFromCurrentPosition(tPath path)
     {
+        StopAllCoroutines();
         mNodeIndex = 0;
         var combinedNodesList = new System.Collections.Generic.List<Transform>(path.pNodeList.Length + 1);
         combinedNodesList.Add(transform);
@@ -81,7 +82,7 @@ public class tFollowPath : tComponent
             Vector3 originalPosition = mPositionSpring.pIdeal;
             Vector3 originalRotation = mRotationSpring.pIdeal;
             Transform nextXform = pathNodes[mNodeIndex];
-            Vector3 nextRotation = tComponent.fClampAngles(nextXform.eulerAngles);
+            Vector3 nextRotation = tComponent.fClampAngles(nextXform.localRotation.eulerAngles);
             float t = 0.0f;
 
             //Calc time to reach the nextNode by using equal velocity rule: from beginning to end
