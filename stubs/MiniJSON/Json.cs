@@ -59,7 +59,7 @@ namespace MiniJSON
 		public static string Serialize(object obj)
 		{
 			MemoryStream stream = new MemoryStream();
-			using (Utf8JsonWriter w = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+			using (Utf8JsonWriter w = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.Create(System.Text.Unicode.UnicodeRanges.BasicLatin) }))
 				Write(w, obj);
 			return Encoding.UTF8.GetString(stream.ToArray());
 		}

@@ -125,7 +125,7 @@ public class tElvoTia
        System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
 
        Dictionary<string, object> jsonMessage = new Dictionary<string, object>();
-       byte[] dataBytes = encoding.GetBytes(savedata);
+       byte[] dataBytes = System.Text.Encoding.UTF8.GetBytes(savedata);
        jsonMessage["guid"] = m_userInfo.GUID;
        jsonMessage["key"] = "leveldata";
        jsonMessage["data"] = System.Text.Encoding.UTF8.GetString(dataBytes);
@@ -156,7 +156,7 @@ public class tElvoTia
         System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
 
         Dictionary<string,object> jsonMessage = new Dictionary<string,object>();
-        byte[] dataBytes = encoding.GetBytes(savedata);
+        byte[] dataBytes = System.Text.Encoding.UTF8.GetBytes(savedata);
         jsonMessage["guid"] = m_userInfo.GUID;
         jsonMessage["key"] = "gamedata";
         jsonMessage["data"] = System.Text.Encoding.UTF8.GetString(dataBytes);
