@@ -59,7 +59,7 @@ public class tPlushkinCannon : tComponent {
             StartCoroutine(fPistonRoutine());
             StartCoroutine(fGaugeRoutine());
             StartCoroutine(fParticlesRandomRoutine());
-        } else {
+        } else if (!shouldEnable) {
             mEnabled = false;
         }
     }

@@ -56,7 +56,7 @@ public class tPlushkinCannonB : tComponent {
                 StartCoroutine(fGaugeRoutine());
                 StartCoroutine(fParticlesRandomRoutine());
             }
-        } else {
+        } else if (!shouldEnable) {
             mEnabled = false;
         }
     }
