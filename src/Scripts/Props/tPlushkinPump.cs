@@ -61,7 +61,7 @@ public class tPlushkinPump : tComponent {
             StartCoroutine(fSpinRoutine());
             StartCoroutine(fGaugeRoutine());
             StartCoroutine(fPistonRoutine());
-        } else {
+        } else if (!shouldEnable) {
             mEnabled = false;
         }
     }
