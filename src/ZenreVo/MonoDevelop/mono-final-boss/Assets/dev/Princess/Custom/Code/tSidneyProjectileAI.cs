@@ -91,7 +91,7 @@ public class tSidneyProjectileAI : tComponent {
 		{
 			if(lifetime < 3)
 			{
-				transform.position = Vector3.MoveTowards(transform.position, target, 0.125f);
+				transform.position = Vector3.MoveTowards(transform.position, target, mMoveRate * Time.deltaTime);
 			}
 
 			lifetime += Time.deltaTime;
