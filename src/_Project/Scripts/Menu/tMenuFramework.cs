@@ -344,7 +344,7 @@ public class tMenuFramework : MonoBehaviour
 				{
 					if(item.tweenGroup == button.tweenGroup)
 					{
-						tweenTime = item.duration;
+						tweenTime = Time.realtimeSinceStartup + item.duration;
 						isTransitioning = true;
 					}
 				}
@@ -827,9 +827,7 @@ public class tMenuFramework : MonoBehaviour
 	{
 		if(isTransitioning)
 		{
-			if(tweenTime > 0)
-				tweenTime -= Time.fixedDeltaTime;
-			else
+			if(Time.realtimeSinceStartup >= tweenTime)
 			{
 				tweenTime = 0;
 				isTransitioning = false;
