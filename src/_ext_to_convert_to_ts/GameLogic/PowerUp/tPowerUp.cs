@@ -63,6 +63,7 @@ public class tPowerUpIndicator : MonoBehaviour
 
     public void fSetTime(float timeLeft)
     {
+        if (timeLeft > mPowerUpCurrentTime) mPowerUpTotalTime = timeLeft;
         mPowerUpCurrentTime = timeLeft;
         mPowerUpTimer.text = Mathf.Round(timeLeft).ToString();
     }
