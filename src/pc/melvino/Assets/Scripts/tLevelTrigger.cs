@@ -20,6 +20,7 @@ public class tLevelTrigger : tComponent
 	
 	protected int NumActivations;
 	protected bool Triggered = false;
+	protected bool TriggeredExit = false;
 	protected bool WaitingForDelay = false;
 	
 	protected bool rEnabled;
@@ -67,6 +68,7 @@ public class tLevelTrigger : tComponent
 
 		NumActivations = 0;
 		Triggered = false;
+		TriggeredExit = false;
 		WaitingForDelay = false;
 	}
 	
@@ -188,9 +190,9 @@ public class tLevelTrigger : tComponent
 						{
 							if (NumActivationsRequired == 0 || (NumActivations == NumActivationsRequired))
 							{
-								if ((TriggerOnce && !Triggered) || !TriggerOnce)
+								if ((TriggerOnce && !TriggeredExit) || !TriggerOnce)
 								{
-									Triggered = true;
+									TriggeredExit = true;
 									if (OnTriggerExited != null)
 									{
 										if (ActivationDelay == 0)
