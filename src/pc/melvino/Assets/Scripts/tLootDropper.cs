@@ -115,7 +115,7 @@ public class tLootDropper : MonoBehaviour {
 
 		while (numThrown < numItem && Time.time < throwTimeStart + totalThrowTime) {
 			float throwTimeRatio = (Time.time - throwTimeStart) / totalThrowTime;
-			int numToThrow = (int)Mathf.Max(1.0f, throwTimeRatio*numItem);
+			int numToThrow = Mathf.Min(numItem - numThrown, (int)Mathf.Max(1.0f, throwTimeRatio*numItem));
 
 			if (numToThrow > 0) {
 				mAudioSource.Stop();
