@@ -219,6 +219,8 @@ public class tInventoryData
     {
         numReceived = fCapMagic(receivedItemType, numReceived);
 
+        if (numReceived == 0) { return; }
+
         if(fConsumeItemNoNotify(consumedItemType, numConsumed) == false)
         {
             tGame.fError("tInventoryData.fExchangeItem - not enough of item [" + consumedItemType + "].");
