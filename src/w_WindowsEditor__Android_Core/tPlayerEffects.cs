@@ -33,7 +33,7 @@ public class tPlayerEffects : tComponent
     {
         if (mIsAwake)
         {
-            if (mPrinceRagdoll.pVelocity.magnitude >= mMinimumSpeedForFlight)
+            if (mPrinceRagdoll.pVelocity.magnitude >= mMinimumSpeedForFlight && !(mAudioSource.clip == mAudioFly && mAudioSource.isPlaying))
             {
                 mAudioSource.clip = mAudioFly;
                 mAudioSource.loop = true;
