@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -46,6 +48,36 @@ public class SavingTests
 		Assert.Equal(tLevelStats.tMedal.cGold, player.fLevelMedal(tLevelStats.tActId.Act1, tLevelStats.tLevelId.Level_1));
 		Assert.True(player.fGetFlag("seenIntro"));
 		Assert.Equal(spins + 2, player.PlayerState.Inventory.fGetItemCount("spin"));
+	}
+
+	[Fact]
+	public void ABrokenNewestSaveLoadsTheOtherSave()
+	{
+		GameBoot.Start(5);
+		string folder = Application.persistentDataPath;
+		SignIn();
+		WinLevel(1234, tLevelStats.tMedal.cGold);
+		string newest = Directory.GetFiles(folder, "LocalPlayerData*").OrderBy(file => BitConverter.ToInt32(File.ReadAllBytes(file), 4)).Last();
+		byte[] save = File.ReadAllBytes(newest);
+		string savedGames = Path.Combine(folder, "SavedGames");
+		Directory.Delete(savedGames, true);
+
+		File.WriteAllBytes(newest, new byte[0]);
+		Restart(folder);
+		Assert.Equal(1234, tGame.Instance.Player.fLevelScore(0));
+
+		byte[] zeroedBody = (byte[])save.Clone();
+		Array.Clear(zeroedBody, 12, zeroedBody.Length - 12);
+		File.WriteAllBytes(newest, zeroedBody);
+		Restart(folder);
+		Assert.Equal(1234, tGame.Instance.Player.fLevelScore(0));
+
+		File.WriteAllBytes(newest, save);
+		Directory.CreateDirectory(savedGames);
+		File.WriteAllBytes(Path.Combine(savedGames, Path.GetFileNameWithoutExtension(newest)), save[..100]);
+		Restart(folder);
+		Assert.Equal(1234, tGame.Instance.Player.fLevelScore(0));
+		Assert.Empty(Debug.Errors);
 	}
 
 	[Fact]
