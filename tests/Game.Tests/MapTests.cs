@@ -63,7 +63,14 @@ public class MapTests
 		Assert.False(played.transform.Find("mBronzeMedal").renderer.enabled);
 		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_2).fGetIsLocked());
 
-		Transform mapCamera = Object.FindObjectOfType<tCameraControl>().transform;
+		tCameraControl cameraControl = Object.FindObjectOfType<tCameraControl>();
+		Transform mapCamera = cameraControl.transform;
+		locked.transform.position = new Vector3(1, 0, 0);
+		locked.fCameraFocusOnNode();
+		EngineLoop.Step(5);
+		played.fCameraFocusOnNode();
+		EngineLoop.Step(600);
+		Assert.False(cameraControl.fCheckIfCameraIsMoving());
 		Vector3 before = mapCamera.position;
 		UICamera.Press(map.gameObject, true, Vector2.zero);
 		Input.SetMouseButton(0, true);
@@ -143,6 +150,18 @@ public class MapTests
 		Assert.False(map.fGetLevelNode(Act.Act1, Level.Level_6).fGetIsLocked());
 		Assert.True(map.fGetLevelNode(Act.Act1, Level.Level_7).fGetIsLocked());
 		Assert.Null(map.fGetLevelNode(Act.Act1, Level.Level_5).GetComponentInChildren<tLockedStructure>());
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void TheFirstGateOfAct3OpensItsPanelOnceItsGroupIsWon()
+	{
+		GameBoot.Start(300);
+		for (int level = 1; level <= 5; level++) Win("3_" + level, Medal.cBronze);
+		PlayToMap();
+		UICamera.Click(GameObject.Find("Gate Act3 Group_1"));
+		EngineLoop.Step(200);
+		Assert.Equal(eMenuID.SectionGate, tGame.Instance.MenuFramework.fGetCurrentMenu());
 		Assert.Empty(Debug.Errors);
 	}
 
