@@ -77,6 +77,8 @@ public static class LevelScene
 		T scene = Root(roots, "SceneScript").AddComponent<T>();
 		Set(scene, "mCheckForGoldMedal", tGame.Instance.CurrentSceneStats != null);
 		Wire(scene);
+		// The bat triggers are ticked Check For Exit: the level turns its bats off when the prince leaves.
+		foreach (tLevelTrigger trigger in scene.GetComponentsInChildren<tLevelTrigger>(true)) trigger.CheckForExit = trigger.name.StartsWith("triggerBats");
 		foreach (tHintArrow arrow in scene.GetComponentsInChildren<tHintArrow>(true)) arrow.gameObject.AddComponent<SphereCollider>();
 		// A path holds its nodes; a grab node its collider and the body it holds the prince to (a chain link, its hinge); a world award is a prefab, not a live object.
 		foreach (tPath path in scene.GetComponentsInChildren<tPath>(true))

@@ -155,6 +155,33 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TheBatSpawnerRunsWhileThePrinceIsInItsTriggerAndStopsWhenHeLeavesIt()
+	{
+		tScene2_6 scene = Play<tScene2_6>("2_6");
+		LevelScene.Touch(scene.triggerBats, LevelScene.Limb);
+		Assert.True(scene.spawnerBats.fIsEnabled());
+		scene.triggerBats.SendMessage("OnTriggerExit", LevelScene.Limb);
+		Assert.False(scene.spawnerBats.fIsEnabled());
+		EngineLoop.Step(90);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void APlushkinPickedUpWhileAnotherStillFliesKeepsItsMachineForItsFullTimeThenEnds()
+	{
+		Play<tScene1_6>("1_6");
+		tRoyalAbilityController abilities = (tRoyalAbilityController)Object.FindObjectOfType(typeof(tRoyalAbilityController));
+		abilities.fActivatePlushkinAbility(null);
+		EngineLoop.Step(30);
+		abilities.fActivatePlushkinAbility(null);
+		EngineLoop.Step(300);
+		Assert.NotNull(GameObject.Find("mPlushkinAbilityPrefab(Clone)"));
+		EngineLoop.Step(400);
+		Assert.Null(GameObject.Find("mPlushkinAbilityPrefab(Clone)"));
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
 	public void ALevelWhoseScriptOverridesStartStillFinishesLoading()
 	{
 		Play<tScene5_1>("5_1");
