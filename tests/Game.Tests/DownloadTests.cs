@@ -92,4 +92,17 @@ public class DownloadTests
 		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
 		Assert.False(game.PackageDownloader.fIsPrefetched("1_15"));
 	}
+
+	[Fact]
+	public void TheDownloadDialogGivesUpWhenAFetchedPackageCannotBeWritten()
+	{
+		tGame game = PlayAndDecline();
+		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Packages", "1_15_1"));
+		GameBoot.StepUntilDownloaded();
+
+		Assert.False(game.MenuFramework.fIsShowingDownloadDialog());
+		Assert.True(game.MenuFramework.fIsShowingInfoDialog());
+		Assert.False(game.PackageDownloader.fIsPrefetched("1_15"));
+		Assert.Contains(Debug.Errors, error => error.Contains("could not keep 1_15"));
+	}
 }

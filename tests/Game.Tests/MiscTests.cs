@@ -45,8 +45,8 @@ public class MiscTests
 		tTutorialEvent tutorialEvent = Widget<tTutorialEvent>(name, sequence);
 		tutorialEvent._selectedEventType = type;
 		tutorialEvent._textTutorialName = text;
-		tutorialEvent._promptButtonName = tutorialEvent._promptTriggerName = prompt;
-		tutorialEvent._promptIndicatorName = tutorialEvent._customObjectName = "";
+		tutorialEvent._promptButtonName = tutorialEvent._promptTriggerName = tutorialEvent._customObjectName = prompt;
+		tutorialEvent._promptIndicatorName = "";
 	}
 
 	[Fact]
@@ -60,15 +60,32 @@ public class MiscTests
 		BoxCollider buttonCollider = button.AddComponent<BoxCollider>();
 		GameObject trigger = new GameObject("LedgeTrigger");
 		trigger.AddComponent<BoxCollider>().isTrigger = true;
+		GameObject gate = new GameObject("GateTrigger");
+		gate.AddComponent<BoxCollider>().isTrigger = true;
+		GameObject slime = new GameObject("Slime");
+		GameObject slimeWave = new GameObject("SlimeWave");
+		tTutorialCustomObject wave = slimeWave.AddComponent<tTutorialCustomObject>();
+		wave.objectToActivate = Child("Spawner", slimeWave);
+		wave.objectToActivate.SetActive(false);
+		tTutorialCustom_MonsterSpawner spawner = wave.objectToActivate.AddComponent<tTutorialCustom_MonsterSpawner>();
+		spawner._monsterReference = slime;
+		spawner._deathCounter = slimeWave.AddComponent<tTutorialCustom_MonsterDeathCounter>();
+		spawner._deathCounter.targetDeathCount = 1;
 		GameObject sequenceObject = new GameObject("TutorialSequence");
 		sequenceObject.SetActive(false);
 		tTutorialSequence sequence = sequenceObject.AddComponent<tTutorialSequence>();
 		sequence._uiRootsNames = new tTutorialSequence.UIRootsNames[0];
+		TutorialEvent(sequenceObject, "Event00a", tTutorialEvent.eventType.Trigger, "", "GateTrigger");
+		TutorialEvent(sequenceObject, "Event00b", tTutorialEvent.eventType.Custom, "", "SlimeWave");
 		TutorialEvent(sequenceObject, "Event01", tTutorialEvent.eventType.Tap, "TutorialGems", "JumpButton");
 		TutorialEvent(sequenceObject, "Event02", tTutorialEvent.eventType.Trigger, "", "LedgeTrigger");
 
 		sequenceObject.SetActive(true);
+		gate.SendMessage("OnTriggerStay", tGame.Instance.Prince.collider);
+		gate.SendMessage("OnTriggerStay", tGame.Instance.Prince.collider);
+		slime.SendMessage("TutorialEnemyDead");
 		EngineLoop.Step(1);
+		Assert.Null(trigger.GetComponent<tTutorialEventTrigger>());
 		tTutorialPanel panel = controller.GetComponentInChildren<tTutorialPanel>();
 		EngineLoop.Step(150);
 		Assert.Equal(Localization.Localize("TutorialGems"), panel.GetComponentInChildren<UILabel>().text);

@@ -154,10 +154,15 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void SlotMachinePullSpendsTheSpinTokenForARewardFromTheRewardTable()
+	public void SlotMachinePullSpendsOneOfTheSpinTokensForARewardFromTheRewardTable()
 	{
 		tGame game = Boot();
 		tInventoryData inventory = game.Player.PlayerState.Inventory;
+		UICamera.Click(GameObject.Find("Store"));
+		EngineLoop.Step(1);
+		Buy("Spin Tokens");
+		UICamera.Click(Shown<tPurchaseCongratsMenu>().transform.Find("Close").gameObject);
+		UICamera.Click(Shown<tStorePanel>().transform.Find("Close").gameObject);
 		inventory.fConsumeItem(tInventoryData.cMagicRefillId);
 		Dictionary<string, int> before = game.GameServer.PlayerData.fInventoryItems().ToDictionary(item => item.Key, item => item.Value.count);
 		game.MenuFramework.fSetInterfaceEnabled(true);
@@ -173,6 +178,7 @@ public class StoreTests
 		EngineLoop.Step(1);
 		Assert.Equal(eMenuID.SlotMachine, game.MenuFramework.fGetCurrentMenu());
 		UISlider lever = game.MenuFramework.GetComponentInChildren<tSlotMachineController>().GetComponentsInChildren<UISlider>(true)[0];
+		Assert.Equal(4, before["spin"]);
 		Assert.Equal(before["spin"], (int)inventory.fGetItemCount("spin"));
 		UICamera.Press(lever.gameObject, true, Vector2.zero);
 		UICamera.Drag(lever.gameObject, new Vector2(200, 0));
