@@ -1,4 +1,4 @@
-// J5: enemies take the prince's hits and die; props react to him; the health rules.
+// Enemies take the prince's hits and die; props react to him; the health rules.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Every table loads through the game's start and answers the lookups its jobs make.
+// Every table loads through the game's start and answers the lookups the game makes of it.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -6,7 +6,7 @@ using Xunit;
 public class TableTests
 {
 	[Fact]
-	public void BootLoadsEveryTableAndEachAnswersAJobsLookup()
+	public void BootLoadsEveryTableAndEachAnswersALookupTheGameMakes()
 	{
 		tGame game = GameBoot.Start(1);
 		Assert.Empty(Debug.Errors);
