@@ -104,7 +104,7 @@ public static class FB
 		string id = path[0] == "me" ? UserId : path[0];
 		object answer = null;
 		if (method == HttpMethod.DELETE)
-			answer = TestIncomingRequests.RemoveAll(request => (string)request["id"] == path[0]) > 0 ? (object)true : null;
+			answer = TestIncomingRequests.RemoveAll(request => (string)request["id"] == path[0]) > 0 ? true : null;
 		else if (method == HttpMethod.GET && path.Length == 1 && (id == UserId || TestFriends.ContainsKey(id)))
 			answer = User(id);
 		else if (method == HttpMethod.GET && path.Length == 2 && id == UserId && path[1] == "friends")

@@ -36,7 +36,7 @@ namespace UnityEngine
 				if (from != null && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
 			}
 			foreach (Component c in made) Lifecycle.Added(c);
-			return (object)go != null ? (Object)root : map[comp];
+			return (object)go != null ? root : map[comp];
 		}
 
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> made)
