@@ -780,7 +780,7 @@ public class menuLevelComplete : MonoBehaviour
 			}
 		}
 		
-		if( mZCoinCollection && zCoinsCollected == 5 )
+		if( mZCoinCollection && zCoinsCollected == tScoreCalculator.cStandardNumberOfZCoins )
 		{
 			fAwardZCoinBonus();
 		}
@@ -858,7 +858,7 @@ public class menuLevelComplete : MonoBehaviour
 				yield return null;
 			}
 			
-			if( zCoinsCollected == 5 )
+			if( zCoinsCollected == tScoreCalculator.cStandardNumberOfZCoins )
 			{
 				yield return new WaitForSeconds( mZCoinBonusDelay );
 				fAwardZCoinBonus();
