@@ -57,10 +57,10 @@ public class tSlimeTemp : tComponent {
 			{
 				meshy.enabled = false;
 			}
-			Collider caird = GetComponentInChildren<Collider>();
-			if( caird != null)
+			Collider childCollider = GetComponentInChildren<Collider>();
+			if( childCollider != null)
 			{
-				caird.enabled = false;
+				childCollider.enabled = false;
 			}
 			
 			if (mChainToEnable != null) {
@@ -93,10 +93,10 @@ public class tSlimeTemp : tComponent {
 			{
 				meshy.enabled = true;
 			}
-			Collider caird = GetComponentInChildren<Collider>();
-			if( caird != null)
+			Collider childCollider = GetComponentInChildren<Collider>();
+			if( childCollider != null)
 			{
-				caird.enabled = true;
+				childCollider.enabled = true;
 			}
 		}
 	}
