@@ -108,8 +108,7 @@ public class LevelTests
 		EngineLoop.Step(60);
 		Assert.Equal(paused, scene.fGetLevelTime());
 
-		Component pause = (Component)Object.FindObjectOfType(typeof(tOnPauseScreen));
-		Click(pause, "Resume");
+		Click((Component)Object.FindObjectOfType(typeof(tOnPauseScreen)), "Resume");
 		EngineLoop.Step(60);
 		Assert.True(scene.fGetLevelTime() > paused + 0.9f);
 		Assert.Equal(eMenuID.None, game.MenuFramework.fGetCurrentPopup());
