@@ -180,6 +180,20 @@ public class LevelTests
 		Assert.Empty(Debug.Errors);
 	}
 
+	// The gym is no level of the table: its exit is seen by the clock it stops, ahead of the win that scores against a table row.
+	[Fact]
+	public void TheMovementGymsExitStopsItsClock()
+	{
+		tScene_MovementGym scene = Play<tScene_MovementGym>("MovementGym");
+		EngineLoop.Step(30);
+		float time = scene.fGetLevelTime();
+		Assert.True(time > 0);
+		LevelScene.Touch(scene.triggerExit, LevelScene.Limb);
+		EngineLoop.Step(30);
+		Assert.Equal(time, scene.fGetLevelTime(), 1);
+		Assert.Empty(Debug.Errors);
+	}
+
 	[Fact]
 	public void ALevelWhoseScriptOverridesStartStillFinishesLoading()
 	{

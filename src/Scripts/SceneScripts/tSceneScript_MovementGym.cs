@@ -13,6 +13,7 @@ public class tScene_MovementGym : tSceneScript
 	{
 		base.Start();
 		DemoInGameGUI.princeHasSword = false;
+		triggerExit.OnTriggerEntered += fOnTriggerEntered;
 	}
 
 
