@@ -205,7 +205,7 @@ public class tSlimeCharacterLogic : tCharacterLogic
 				
 				Vector3 newSpeed = new Vector3(knockback.x, knockback.y, 0f);
 					
-				tAttackContext attackContext = new tAttackContext(this.gameObject, 0, newSpeed);
+				tAttackContext attackContext = new tAttackContext(this.gameObject, attack.fGetDamageToGive(), newSpeed);
 				e.Tripper.gameObject.SendMessage("fOnAttacked", attackContext, SendMessageOptions.DontRequireReceiver);
 			}
 		}
