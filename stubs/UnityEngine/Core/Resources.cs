@@ -18,6 +18,7 @@ namespace UnityEngine
 			string key = systemTypeInstance.FullName + "|" + path;
 			Object found;
 			if (loaded.TryGetValue(key, out found) && found) return found;
+			if (loaded.TryGetValue(typeof(Object).FullName + "|" + path, out found) && found && systemTypeInstance.IsInstanceOfType(found)) return found;
 			found = null;
 			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
 			{

@@ -293,6 +293,12 @@ public static class tBootViews
 			loader.gameObject.SetActive(false);
 		}
 		Resources.Add("Prefabs/powerup_pf", powerUp.gameObject);
+
+		GameObject fireball = fChild(prefabs.transform, "FireballProjectile", true);
+		fireball.AddComponent<Rigidbody>();
+		fireball.AddComponent<SphereCollider>().isTrigger = true;
+		fireball.AddComponent<tProjectileLogic>();
+		Resources.Add("FireballProjectile", fireball);
 	}
 
 	private static void fRewardEntries(tGameData data)
