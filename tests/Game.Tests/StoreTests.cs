@@ -227,6 +227,24 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void FireShieldTakenFromTheBoostMenuCirclesItsFireballsAroundThePrince()
+	{
+		tGame game = Boot();
+		EngineLoop.Step(120);
+		game.Player.PlayerState.LevelProgress.fModifyScore(tLevelStats.tActId.Act2, tLevelStats.tLevelId.Level_1, 1000, tLevelStats.tMedal.cBronze);
+		game.Player.fSetFlag("BoostUnlock_FireShield", true);
+		LevelScene.Load<tScene1_6>("1_6");
+		tBoostMenuController menu = Shown<tBoostMenuController>();
+		UICamera.Click(menu.GetComponentsInChildren<tBoostMenuOfferButton>().First(b => b.Offer != null && b.Offer.InventoryItemId == tInventoryData.cBoostFireShieldId).gameObject);
+		EngineLoop.Step(60);
+		UICamera.Click(menu.transform.Find("mCloseButton/Close").gameObject);
+		EngineLoop.Step(60);
+		Assert.Equal(5, GameObject.Find("_fireballRoot").transform.childCount);
+		Assert.Single(Object.FindObjectsOfType(typeof(tPlayerController)));
+		Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));
+	}
+
+	[Fact]
 	public void BoostUnlockedBeforeALevelIsGiftedAndTheLevelPlaysOnOnceTheBoostMenuCloses()
 	{
 		tGame game = Boot();

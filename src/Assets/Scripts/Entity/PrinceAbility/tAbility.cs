@@ -1,6 +1,5 @@
 using UnityEngine;
 
-[RequireComponent(typeof(tPlayerController))]
 public class tAbility : MonoBehaviour {
 	public enum eType {
 		None, // do not use this
