@@ -142,6 +142,28 @@ public class SocialTests : System.IDisposable
 	}
 
 	[Fact]
+	public void MagicAskAndMagicAnswerFromFriendsAreListedAndAcceptedInTheMessageCenter()
+	{
+		tGame game = Boot();
+		FB.TestIncomingRequests.Add(Incoming("910", "201", "{\"RequestType\":\"MagicAsk\"}"));
+		FB.TestIncomingRequests.Add(Incoming("911", "202", "{\"RequestType\":\"MagicAnswer\"}"));
+		PlayLoggedIn(game);
+		tInventoryData inventory = game.Player.PlayerState.Inventory;
+		inventory.fConsumeItem(tInventoryData.cMagicRefillId);
+		Assert.Equal(4u, inventory.fSTORE_MagicRefillCount());
+		tMessageCenter center = OpenMessageCenter(game);
+		Assert.Equal(new[] { eRequestType.MagicAsk, eRequestType.MagicAnswer }, center.GetComponentsInChildren<tMessageLabel>().Select(label => label.Request.RequestType));
+
+		UICamera.Click(center.transform.Find("mContainerActiveOnMessages/Accept").gameObject);
+		var sent = Assert.Single(FB.SentAppRequests);
+		Assert.Equal(new[] { "201" }, sent["to"]);
+		Assert.Equal("MagicAnswer", ((Dictionary<string, object>)MiniJSON.Json.Deserialize((string)sent["data"]))["RequestType"]);
+		Assert.Equal(5u, inventory.fSTORE_MagicRefillCount());
+		Assert.Empty(FB.TestIncomingRequests);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
 	public void ThreeGateKeyAnswersAcceptedInTheMessageCenterUnlockTheGate()
 	{
 		tGame game = Boot();

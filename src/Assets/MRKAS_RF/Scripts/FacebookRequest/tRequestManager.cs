@@ -81,6 +81,11 @@ public class tRequestManager : iFriendSelectorNotify
 		fAppRequest(eRequestType.MagicAsk, recipientIds, fMagicAskSerialize(), (success, ids) => onSent(success));
 	}
 
+	public void fSendMagicAnswer(string[] recipientIds)
+	{
+		fAppRequest(eRequestType.MagicAnswer, recipientIds, MiniJSON.Json.Serialize(new Dictionary<string, object> { { "RequestType", eRequestType.MagicAnswer.ToString() } }), null);
+	}
+
 	public void fNotifyAdd(iRequestNotify notify)
 	{
 		mNotifies.Add(notify);
@@ -232,6 +237,8 @@ public class tRequestManager : iFriendSelectorNotify
 			case eRequestType.GateKeyAsk: return tGateKeyAskRequest.fDeserialize(facebookRequest, requestData);
 			case eRequestType.GateKeyAnswer: return tGateKeyAnswerRequest.fDeserialize(facebookRequest, requestData);
 			case eRequestType.Invite: return tInviteRequest.fDeserialize(facebookRequest, requestData);
+			case eRequestType.MagicAsk:
+			case eRequestType.MagicAnswer: return new tMagicRequest(facebookRequest);
 			default: return null;
 		}
 	}
